@@ -1,0 +1,15 @@
+namespace WELTETIX.BaseControls
+{
+	/// <summary>
+	/// Specifies what should be done with the CornerPanel in a galrozaScrollContainer when both scrollbars are active
+	/// </summary>
+	public enum ScrollContainerCornermode
+	{
+		/// <summary>
+		/// Used when both scroll bars are visible and a corner panel remains between them.
+		/// </summary>
+		NoFill,
+		FillWithVScrollBar,
+		FillWithHScrollBar
+    } // enum ScrollContainerCornermode
+}

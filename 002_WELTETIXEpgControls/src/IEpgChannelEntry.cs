@@ -1,0 +1,33 @@
+using System;
+using WELTETIX.Misc.Util;
+
+namespace WELTETIX.EpgControls
+{
+  /// <summary>
+  /// Recording state of a programme; Unknown is kept apart from None.
+  /// </summary>
+  public enum RecordingState
+  {
+    Unknown,
+    None,
+    Scheduled,
+    Recording,
+    Recorded
+  }
+
+  /// <summary>
+  /// A single programme in a channel listing, with its times, texts and recording state.
+  /// </summary>
+  public interface IEpgChannelEntry
+  {
+    string Id { get; }
+    Range<DateTime> TimeRange { get; }
+    DateTime StartTime { get; }
+    DateTime StopTime { get; }
+    TimeSpan Duration { get; }
+    String Title { get; }
+    String ShortDescription { get; }
+    String ExtendedDescription { get; }
+    RecordingState RecordingState { get; }
+  }
+}
