@@ -653,6 +653,7 @@ namespace WELTETIX
     {
       MMOfull = 100213,
       MPEG2 = 999999,
+      MPEG2_DECODING_STANDALONE = MPEG2,
       MPEG4 = 100109,
       MPEG4H264 = 100203,
       MP3 = 100104,
