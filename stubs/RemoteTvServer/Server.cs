@@ -36,9 +36,10 @@ namespace RemoteTvServer
 		Thread mHttpThread;
 		Thread mSsdpThread;
 
+		// The Data folder beside the program, or beside a test assembly that references this project.
 		public static string DefaultDataFolder
 		{
-			get { return Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "Data"); }
+			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"); }
 		}
 
 		/// <summary>
