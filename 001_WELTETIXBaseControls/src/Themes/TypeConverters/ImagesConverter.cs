@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.IO;
 using WELTETIX.Misc.IO;
 using WELTETIX.BaseControls.Themes;
-using WELTETIX.BaseControls.Themes.ImageEditor.ContentTypes;
 using WELTETIX.BaseControls.Themes.TypeConverters;
 
 namespace WELTETIX.BaseControls.Themes.TypeConverters
