@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using WELTETIX.Misc.Windows;
 using WELTETIX.BaseControls.Themes;
-using WELTETIX.Misc.Windows.Themes;
 
 namespace WELTETIX.BaseControls
 {

@@ -5,8 +5,8 @@ using System.Drawing.Design;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Misc.Drawing;
-using Misc.Windows;
+using WELTETIX.Misc.Drawing;
+using WELTETIX.Misc.Windows;
 using WELTETIX.BaseControls.Themes;
 using WELTETIX.BaseControls.Themes.DesignerSupport;
 
@@ -148,7 +148,7 @@ namespace WELTETIX.BaseControls {
 
 		// IGalrozaControl
 
-		private Misc.Windows.ControlsHelper m_ControlsHelper;
+		private ControlsHelper m_ControlsHelper;
 
 		[DefaultValue("")]
 		public string ControlID {

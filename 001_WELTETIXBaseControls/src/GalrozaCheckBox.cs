@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Printing;
 using WELTETIX.BaseControls;
-using WELTETIX.BaseControls.ClearType;
 using RenderersSY = WELTETIX.BaseControls.Themes;
 using WELTETIX.BaseControls.Themes;
 using WELTETIX.Misc.Drawing;

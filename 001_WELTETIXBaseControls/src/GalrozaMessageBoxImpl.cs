@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
-using WELTETIX.Misc.Windows.Win32;
 using WELTETIX.Misc.App;
 
 namespace WELTETIX.BaseControls

@@ -149,7 +149,7 @@ namespace WELTETIX.BaseControls
 
 			// A new renderer with freshly loaded images is built on each call for the non-button
 			// appearance.
-			RadioButtonRenderer renderer = new RadioButtonRenderer();
+			Themes.RadioButtonRenderer renderer = new Themes.RadioButtonRenderer();
 
 			// Checked images.
 			renderer.ImageCheckedDown		= ControlsHelper.LoadBitmap("radioButtonCheckedDown.png");

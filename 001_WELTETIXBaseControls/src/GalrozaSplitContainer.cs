@@ -5,7 +5,7 @@ using System.Drawing.Design;
 using System.Resources;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Misc.Windows;
+using WELTETIX.Misc.Windows;
 using WELTETIX.BaseControls.Themes;
 
 namespace WELTETIX.BaseControls{
@@ -28,6 +28,7 @@ namespace WELTETIX.BaseControls{
 			// The handler is attached to the global theme and never detached here, so the theme
 			// keeps a reference to this control for as long as it lives.
 			Theme.GlobalInstance.ThemeChanged += new ThemeChangedHandler(OnThemeChanged);
+			SplitterMoved += new SplitterEventHandler(OnSplitterMoved);
 		}
 
 		private bool m_bInitializing = false;
@@ -125,8 +126,7 @@ namespace WELTETIX.BaseControls{
 			this.Renderer.Draw(e, SplitterRectangle, ControlsHelper.GetState(this), 1.0);
 		}
 
-		protected override void OnSplitterMoved(SplitterEventArgs e) {
-			base.OnSplitterMoved(e);
+		private void OnSplitterMoved(object sender, SplitterEventArgs e) {
 			// Moving the splitter only needs the new splitter area repainted.
 			Invalidate(SplitterRectangle);
 		}

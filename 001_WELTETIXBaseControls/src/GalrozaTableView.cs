@@ -1448,7 +1448,7 @@ namespace WELTETIX.BaseControls
 				Column.Hideable = false;
 				Column.Resizeable = false;
 				Column.Sortable = false;
-				Column.AutoSizeMode = AutoSizeMode.HeaderAndCell;
+				Column.AutoSizeMode = TableView.AutoSizeMode.HeaderAndCell;
 				ColList.Add( Column );
 			}
 			// Normal Handling:
@@ -1677,7 +1677,7 @@ namespace WELTETIX.BaseControls
 								ColumnInfo ColInfo = new ColumnInfo( this );
 								// Unstyled columns start 150 wide with autosizing off.
 								ColInfo.Width = 150;
-								ColInfo.AutoSizeMode = AutoSizeMode.Off;
+								ColInfo.AutoSizeMode = TableView.AutoSizeMode.Off;
 								Args.ColumnInfo = ColInfo;
 							}
 

@@ -31,12 +31,12 @@ namespace WELTETIX.BaseControls
          get { return m_Control;}
       }
 
-      public Font TT_Font
+      public virtual Font TT_Font
       {
          get{return m_Control.Font;}
       }
 
-      public StringFormat TT_Format
+      public virtual StringFormat TT_Format
       {
          get{return m_StringFormat;}
       }

@@ -284,7 +284,7 @@ namespace WELTETIX.BaseControls
 		{
 			if (RendererType == typeof(IHTrackBarRenderer))
 			{
-				TrackBarRenderer r = new HTrackBarRenderer();
+				Themes.TrackBarRenderer r = new HTrackBarRenderer();
 				r.Bar.Margins = new System.Drawing.Printing.Margins(6, 6, 0, 0);
 				r.Bar.Image = ControlsHelper.LoadBitmap("TrackBar.png");
 				r.Tick.Image = ControlsHelper.LoadBitmap("TrackBarTick.png");
@@ -298,7 +298,7 @@ namespace WELTETIX.BaseControls
 			}
 			else if (RendererType == typeof(IVTrackBarRenderer))
 			{
-				TrackBarRenderer r = new VTrackBarRenderer();
+				Themes.TrackBarRenderer r = new VTrackBarRenderer();
 				r.Bar.Margins = new System.Drawing.Printing.Margins(0, 0, 6, 6);
 				// Bitmaps are cloned before rotation so the shared horizontal images are not
 				// turned as well.

@@ -18,6 +18,7 @@ namespace WELTETIX.BaseControls
 		/// <summary>
 		/// nur anzeigen wenn notwendig
 		/// </summary>
-		Automatic
+		Automatic,
+		Auto = Automatic
     } // enum ScrollBarMode
 }

@@ -42,6 +42,7 @@ namespace WELTETIX.BaseControls
 		/// The Enter Button was hit on the cell
 		/// </summary>
 		Enter = 32,
+		RowClick = 64,
 		
 		/// <summary>
 		/// Default should be F2Key + DoubleClick. This is the default behavior of Bde Tablview

@@ -26,6 +26,8 @@ namespace WELTETIX.BaseControls.GCellView
 		/// <summary>
 		/// Unlike the other states, Marked has no doc comment, so nothing states its meaning here.
 		/// </summary>
-		Marked = 8
+		Marked = 8,
+		PassiveSelected = InactiveSelected,
+		Highlight = 16
 	}
 }

@@ -7,7 +7,6 @@ using System.Drawing.Printing;
 using System.Drawing.Text;
 using WELTETIX.Misc.Drawing;
 using WELTETIX.BaseControls.Themes;
-using WELTETIX.BaseControls.Rendering;
 using System.Drawing.Imaging;
 
 namespace WELTETIX.BaseControls.GCellView

@@ -12,6 +12,7 @@ namespace WELTETIX.BaseControls.TableView
 		/// The control never changes the size of cells or columns
 		/// </summary>
 		Off = 0,
+		None = Off,
 
 		/// <summary>
 		/// The control changes the size of columns to fill the entire control

@@ -5,39 +5,6 @@ using System.Security.Permissions;
 namespace WELTETIX.BaseControls.TableView
 {
 	/// <summary>
-	/// Interface for columns that handle their own CheckBoxes. This interface
-	/// is is used by the <see cref="BehaviorCheckBox">BehaviorCheckBox</see> class.
-	/// </summary>
-	public interface ICellCheckBox
-	{
-		/// <summary>
-		/// Gets the value that indicates if the specified cell
-		/// is checked or not.
-		/// </summary>
-		/// <param name="pos">Position of the cell.</param>
-		/// <returns>Check status of the cell.</returns>
-		bool GetCheckedValue(Position pos);
-
-		/// <summary>
-		/// Sets the checked state of the specified cell.
-		/// </summary>
-		/// <param name="pos">Position of the cell.</param>
-		/// <param name="value">The new value.</param>
-		/// <exception cref="NotSupportedException">The method isn't 
-		/// supported for the specified cell.</exception>
-		void SetCheckedValue(Position pos, bool value);
-
-		/// <summary>
-		/// Gets a value indicating if a cell supports or enables
-		/// tri state checking. Two- or three-state checkboxes 
-		/// don't differ in their appearance.
-		/// </summary>
-		/// <param name="position">Position of the cell to check.</param>
-		/// <returns>TriStateCheck status of the cell.</returns>
-		TriCheckBoxStatus GetCheckBoxStatus(Position position);
-	}
-
-	/// <summary>
 	/// Changes the <i>CheckedState</i> of the clicked cell, if that cells 
 	/// is of type <see cref="ICellCheckBox">ICellCheckBox</see>.
 	/// </summary>

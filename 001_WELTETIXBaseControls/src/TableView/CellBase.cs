@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 
-using WELTETIX.BaseControls.TableView.Win;
 
 namespace WELTETIX.BaseControls.TableView
 {

@@ -23,6 +23,7 @@ namespace WELTETIX.BaseControls.TableView
 		/// <summary>
 		/// The grid will be background on an image
 		/// </summary>
-		BackgroundImage = 3
+		BackgroundImage = 3,
+		vs3dLight = 4
 	}
 }

@@ -93,6 +93,7 @@ namespace WELTETIX.BaseControls.TableView
 	}
 	public class ColumnCreatingEventArgs : ColumnCreationEventArgsBase
 	{
+		[System.Flags]
 		public enum CreatingFlags
 		{
 			/// <summary>
@@ -101,7 +102,10 @@ namespace WELTETIX.BaseControls.TableView
 			/// </summary>
 			NotHandled,
 			Handled,
-			Skip
+			Skip,
+			Default = NotHandled,
+			NoDataCell = 4,
+			NoHeaderCell = 8
 		}
 		private ICell m_HeaderCell;
 		private ICell m_DataCell;

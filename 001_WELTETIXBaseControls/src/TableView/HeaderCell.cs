@@ -1,7 +1,4 @@
 using System.Windows.Forms;
-using WELTETIX.BaseControls.Properties;
-using Misc.Windows.Forms;
-using Misc.Util;
 
 namespace WELTETIX.BaseControls.TableView
 {

@@ -95,6 +95,10 @@ namespace WELTETIX.BaseControls.Themes {
 		#endregion
 		#region Draw methods
 		public void Draw(PaintEventArgs e, Rectangle rcDest, double opacity) {
+			if ((m_Style & AreaRendererStyle.RoundedCorners) != 0) {
+				DrawRoundedCorners(e, rcDest, opacity);
+				return;
+			}
 			switch (m_Style) {
 				case AreaRendererStyle.None:
 					break;
@@ -133,6 +137,19 @@ namespace WELTETIX.BaseControls.Themes {
 					break;
 				case AreaRendererStyle.RoundedRectangle:
 					DrawRoundedRectangle(e, rcDest, opacity);
+					break;
+				case AreaRendererStyle.Gradient:
+				case AreaRendererStyle.VerticalGradientTwoColors:
+				case AreaRendererStyle.DefinedGradientVertical:
+				case AreaRendererStyle.hsv_v:
+				case AreaRendererStyle.FourColorShadedGradient:
+					DrawLinearGradient(e, rcDest, opacity);
+					break;
+				case AreaRendererStyle.GradientReflected:
+					DrawGradientReflected(e, rcDest, opacity);
+					break;
+				case AreaRendererStyle.DefinedBitmap:
+					DrawStretchedImage(e, rcDest, opacity);
 					break;
 			}
 		}
@@ -456,6 +473,27 @@ namespace WELTETIX.BaseControls.Themes {
 			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest);
 			e.Graphics.FillRectangle(br, rcDest);
 			br.Dispose();
+		}
+
+		void DrawGradientReflected(PaintEventArgs e, Rectangle rcDest, double opacity) {
+			// The main colour at both ends, the alternate colour in the middle.
+			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest);
+			br.SetBlendTriangularShape(0.5f);
+			e.Graphics.FillRectangle(br, rcDest);
+			br.Dispose();
+		}
+
+		void DrawRoundedCorners(PaintEventArgs e, Rectangle rcDest, double opacity) {
+			int nRadius = m_nRadius > 0 ? m_nRadius : Math.Min(rcDest.Width, rcDest.Height) / 2;
+			GraphicsPath path = GraphicsHelper.GetRoundedRectanglePath(rcDest, nRadius);
+			Region oldClip = e.Graphics.Clip;
+			e.Graphics.SetClip(path, CombineMode.Intersect);
+			AreaRendererStyle style = m_Style;
+			m_Style = style & ~AreaRendererStyle.RoundedCorners;
+			Draw(e, rcDest, opacity);
+			m_Style = style;
+			e.Graphics.Clip = oldClip;
+			path.Dispose();
 		}
 
 		void DrawColorBlend(PaintEventArgs e, Rectangle rcDest, double opacity) {

@@ -17,6 +17,17 @@ namespace WELTETIX.BaseControls.Themes
 		Rectangle,
 		Ellipse,
 		Border,
-		RoundedRectangle		
+		RoundedRectangle,
+		Gradient,
+		GradientReflected,
+		VerticalGradientTwoColors,
+		DefinedGradientVertical,
+		DefinedBitmap,
+		hsv_v,
+		FourColorShadedGradient,
+		/// <summary>
+		/// Added to another style: the area is drawn clipped to a rounded rectangle.
+		/// </summary>
+		RoundedCorners = 0x100
 	} // enum WELTETIX.BaseControls.Themes.AreaRendererStyle
 } // namespace WELTETIX.BaseControls.Themes

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Drawing.Printing;
-using WELTETIX.Misc.Serialization;
 
 namespace WELTETIX.BaseControls.Themes
 {
