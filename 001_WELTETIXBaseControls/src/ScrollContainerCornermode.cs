@@ -10,6 +10,11 @@ namespace WELTETIX.BaseControls
 		/// </summary>
 		NoFill,
 		FillWithVScrollBar,
-		FillWithHScrollBar
+		FillWithHScrollBar,
+		/// <summary>
+		/// The corner between the scroll bars stays empty: no corner panel.
+		/// </summary>
+		Hidden,
+		None = Hidden
     } // enum ScrollContainerCornermode
 }
