@@ -234,13 +234,12 @@ namespace WELTETIX.BaseControls.Themes
 				string dirFilter = m_SubDirectory.ToLower();
 				if (dirFilter != String.Empty)
 				{
-					dirFilter += Path.DirectorySeparatorChar;
+					dirFilter += '/';
 				}
 
-				// Skips the filter plus one separator character before the directory name is taken
-				// from the entry name.
+				// Skips the filter (with its separator) before the directory name is taken from
+				// the entry name.
 				int startLen = dirFilter.Length;
-				if (startLen > 0) startLen++;
 
 				Regex rex = TranslatePattern(pattern);
 				Hashtable dNames = new Hashtable();
@@ -252,7 +251,7 @@ namespace WELTETIX.BaseControls.Themes
 						int n = fname.IndexOf('/', startLen);
 						if (n >= 0)
 						{
-							fname = fname.Substring(startLen, n);
+							fname = fname.Substring(startLen, n - startLen);
 
 							if (rex.IsMatch(fname))
 							{
@@ -277,6 +276,8 @@ namespace WELTETIX.BaseControls.Themes
 			public IDirectoryInfo CreateSubDirectoryInfo(string subdir)
 			{
 				subdir = subdir.ToLower();
+				if (m_SubDirectory != string.Empty)
+					subdir = m_SubDirectory + '/' + subdir;
 				foreach (DictionaryEntry de in m_ZipEntries)
 				{
 					// Only entries whose own directory equals the requested name match, so a
@@ -284,7 +285,7 @@ namespace WELTETIX.BaseControls.Themes
 					string dname = Path.GetDirectoryName((string) de.Key);
 					if (dname == null) continue;
 					if (dname == string.Empty) continue;
-					if (dname == subdir)
+					if (dname.Replace('\\', '/') == subdir)
 					{
 						return new ZipDirectoryInfo(this, subdir);
 					}
