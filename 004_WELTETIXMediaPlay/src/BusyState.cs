@@ -8,6 +8,12 @@ namespace WELTETIX.MediaPlay
 		Ready = 0,
 		Buffering,
 		Seeking,
-		Indeterminate
+		Indeterminate,
+		/// <summary>
+		/// Names the player's callers use: Idle and Done are Ready (not busy), Busy is Buffering.
+		/// </summary>
+		Idle = Ready,
+		Busy = Buffering,
+		Done = Ready
 	}
 }

@@ -20,7 +20,16 @@ namespace WELTETIX.MediaPlay
         CanJumpStepFw = 1 << 10,
         CanJumpStepBw = 1 << 11,
         CanPlaySpeedFw = 1 << 16,
-        CanPlaySpeedBw = 1 << 17
+        CanPlaySpeedBw = 1 << 17,
+        // Names the players and the play control panel use; Stop is the live set of a remote
+        // player (play control and time-shift), Position what time-shift adds (buffer times).
+        TCGetStartTime = 1 << 4,
+        TCGetEndTime = 1 << 5,
+        TCPlayControl = CanPlay | CanPause,
+        TCUseTimeshift = CanTimeShift,
+        TCSeek = CanSeek,
+        Stop = TCPlayControl | TCUseTimeshift,
+        Position = TCGetStartTime | TCGetEndTime
     }
 
     public enum PlayState
@@ -28,7 +37,8 @@ namespace WELTETIX.MediaPlay
         Unknown = 0,
         Stop = 1,
         Run = 2,
-        Pause = 3
+        Pause = 3,
+        Playing = Run
     }
 
     public delegate void MediaPlayerSourceChangedEventHandler(object sender, object source);

@@ -25,7 +25,11 @@ namespace WELTETIX.MediaPlay
         /// OSD rendering size is set to native size of the source bitmap,
         /// no operation if OSD would be enlarged
         /// </summary>
-        KeepSizeAllowScaleDown
+        KeepSizeAllowScaleDown,
+        /// <summary>
+        /// Like Fill, but the bitmap keeps its aspect ratio inside the OSD rendering size
+        /// </summary>
+        KeepSizeDoNotAllowAlterAspectRatio
     }
 
     /// <summary>
