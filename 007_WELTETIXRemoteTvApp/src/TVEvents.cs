@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using WELTETIX.RemoteTv;
 using WELTETIX.MediaPlay;
-using WELTETIX.DirectShow;
+using WELTETIX.Misc.DirectShow;
 using WELTETIX.EpgControls;
 
 namespace WELTETIX.RemoteTvApp
