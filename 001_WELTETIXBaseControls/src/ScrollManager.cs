@@ -42,6 +42,7 @@ namespace WELTETIX.BaseControls
 		private bool				m_bHasVScrollBar;
 		private bool				m_bInLayout;
 		private bool				m_bUpdatingBars;
+		private bool				m_bBarsAdded;
 
 		public event ScrollPositionChangedEventHandler ScrollPositionChanged;
 
@@ -63,14 +64,12 @@ namespace WELTETIX.BaseControls
 			m_BottomRightPanel.BackColor = SystemColors.Control;
 			m_BottomRightPanel.Visible = false;
 
-			m_Owner.Controls.Add(m_HScrollBar);
-			m_Owner.Controls.Add(m_VScrollBar);
-			m_Owner.Controls.Add(m_BottomRightPanel);
-
+			// The bars join the owner's controls at its first resize, layout or handle: the owner
+			// answers DisplayRectangle from its scroll manager, which it holds only once this
+			// constructor has returned.
 			m_Owner.Resize += new EventHandler(OnOwnerResize);
 			m_Owner.Layout += new LayoutEventHandler(OnOwnerLayout);
-
-			UpdateLayout();
+			m_Owner.HandleCreated += new EventHandler(OnOwnerResize);
 		}
 
 		#region Properties
@@ -502,6 +501,14 @@ namespace WELTETIX.BaseControls
 			if (m_bInLayout)
 				return;
 			m_bInLayout = true;
+
+			if (!m_bBarsAdded)
+			{
+				m_bBarsAdded = true;
+				m_Owner.Controls.Add(m_HScrollBar);
+				m_Owner.Controls.Add(m_VScrollBar);
+				m_Owner.Controls.Add(m_BottomRightPanel);
+			}
 
 			if (m_bAutoScroll)
 				m_ScrollAreaSize = GetChildrenExtent();

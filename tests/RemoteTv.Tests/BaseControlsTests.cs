@@ -1,0 +1,110 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using WELTETIX.BaseControls;
+using Xunit;
+
+namespace RemoteTv.Tests
+{
+  [Collection( "WinForms" )]
+  public class BaseControlsTests
+  {
+    [Fact]
+    public void MessageBox_ReturnsButtonResultAndKeepsDontAskAgainAnswer()
+    {
+      string key = "Test." + Guid.NewGuid().ToString( "N" );
+      int shown = 0;
+      Timer timer = new Timer();
+      timer.Interval = 100;
+      timer.Tick += delegate
+      {
+        foreach ( Form f in Application.OpenForms )
+        {
+          if ( f.GetType().Name != "GalrozaMessageBoxImpl" || !f.Visible )
+            continue;
+          shown++;
+          foreach ( Control c in f.Controls )
+          {
+            if ( c is GalrozaCheckBox )
+              ( (GalrozaCheckBox)c ).Checked = true;
+          }
+          foreach ( Control c in f.Controls )
+          {
+            GalrozaButton b = c as GalrozaButton;
+            if ( b != null && b.DialogResult == DialogResult.No )
+              typeof( Control ).GetMethod( "OnClick", BindingFlags.Instance | BindingFlags.NonPublic ).Invoke( b, new object[] { EventArgs.Empty } );
+          }
+          return;
+        }
+      };
+      timer.Start();
+      try
+      {
+        Assert.Equal( DialogResult.No, GalrozaMessageBox.Show( key, null, "Delete?", "Test", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, 0 ) );
+        Assert.Equal( 1, shown );
+        // The kept answer comes back without the box showing again.
+        Assert.Equal( DialogResult.No, GalrozaMessageBox.Show( key, null, "Delete?", "Test", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, 0 ) );
+        Assert.Equal( 1, shown );
+      }
+      finally
+      {
+        timer.Dispose();
+      }
+    }
+
+    [Fact]
+    public void TrackBar_ClipsValueAndRaisesValueChanged()
+    {
+      GalrozaTrackBar bar = new GalrozaTrackBar();
+      bar.Minimum = 0;
+      bar.Maximum = 100;
+      bar.ClipValue = true;
+      int changed = 0;
+      bar.ValueChanged += delegate { changed++; };
+
+      bar.Value = 150;
+      Assert.Equal( 100, bar.Value );
+      bar.Value = -5;
+      Assert.Equal( 0, bar.Value );
+      bar.Value = 0;
+      Assert.Equal( 2, changed );
+    }
+
+    [Fact]
+    public void ComboBox_SelectionSetsTextAndCommits()
+    {
+      GalrozaComboBox combo = new GalrozaComboBox();
+      combo.Items.Add( "Channel A" );
+      combo.Items.Add( "Channel B" );
+      int committed = 0;
+      combo.SelectionChangeCommitted += delegate { committed++; };
+
+      combo.SelectedIndex = 1;
+
+      Assert.Equal( "Channel B", combo.Text );
+      Assert.Equal( "Channel B", combo.SelectedItem );
+      Assert.Equal( 1, committed );
+    }
+
+    [Fact]
+    public void ScrollContainer_ScrollsChildIntoView()
+    {
+      GalrozaScrollContainer container = new GalrozaScrollContainer();
+      container.AutoScroll = true;
+      container.Size = new Size( 120, 100 );
+      Label child = new Label();
+      child.SetBounds( 10, 300, 50, 20 );
+      container.Controls.Add( child );
+      Point reported = Point.Empty;
+      container.ScrollManager.ScrollPositionChanged += delegate( object s, ScrollPositionChangedEventArgs e ) { reported = e.NewValue; };
+
+      container.ScrollControlIntoView( child );
+
+      Rectangle display = container.DisplayRectangle;
+      Assert.True( child.Top >= display.Top && child.Bottom <= display.Bottom );
+      Assert.Equal( new Point( 0, -( 320 - display.Height ) ), container.ScrollPosition );
+      Assert.Equal( container.ScrollPosition, reported );
+    }
+  }
+}
