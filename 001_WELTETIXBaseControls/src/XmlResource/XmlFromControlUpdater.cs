@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
+using WELTETIX.Misc.Util;
 
 namespace WELTETIX.BaseControls.XmlResource
 {
@@ -30,7 +31,12 @@ namespace WELTETIX.BaseControls.XmlResource
 			if (elem == null)
 			{
 				elem = parent.OwnerDocument.CreateElement(ctrl.GetType().Name);
+				// Written as XmlResourceHelper.FindXmlNode finds it again: by ControlID where the
+				// control has one, else by Name.
 				elem.SetAttribute(Keywords.Name, ctrl.Name);
+				string id = Properties.GetProperty(ctrl, Keywords.ControlId) as string;
+				if (id != null)
+					elem.SetAttribute(Keywords.ControlId, id);
 				parent.AppendChild(elem);
 			}
 
