@@ -60,7 +60,9 @@ namespace WELTETIX.BaseControls
 			m_SelectedItems = new SelectedObjectCollection(m_ListItems);
 			m_SelectedIndices = new SelectedIndexCollection(m_ListItems);
 
+			// StandardClick is set here because Mono's ListControl clears it (.NET's keeps it).
 			this.SetStyle(ControlStyles.UserPaint
+				| ControlStyles.StandardClick
 				| ControlStyles.Selectable
 				| ControlStyles.SupportsTransparentBackColor
 				| ControlStyles.AllPaintingInWmPaint

@@ -3,6 +3,7 @@
 // their own path for that case.
 using System;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 namespace WELTETIX.Misc.Windows
 {
@@ -32,9 +33,19 @@ namespace WELTETIX.Misc.Windows
 			HTCAPTION = 2
 		}
 
+		/// <summary>
+		/// Off Windows a message for a window of this process goes straight to its window procedure.
+		/// </summary>
 		public static int SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
 		{
-			return Platform.IsWindows ? Native.SendMessage(hWnd, msg, wParam, lParam) : 0;
+			if (Platform.IsWindows)
+				return Native.SendMessage(hWnd, msg, wParam, lParam);
+			Control control = Control.FromHandle(hWnd);
+			if (control == null)
+				return 0;
+			Message m = Message.Create(hWnd, msg, wParam, lParam);
+			control.WindowTarget.OnMessage(ref m);
+			return (int)m.Result;
 		}
 
 		public static bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)

@@ -101,7 +101,21 @@ namespace WELTETIX.Misc.Windows
 		public static IntPtr GetDC(IntPtr hWnd) { return Platform.IsWindows ? Native.GetDC(hWnd) : IntPtr.Zero; }
 		public static IntPtr GetFocus() { return Platform.IsWindows ? Native.GetFocus() : IntPtr.Zero; }
 		public static bool ReleaseCapture() { return Platform.IsWindows && Native.ReleaseCapture(); }
-		public static bool ShowWindow(IntPtr hWnd, int cmdShow) { return Platform.IsWindows && Native.ShowWindow(hWnd, cmdShow); }
+		/// <summary>
+		/// Off Windows a window of this process is shown (any command but SW_HIDE) or hidden by the
+		/// toolkit; the result tells whether it was visible before, as on Windows.
+		/// </summary>
+		public static bool ShowWindow(IntPtr hWnd, int cmdShow)
+		{
+			if (Platform.IsWindows)
+				return Native.ShowWindow(hWnd, cmdShow);
+			Control control = Control.FromHandle(hWnd);
+			if (control == null)
+				return false;
+			bool wasVisible = control.Visible;
+			control.Visible = cmdShow != 0;
+			return wasVisible;
+		}
 
 		public static bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, uint flags)
 		{
