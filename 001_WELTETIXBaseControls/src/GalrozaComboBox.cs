@@ -618,6 +618,10 @@ namespace WELTETIX.BaseControls
 				m_ListBox.Capture = false;
 				m_Form.TopMost = false;
 				m_Form.Hide();
+				// A click in the list focused it; the focus goes back to the combo box, as it does on
+				// Windows when the pop-up hides (not so on Mono without a window manager).
+				if (m_ListBox.Focused)
+					Focus();
 				// Closing with commit raises SelectionChangeCommitted; closing without commit puts
 				// back the index saved when the list opened.
 				if (bCommit) OnSelectionChangeCommitted(EventArgs.Empty);
