@@ -122,6 +122,15 @@ namespace WELTETIX.BaseControls.TableView
             E.Graphics.FillRectangle(backBrush, ClientRectangle);
             backBrush.Dispose();
          }
+         else if (Style == CellVisualStyle.vs3dLight)
+         {
+            // A flat fill with a light raised edge.
+            using (SolidBrush backBrush = new SolidBrush(backColor))
+            {
+               E.Graphics.FillRectangle(backBrush, ClientRectangle);
+            }
+            ControlPaint.DrawBorder3D(E.Graphics, ClientRectangle, Border3DStyle.RaisedInner);
+         }
          else
          {
             using (SolidBrush backBrush = new SolidBrush(backColor))
