@@ -125,12 +125,12 @@ namespace WELTETIX.BaseControls
 			get { return m_RowCount; }
 			set
 			{
-				m_RowCount = value;
-				m_Selection.Maximum = value;
 				if (m_FocusCellPosition.Row >= value)
 				{
 					SetFocusCell(Position.Empty);
 				}
+				m_RowCount = value;
+				m_Selection.Maximum = value;
 				OnColumnsChanged();
 			}
 		}
@@ -260,11 +260,11 @@ namespace WELTETIX.BaseControls
 		}
 
 		/// <summary>
-		/// True for a position that names a data cell of an existing column.
+		/// True for a position that names a data cell of an existing row and column.
 		/// </summary>
 		private bool IsDataCellPosition(Position Pos)
 		{
-			return (Pos.Row >= 0) && (Pos.Column >= 0) && (Pos.Column < m_Columns.Count);
+			return (Pos.Row >= 0) && (Pos.Row < m_RowCount) && (Pos.Column >= 0) && (Pos.Column < m_Columns.Count);
 		}
 
 		public Image GetCellImage(Position Pos)
@@ -347,6 +347,12 @@ namespace WELTETIX.BaseControls
 			{
 				x = TotalWidth(columns, Pos.Column);
 				width = ((ColumnInfo)columns[Pos.Column]).Width;
+			}
+			else if (Pos.Row < -1)
+			{
+				// Under the rows the fill spans the whole width.
+				x = -scroll.X;
+				width = display.Width;
 			}
 			else
 			{
@@ -686,8 +692,6 @@ namespace WELTETIX.BaseControls
 					scroll.X -= Math.Min(rect.Right - display.Right, rect.Left - display.Left);
 				}
 			}
-			scroll.X = Math.Min(0, Math.Max(-MaximumHScroll, scroll.X));
-			scroll.Y = Math.Min(0, Math.Max(-MaximumVScroll, scroll.Y));
 			ScrollPosition = scroll;
 		}
 
@@ -697,21 +701,22 @@ namespace WELTETIX.BaseControls
 		}
 
 		/// <summary>
-		/// Selects the rows from the shift start row (set when missing) to Row.
+		/// Moves the focus to Pos and selects the rows from the row a shift selection started
+		/// on (the focus row when it starts) to Pos.
 		/// </summary>
-		private void SelectRange(int Row)
+		private void SelectRangeTo(Position Pos)
 		{
-			if (m_ShiftSelStart < 0)
+			int start = (m_ShiftSelStart >= 0) ? m_ShiftSelStart : Math.Max(0, FocusRow);
+			if (SetFocusCell(Pos, false))
 			{
-				m_ShiftSelStart = Math.Max(0, FocusRow);
+				m_ShiftSelStart = start;
+				int[] rows = new int[Math.Abs(Pos.Row - start) + 1];
+				for (int i = 0; i < rows.Length; i++)
+				{
+					rows[i] = Math.Min(start, Pos.Row) + i;
+				}
+				m_Selection.Set(rows);
 			}
-			int start = m_ShiftSelStart;
-			int[] rows = new int[Math.Abs(Row - start) + 1];
-			for (int i = 0; i < rows.Length; i++)
-			{
-				rows[i] = Math.Min(start, Row) + i;
-			}
-			m_Selection.Set(rows);
 		}
 
 		protected virtual void OnCellGotFocus(PositionEventArgs e)
@@ -1054,12 +1059,7 @@ namespace WELTETIX.BaseControls
 					}
 					else if (multiple && (Control.ModifierKeys == Keys.Shift))
 					{
-						int start = m_ShiftSelStart;
-						if (SetFocusCell(pos, false))
-						{
-							m_ShiftSelStart = start;
-							SelectRange(pos.Row);
-						}
+						SelectRangeTo(pos);
 					}
 					else if (m_Selection.Contains(pos.Row) && (m_Selection.Selected.Length > 1))
 					{
@@ -1127,6 +1127,12 @@ namespace WELTETIX.BaseControls
 			{
 				cell.OnMouseMove(new PositionMouseEventArgs(pos, cell, e));
 			}
+		}
+
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			base.OnMouseWheel(e);
+			ScrollManager.HandleMouseWheel(this, e);
 		}
 
 		protected override void OnMouseLeave(EventArgs e)
@@ -1323,12 +1329,7 @@ namespace WELTETIX.BaseControls
 
 			if (e.Shift && m_Selection.AllowMultipleSelection)
 			{
-				int start = m_ShiftSelStart;
-				if (SetFocusCell(pos, false))
-				{
-					m_ShiftSelStart = start;
-					SelectRange(pos.Row);
-				}
+				SelectRangeTo(pos);
 			}
 			else
 			{
@@ -1353,6 +1354,10 @@ namespace WELTETIX.BaseControls
 				cell.OnContextMenuPopUp(new PositionContextMenuEventArgs(pos, cell, items));
 			}
 			m_ContextMenuPosition = Position.Empty;
+			// The menu takes the mouse, so the release of the press that opened it may not come.
+			m_MouseDown = false;
+			m_MouseDownPosition = Position.Empty;
+			InvalidateHeader();
 			return items;
 		}
 
