@@ -195,6 +195,7 @@ namespace RemoteTv.Tests
         Invoke( february, "OnMouseDown", new MouseEventArgs( MouseButtons.Left, 1, start.X, start.Y, 0 ) );
         end.Offset( february.Location );
         Invoke( panel, "OnMouseMove", new MouseEventArgs( MouseButtons.Left, 0, end.X, end.Y, 0 ) );
+        Invoke( panel, "OnMouseUp", new MouseEventArgs( MouseButtons.Left, 1, end.X, end.Y, 0 ) );
 
         DateTimeRange[] selected = panel.SelectedDates;
         Assert.Single( selected );
