@@ -1105,9 +1105,14 @@ namespace WELTETIX.BaseControls
 					return;
 				}
 			}
-			if (e.Button == MouseButtons.None)
+			// Over a header border the cursor offers the column sizing.
+			if ((e.Button == MouseButtons.None) && (ColumnBorderAtPoint(e.Location) != null))
 			{
-				Cursor = (ColumnBorderAtPoint(e.Location) != null) ? Cursors.VSplit : Cursors.Default;
+				Cursor = Cursors.VSplit;
+			}
+			else if (Cursor == Cursors.VSplit)
+			{
+				Cursor = Cursors.Default;
 			}
 
 			Position displayPos = DisplayPositionAtPoint(e.Location);
