@@ -9,8 +9,8 @@ namespace WELTETIX.BaseControls
 {
 	/// <summary>
 	/// The tool tip service: for each advised client, a tip window shows the client's TT_Text
-	/// (in its TT_Font and TT_Format) when the mouse rests over TT_Rect of TT_Control, and hides
-	/// when the mouse leaves, is pressed, or after a while.
+	/// (in its TT_Font and TT_Format) below TT_Rect of TT_Control when the mouse rests over it,
+	/// and hides when the mouse leaves, is pressed, or after a while.
 	/// </summary>
 	public class GalrozaToolTip
 	{
@@ -105,8 +105,9 @@ namespace WELTETIX.BaseControls
 			s_Current = client;
 			s_Window.SetText(text, client.TT_Font, client.TT_Format);
 
-			Point pt = Cursor.Position;
-			Rectangle rc = new Rectangle(new Point(pt.X, pt.Y + Cursor.Current.Size.Height), s_Window.Size);
+			// Below the tip area, so the window never covers what the mouse rests on.
+			Rectangle rcArea = client.TT_Control.RectangleToScreen(client.TT_Rect);
+			Rectangle rc = new Rectangle(new Point(Cursor.Position.X, rcArea.Bottom + 2), s_Window.Size);
 			s_Window.Location = ObjectAlign.MoveToScreenBounds(rc);
 			s_Window.Show();
 
