@@ -113,6 +113,18 @@ namespace WELTETIX.RemoteTvApp
           return null;
         return new RemoteTvProfileMediaProvider(this);
       }
+      if (type == typeof(IEpgMediaProvider))
+      {
+        if (!mServerPaths.ContainsKey("epg"))
+          return null;
+        return new RemoteTvEpgMediaProvider(this);
+      }
+      if (type == typeof(IScheduledRecordingMediaProvider))
+      {
+        if (!mServerPaths.ContainsKey("schedules"))
+          return null;
+        return new RemoteTvScheduledRecordingMediaProvider(this);
+      }
       return null;
     }
 

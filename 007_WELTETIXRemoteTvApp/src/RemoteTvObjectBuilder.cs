@@ -6,7 +6,9 @@ using System.Runtime.InteropServices;
 using System.Xml;
 using System.Net;
 
+using WELTETIX.EpgControls;
 using WELTETIX.Misc.IO;
+using WELTETIX.Misc.Util;
 using WELTETIX.RemoteTv;
 using WELTETIX.Translation;
 using WELTETIX.QUASL;
@@ -165,6 +167,10 @@ namespace WELTETIX.RemoteTvApp
                 obj = ParseXml_ChannelLists(uri, reader);
             if (obj == null)
                 obj = ParseXml_Channels(uri, reader);
+            if (obj == null)
+                obj = ParseXml_Epg(uri, reader);
+            if (obj == null)
+                obj = ParseXml_Schedules(uri, reader);
             return obj;
         }
 
@@ -264,6 +270,60 @@ namespace WELTETIX.RemoteTvApp
             }
 
             return tuners;
+        }
+
+        static object ParseXml_Epg(Uri uri, XmlReader reader)
+        {
+            if (!reader.IsStartElement("epg"))
+                return null;
+
+            List<RemoteTvEpgChannelEntry> entries = new List<RemoteTvEpgChannelEntry>();
+
+            reader.Read();
+
+            while (reader.IsStartElement("epgentry"))
+            {
+                // Texts arrive URI-escaped; the channel is the id of a channel of the lists.
+                RemoteTvEpgChannelEntry entry = new RemoteTvEpgChannelEntry(
+                    reader.GetAttribute("id"),
+                    reader.GetAttribute("channel"),
+                    GetAttributeDateTime(reader, "start"),
+                    GetAttributeDateTime(reader, "stop"),
+                    System.Uri.UnescapeDataString(reader.GetAttribute("title")),
+                    System.Uri.UnescapeDataString(reader.GetAttribute("short")),
+                    System.Uri.UnescapeDataString(reader.GetAttribute("extended")),
+                    (RecordingState)GetAttributeEnum(reader, "recording", typeof(RecordingState)));
+                entries.Add(entry);
+
+                reader.Read();
+            }
+
+            return entries;
+        }
+
+        static object ParseXml_Schedules(Uri uri, XmlReader reader)
+        {
+            if (!reader.IsStartElement("schedules"))
+                return null;
+
+            TypedBindingList<IScheduledRecordingEntry> schedules = new TypedBindingList<IScheduledRecordingEntry>();
+
+            reader.Read();
+
+            while (reader.IsStartElement("schedule"))
+            {
+                RemoteTvScheduledRecordingEntry schedule = new RemoteTvScheduledRecordingEntry(
+                    System.Uri.UnescapeDataString(reader.GetAttribute("title")),
+                    new Range<DateTime>(GetAttributeDateTime(reader, "start"), GetAttributeDateTime(reader, "stop")),
+                    new Range<DateTime>(GetAttributeDateTime(reader, "recordstart"), GetAttributeDateTime(reader, "recordstop")),
+                    System.Uri.UnescapeDataString(reader.GetAttribute("channel")),
+                    (RepeatMode)GetAttributeEnum(reader, "repeat", typeof(RepeatMode)));
+                schedules.Add(schedule);
+
+                reader.Read();
+            }
+
+            return schedules;
         }
         #endregion
 

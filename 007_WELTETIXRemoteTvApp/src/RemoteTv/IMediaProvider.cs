@@ -29,7 +29,7 @@ namespace WELTETIX.RemoteTv
   public interface IScheduledRecordingMediaProvider : IMediaProvider
   {
     /// <summary>
-    /// The scheduled recordings, bound as a table's data source.
+    /// The scheduled recordings (IScheduledRecordingEntry), bound as a table's data source.
     /// </summary>
     IList ScheduledEntries { get; }
   }
