@@ -114,8 +114,10 @@ namespace WELTETIX.RemoteTvApp
       mPlayControlPanelForm = new PlayControlPanelForm();
       mPlayControlPanelForm.Owner = this;
       mPlayControlPanelForm.Bounds = bounds;
+      // Capture is taken again once the window shows; Mono loses it when the panel moves.
+      mPlayControlPanel.Capture = false;
       Controls.Remove( mPlayControlPanel );
-      mPlayControlPanel.Dock = DockStyle.Fill;
+      mPlayControlPanel.Location = Point.Empty;
       mPlayControlPanelForm.Controls.Add( mPlayControlPanel );
       mPlayControlPanel.IsAttached = false;
       PerformLayout();
@@ -130,8 +132,8 @@ namespace WELTETIX.RemoteTvApp
       {
         return;
       }
+      mPlayControlPanel.Capture = false;
       mPlayControlPanelForm.Controls.Remove( mPlayControlPanel );
-      mPlayControlPanel.Dock = DockStyle.None;
       Controls.Add( mPlayControlPanel );
       mPlayControlPanel.IsAttached = true;
       mPlayControlPanelForm.Dispose();
