@@ -38,6 +38,15 @@ namespace WELTETIX.RemoteTvApp
     }
 
     /// <summary>
+    /// Valid values are durations in seconds (int), the type ConvertTo takes; the framework's own
+    /// check would ask for a conversion from int, which this converter does not offer.
+    /// </summary>
+    public override bool IsValid(System.ComponentModel.ITypeDescriptorContext context, object value)
+    {
+      return value is int;
+    }
+
+    /// <summary>
     /// Converts the given object to another type.
     /// </summary>
     /// <param name="context">Context for type conversion.</param>
