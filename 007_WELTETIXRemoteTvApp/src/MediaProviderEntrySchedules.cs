@@ -8,7 +8,6 @@ using System.ComponentModel;
 using WELTETIX.BaseControls;
 using WELTETIX.BaseControls.GCellView;
 using WELTETIX.BaseControls.TableView;
-using WELTETIX.BaseControls.TableView.Cells;
 using WELTETIX.Misc.Util;
 using WELTETIX.RemoteTv;
 using WELTETIX.QUASL;
@@ -117,7 +116,7 @@ namespace WELTETIX.RemoteTvApp
             ci.Moveable = false;
             ci.Resizeable = true;
             ci.Sortable = false;
-            ci.AutoSizeMode = AutoSizeMode.None;
+            ci.AutoSizeMode = WELTETIX.BaseControls.TableView.AutoSizeMode.None;
             ci.Visible = true;
             return ci;
         }
