@@ -1,0 +1,483 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using WELTETIX.BaseControls;
+using WELTETIX.MediaPlay;
+using WELTETIX.Misc.App;
+using WELTETIX.Misc.Util;
+using WELTETIX.RemoteTv;
+using WELTETIX.RemoteTvApp;
+using WELTETIX.Translation;
+using Xunit;
+
+namespace RemoteTv.Tests
+{
+  /// <summary>
+  /// The stand-in server on free ports of 127.0.0.1, and the program's global state for the tests:
+  /// settings that are never written, the program's texts, no UPnP search for the global discovery.
+  /// </summary>
+  public class RemoteTvServerFixture : IDisposable
+  {
+    public RemoteTvServerFixture()
+    {
+      if( !sInitialized )
+      {
+        sInitialized = true;
+        Console.SetOut( sLog );
+        DeviceDiscovery.Allowed = DeviceDiscovery.AllowedDevices.None;
+        Translator.Global.Add( new XmlTranslatorProvider( AppDomain.CurrentDomain.BaseDirectory, "WELTETIX.RemoteTvApp" ), true );
+      }
+      new UserSettings().AutoSave = false;
+      Port = FreePort( SocketType.Stream, ProtocolType.Tcp );
+      mServer = RemoteTvServer.Server.Start( RemoteTvServer.Server.DefaultDataFolder, Port, FreePort( SocketType.Dgram, ProtocolType.Udp ), "TestServer" );
+    }
+
+    public void Dispose()
+    {
+      mServer.Stop();
+    }
+
+    public int Port;
+    public Uri Uri { get { return new Uri( "http://127.0.0.1:" + Port ); } }
+
+    /// <summary>
+    /// A device of this server, connected, selected as the program's current device.
+    /// </summary>
+    public RemoteTvDevice SelectDevice( string hostName )
+    {
+      RemoteTvDevice device = new RemoteTvDevice( Uri, hostName );
+      Assert.True( device.Connect() );
+      DeviceDiscovery.GlobalInstance.CurrentDevice = device;
+      return device;
+    }
+
+    public static int FreePort( SocketType socketType, ProtocolType protocolType )
+    {
+      using( Socket socket = new Socket( AddressFamily.InterNetwork, socketType, protocolType ) )
+      {
+        socket.Bind( new IPEndPoint( IPAddress.Loopback, 0 ) );
+        return ( (IPEndPoint)socket.LocalEndPoint ).Port;
+      }
+    }
+
+    /// <summary>
+    /// The server's request lines (and anything else written to the console) since a mark.
+    /// </summary>
+    public static int LogMark { get { return sLog.Length; } }
+    public static string LogSince( int mark ) { return sLog.Since( mark ); }
+
+    /// <summary>
+    /// Runs the message loop until the condition holds or 10 s are over.
+    /// </summary>
+    public static bool Pump( Func<bool> condition )
+    {
+      DateTime end = DateTime.Now.AddSeconds( 10 );
+      while( !condition() && DateTime.Now < end )
+      {
+        Application.DoEvents();
+        Thread.Sleep( 10 );
+      }
+      return condition();
+    }
+
+    class LogWriter : StringWriter
+    {
+      public int Length { get { lock( this ) { return GetStringBuilder().Length; } } }
+      public string Since( int mark ) { lock( this ) { return GetStringBuilder().ToString( mark, GetStringBuilder().Length - mark ); } }
+      public override void Write( char value ) { lock( this ) { base.Write( value ); } }
+      public override void Write( string value ) { lock( this ) { base.Write( value ); } }
+      public override void WriteLine( string value ) { lock( this ) { base.WriteLine( value ); } }
+    }
+
+    static bool sInitialized;
+    static LogWriter sLog = new LogWriter();
+    RemoteTvServer.Server mServer;
+  }
+
+  [Collection( "WinForms" )]
+  public class RemoteTvAppTests : IClassFixture<RemoteTvServerFixture>
+  {
+    RemoteTvServerFixture mServer;
+
+    public RemoteTvAppTests( RemoteTvServerFixture server )
+    {
+      mServer = server;
+    }
+
+    static T FindControl<T>( Control parent ) where T : Control
+    {
+      foreach( Control child in parent.Controls )
+      {
+        T found = child as T ?? FindControl<T>( child );
+        if( found != null )
+        {
+          return found;
+        }
+      }
+      return null;
+    }
+
+    static T FindControl<T>( Control parent, string text ) where T : Control
+    {
+      foreach( Control child in parent.Controls )
+      {
+        T found = child.Text == text ? child as T : null;
+        found = found ?? FindControl<T>( child, text );
+        if( found != null )
+        {
+          return found;
+        }
+      }
+      return null;
+    }
+
+    /// <summary>
+    /// Raises a control's event as the toolkit does, through its protected On... method.
+    /// </summary>
+    static void Raise( Control control, string method )
+    {
+      typeof( Control ).GetMethod( method, BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( control, new object[] { EventArgs.Empty } );
+    }
+
+    static string AllText( Control control )
+    {
+      string text = control.Text;
+      foreach( Control child in control.Controls )
+      {
+        text += "|" + AllText( child );
+      }
+      return text;
+    }
+
+    [Fact]
+    public void Program_HostOption_SelectsTheServer()
+    {
+      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
+      Program program = new Program( new string[] { "-host", "127.0.0.1", "-port", mServer.Port.ToString(), "-local" } );
+      program.GetSimpleTvForm( false ).Close();
+
+      IRemoteDevice device = DeviceDiscovery.GlobalInstance.CurrentDevice;
+      Assert.Equal( "127.0.0.1", device.HostName );
+      Assert.Equal( mServer.Port, device.Uri.Port );
+    }
+
+    [Fact]
+    public void Program_UnreachableHost_ShowsConnectionFailedAndSelectsNone()
+    {
+      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
+      string message = null;
+      // The message box is modal; it is read and closed from its own message loop.
+      using( System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() )
+      {
+        timer.Interval = 100;
+        timer.Tick += delegate
+        {
+          foreach( Form form in Application.OpenForms )
+          {
+            if( form.GetType().Name == "GalrozaMessageBoxImpl" )
+            {
+              message = AllText( form );
+              form.Close();
+              return;
+            }
+          }
+        };
+        timer.Start();
+        int closedPort = RemoteTvServerFixture.FreePort( SocketType.Stream, ProtocolType.Tcp );
+        Program program = new Program( new string[] { "-host", "localhost", "-port", closedPort.ToString(), "-local" } );
+        program.GetSimpleTvForm( false ).Close();
+      }
+
+      Assert.Null( DeviceDiscovery.GlobalInstance.CurrentDevice );
+      Assert.Contains( "localhost: Connection failed", message );
+      Assert.Contains( "DistanTV", message );
+    }
+
+    /// <summary>
+    /// A control panel for the device in a shown window, with a player; the panel starts the
+    /// channel it restores.
+    /// </summary>
+    IMediaPlayer StartPanel( Form form, IRemoteDevice device )
+    {
+      PlayControlPanel panel = new PlayControlPanel( null, null );
+      form.Controls.Add( panel );
+      IMediaPlayer player = device.CreateMediaPlayer();
+      Control view = (Control)player.CreateVideoView();
+      form.Controls.Add( view );
+      form.Show();
+      player.VideoView = (IVideoView)view;
+      panel.RemoteDevice = device;
+      panel.MediaPlayer = player;
+      Assert.True( RemoteTvServerFixture.Pump( () => player.Source != null ) );
+      return player;
+    }
+
+    [Fact]
+    public void ControlPanel_RestoresListAndItsLastChannel()
+    {
+      RemoteTvDevice device = mServer.SelectDevice( "restore-host" );
+      UserSettings.Global.SetValue( "restore-host", "ChannelList", "My%20Favourites" );
+      UserSettings.Global.SetValue( "restore-host", "Channel@My%20Favourites", "2_21" );
+      UserSettings.Global.SetValue( "restore-host", "Channel@ALL_VIDEO_CHANNELS", "1_102" );
+      int mark = RemoteTvServerFixture.LogMark;
+
+      using( Form form = new Form() )
+      using( IMediaPlayer player = StartPanel( form, device ) )
+      {
+        Assert.Equal( "2_21", ( (ITvChannel)player.Source ).Id );
+        Assert.Contains( "GET /favorites.php?list=My%2520Favourites -> 200", RemoteTvServerFixture.LogSince( mark ) );
+      }
+    }
+
+    [Fact]
+    public void ChannelUp_WrapsToTheFirstChannelAndRequestsItsStream()
+    {
+      RemoteTvDevice device = mServer.SelectDevice( "wrap-host" );
+      UserSettings.Global.SetValue( "wrap-host", "ChannelList", "My%20Favourites" );
+      UserSettings.Global.SetValue( "wrap-host", "Channel@My%20Favourites", "1_103" );
+
+      using( Form form = new Form() )
+      using( IMediaPlayer player = StartPanel( form, device ) )
+      {
+        int mark = RemoteTvServerFixture.LogMark;
+        EventPool.SendCmd( this, "MediaPlayerChannelUp" );
+        Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_102" ) ) );
+        Assert.Equal( "News 24 (S)@127.0.0.1", player.SourceDisplayText );
+      }
+    }
+
+    [Fact]
+    public void RemoteTvDevice_Connect_GivesTheServicePaths()
+    {
+      RemoteTvDevice device = new RemoteTvDevice( mServer.Uri, "paths-host" );
+      Assert.True( device.Connect() );
+      Assert.Equal( "favorites.php", device.GetServerPath( "favorites" ) );
+      Assert.Equal( "profiles.php", device.GetServerPath( "profiles" ) );
+      Assert.Equal( string.Empty, device.GetServerPath( "nosuch" ) );
+
+      int closedPort = RemoteTvServerFixture.FreePort( SocketType.Stream, ProtocolType.Tcp );
+      Assert.False( new RemoteTvDevice( new Uri( "http://127.0.0.1:" + closedPort ), "closed-host" ).Connect() );
+    }
+
+    [Fact]
+    public void ChannelProvider_ListsNamesAndChannelsWithTunerSuffixes()
+    {
+      RemoteTvDevice device = new RemoteTvDevice( mServer.Uri, "channels-host" );
+      Assert.True( device.Connect() );
+      ITvChannelMediaProvider provider = (ITvChannelMediaProvider)device.GetMediaProviderOfType( typeof( ITvChannelMediaProvider ) );
+
+      Assert.Equal( new string[] { "ALL_VIDEO_CHANNELS", "ALL_ANALOG_INPUTS", "My%20Favourites" }, provider.FavoriteListNames );
+      ITvChannelCollection channels = provider.GetTvChannelsForName( "My%20Favourites" );
+      List<string> names = new List<string>();
+      foreach( ITvChannel channel in (IEnumerable<ITvChannel>)channels )
+      {
+        names.Add( channel.Name );
+      }
+      Assert.Equal( new string[] { "News 24 (S)", "Sport Live (T)", "Film & Serie (C)" }, names );
+      Assert.Null( provider.GetTvChannelsForName( "No list" ) );
+    }
+
+    [Fact]
+    public void ProfileProvider_ReadsTheIniProfiles_DefaultFlagged()
+    {
+      RemoteTvDevice device = new RemoteTvDevice( mServer.Uri, "profiles-host" );
+      Assert.True( device.Connect() );
+      IStreamProfileMediaProvider provider = (IStreamProfileMediaProvider)device.GetMediaProviderOfType( typeof( IStreamProfileMediaProvider ) );
+
+      List<string> ids = new List<string>();
+      foreach( IStreamProfile profile in provider.Profiles )
+      {
+        ids.Add( profile.Id );
+      }
+      // The native profile needs a local decoder, which this machine has not.
+      Assert.Equal( new string[] { "High", "Medium", "Low" }, ids );
+      Assert.Equal( "Medium", provider.DefaultProfile.Id );
+      Assert.Equal( ProfileFlag.Default, provider.DefaultProfile.Flags );
+      Assert.Equal( "Video: 640x480 @ 1500 kbit/s VBR\nAudio: 48 kHz stereo @ 128 kbit/s ", provider.DefaultProfile.Description );
+    }
+
+    [Fact]
+    public void DeviceDiscovery_AddsTheFoundServer_AndRemovesItAfterByebye()
+    {
+      int port = RemoteTvServerFixture.FreePort( SocketType.Stream, ProtocolType.Tcp );
+      int ssdpPort = RemoteTvServerFixture.FreePort( SocketType.Dgram, ProtocolType.Udp );
+      RemoteTvServer.Server server = RemoteTvServer.Server.Start( RemoteTvServer.Server.DefaultDataFolder, port, ssdpPort, "found" );
+      UserSettings.Global.SetValue( "Application", "Host", "found" );
+      Environment.SetEnvironmentVariable( "UPNP_SSDP_ADDRESS", "127.0.0.1:" + ssdpPort );
+      DeviceDiscovery.Allowed = DeviceDiscovery.AllowedDevices.RemoteTv;
+      DeviceDiscovery discovery = (DeviceDiscovery)Activator.CreateInstance( typeof( DeviceDiscovery ), true );
+      DeviceDiscovery.Allowed = DeviceDiscovery.AllowedDevices.None;
+      IRemoteDevice added = null, removed = null;
+      discovery.RemoteDeviceAdded += delegate( object sender, IRemoteDevice device ) { added = device; };
+      discovery.RemoteDeviceRemoved += delegate( object sender, IRemoteDevice device ) { removed = device; };
+
+      Assert.True( RemoteTvServerFixture.Pump( () => added != null ) );
+      // "name:port" gives the name and the port; the last used host is selected again.
+      Assert.Equal( "found", added.HostName );
+      Assert.Equal( port, added.Uri.Port );
+      Assert.Same( added, discovery.CurrentDevice );
+
+      server.Stop();
+      Assert.True( RemoteTvServerFixture.Pump( () => removed != null ) );
+      Assert.Same( added, removed );
+      Assert.Empty( discovery.Devices );
+      Assert.Null( discovery.CurrentDevice );
+    }
+
+    [Fact]
+    public void Player_PlaysAChannel_ThenChangesChannelWithoutRebuild()
+    {
+      RemoteTvDevice device = mServer.SelectDevice( "player-host" );
+      UserSettings.Global.SetValue( "player-host", "Profile", (string)null );
+      using( Form form = new Form() )
+      using( RemoteTvPlayer player = new RemoteTvPlayer() )
+      {
+        Control view = (Control)player.CreateVideoView();
+        form.Controls.Add( view );
+        form.Show();
+        player.VideoView = (IVideoView)view;
+        List<BusyState> busyStates = new List<BusyState>();
+        player.BusyStateChanged += delegate( object sender, BusyState state, TCCapabilities caps ) { lock( busyStates ) busyStates.Add( state ); };
+        int mark = RemoteTvServerFixture.LogMark;
+
+        player.Source = new RemoteTvChannel( "1_101", "Channel One (S)", device.Uri );
+        Assert.Contains( "GET //PMS2/PSP?S=TV&ID=1_101 -> 200", RemoteTvServerFixture.LogSince( mark ) );
+        Assert.Equal( PlayState.Run, player.PlayState );
+        Assert.Equal( new List<BusyState> { BusyState.Busy, BusyState.Idle }, busyStates );
+
+        List<PlayState> playStates = new List<PlayState>();
+        player.PlayStateChanged += delegate( object sender, PlayState state ) { playStates.Add( state ); };
+        mark = RemoteTvServerFixture.LogMark;
+        player.Source = new RemoteTvChannel( "1_102", "News 24 (S)", device.Uri );
+        Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_102 -> 200" ) ) );
+        // A rebuild would stop the old graph first.
+        Assert.Empty( playStates );
+        Assert.Equal( PlayState.Run, player.PlayState );
+      }
+    }
+
+    [Fact]
+    public void Player_NoAnswer_ShowsTheFailureText()
+    {
+      mServer.SelectDevice( "noanswer-host" );
+      int closedPort = RemoteTvServerFixture.FreePort( SocketType.Stream, ProtocolType.Tcp );
+      using( Form form = new Form() )
+      using( RemoteTvPlayer player = new RemoteTvPlayer() )
+      {
+        Control view = (Control)player.CreateVideoView();
+        form.Controls.Add( view );
+        form.Show();
+        player.VideoView = (IVideoView)view;
+        // The view's messages, in the order they are shown.
+        List<string> messages = new List<string>();
+        view.ControlAdded += delegate( object sender, ControlEventArgs e )
+        {
+          messages.Add( e.Control.Text );
+          e.Control.TextChanged += delegate { messages.Add( e.Control.Text ); };
+        };
+
+        player.Source = new RemoteTvChannel( "1_101", "Channel One (S)", new Uri( "http://127.0.0.1:" + closedPort ) );
+        Assert.True( RemoteTvServerFixture.Pump( () => messages.Contains( "The tuner could not be started" ) ) );
+        Assert.Contains( "Connecting...", messages );
+      }
+    }
+
+    [Fact]
+    public void ToggleCommands_SwitchTheWindowModeAndBack()
+    {
+      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
+      SimpleTvForm form = new SimpleTvForm();
+      try
+      {
+        form.Show();
+        System.Drawing.Rectangle bounds = form.Bounds;
+
+        EventPool.SendCmd( this, "VideoToggleFullscreen" );
+        Assert.Equal( FormMode.Fullscreen, form.FormMode );
+        Assert.Equal( Screen.FromControl( form ).Bounds, form.Bounds );
+        EventPool.SendCmd( this, "VideoToggleFullscreen" );
+        Assert.Equal( FormMode.Normal, form.FormMode );
+        Assert.Equal( bounds, form.Bounds );
+
+        // Mini mode keeps only the video: no caption, no panel.
+        EventPool.SendCmd( this, "VideoToggleFormMode" );
+        Assert.Equal( FormMode.Mini, form.FormMode );
+        Assert.True( form.Height < bounds.Height - 65 );
+        EventPool.SendCmd( this, "VideoToggleFormMode" );
+        Assert.Equal( FormMode.Normal, form.FormMode );
+        Assert.Equal( bounds, form.Bounds );
+      }
+      finally
+      {
+        form.Close();
+      }
+    }
+
+    [Fact]
+    public void SettingsForm_SavesJumpTimeAndProfile_AndTheStreamTakesTheNewProfile()
+    {
+      mServer.SelectDevice( "settings-host" );
+      UserSettings.Global.SetValue( "settings-host", "Profile", (string)null );
+      int mark = RemoteTvServerFixture.LogMark;
+      SimpleTvForm tv = new SimpleTvForm();
+      try
+      {
+        tv.Show();
+        Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_101 -> 200" ) ) );
+
+        SettingsForm settings = new SettingsForm();
+        settings.Show();
+        GalrozaTypedTextBox jumpTime = FindControl<GalrozaTypedTextBox>( settings );
+        jumpTime.Text = "0:05";
+        Raise( jumpTime, "OnValidated" );
+        Assert.Equal( "0:10", jumpTime.Text );
+        GalrozaComboBox profiles = FindControl<GalrozaComboBox>( settings );
+        profiles.SelectedIndex = 2;
+        Assert.Equal( "Low", profiles.Text );
+
+        mark = RemoteTvServerFixture.LogMark;
+        Raise( FindControl<GalrozaButton>( settings, "OK" ), "OnClick" );
+        Assert.True( settings.IsDisposed );
+        Assert.Equal( 10, UserSettings.Global.GetValue( "General", "JumpTime", 0 ) );
+        Assert.Equal( "Low", UserSettings.Global.GetValue( "settings-host", "Profile", (string)null ) );
+        Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_101&Profile=Low -> 200" ) ) );
+      }
+      finally
+      {
+        tv.Close();
+      }
+    }
+
+    [Fact]
+    public void VolumeCommands_StayWithinThePlayersBounds()
+    {
+      mServer.SelectDevice( "volume-host" );
+      SimpleTvForm tv = new SimpleTvForm();
+      try
+      {
+        tv.Show();
+        IMediaPlayer player = FindControl<PlayControlPanel>( tv ).MediaPlayer;
+        Assert.Equal( 1.0, player.Volume );
+        EventPool.SendCmd( this, "MediaPlayerVolumeUp" );
+        Assert.Equal( 1.0, player.Volume );
+        EventPool.SendCmd( this, "MediaPlayerVolumeDown" );
+        Assert.Equal( 0.9, player.Volume );
+        for( int i = 0; i < 12; i++ )
+        {
+          EventPool.SendCmd( this, "MediaPlayerVolumeDown" );
+        }
+        Assert.Equal( 0.0, player.Volume );
+      }
+      finally
+      {
+        tv.Close();
+      }
+    }
+  }
+}
