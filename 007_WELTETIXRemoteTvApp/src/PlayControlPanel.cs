@@ -1315,7 +1315,7 @@ namespace WELTETIX.RemoteTvApp
             this.mLabelEpgTime.Location = new System.Drawing.Point(112, 35);
             this.mLabelEpgTime.Margin = new System.Windows.Forms.Padding(0);
             this.mLabelEpgTime.Name = "mLabelEpgTime";
-            this.mLabelEpgTime.Size = new System.Drawing.Size(65, 10);
+            this.mLabelEpgTime.Size = new System.Drawing.Size(65, 12);
             this.mLabelEpgTime.TabIndex = 17;
             this.mLabelEpgTime.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
@@ -1402,7 +1402,7 @@ namespace WELTETIX.RemoteTvApp
             this.mLabelTimeStart.Location = new System.Drawing.Point(3, 35);
             this.mLabelTimeStart.Margin = new System.Windows.Forms.Padding(0);
             this.mLabelTimeStart.Name = "mLabelTimeStart";
-            this.mLabelTimeStart.Size = new System.Drawing.Size(55, 10);
+            this.mLabelTimeStart.Size = new System.Drawing.Size(55, 12);
             this.mLabelTimeStart.TabIndex = 13;
             this.mLabelTimeStart.Text = "TimeStart";
             this.mLabelTimeStart.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -1415,7 +1415,7 @@ namespace WELTETIX.RemoteTvApp
             this.mLabelTime.Location = new System.Drawing.Point(62, 35);
             this.mLabelTime.Margin = new System.Windows.Forms.Padding(0);
             this.mLabelTime.Name = "mLabelTime";
-            this.mLabelTime.Size = new System.Drawing.Size(55, 10);
+            this.mLabelTime.Size = new System.Drawing.Size(55, 12);
             this.mLabelTime.TabIndex = 12;
             this.mLabelTime.Text = "TimeCurrent";
             this.mLabelTime.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
@@ -1428,7 +1428,7 @@ namespace WELTETIX.RemoteTvApp
             this.mLabelTimeEnd.Location = new System.Drawing.Point(117, 35);
             this.mLabelTimeEnd.Margin = new System.Windows.Forms.Padding(0);
             this.mLabelTimeEnd.Name = "mLabelTimeEnd";
-            this.mLabelTimeEnd.Size = new System.Drawing.Size(55, 10);
+            this.mLabelTimeEnd.Size = new System.Drawing.Size(55, 12);
             this.mLabelTimeEnd.TabIndex = 14;
             this.mLabelTimeEnd.Text = "TimeEnd";
             this.mLabelTimeEnd.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
