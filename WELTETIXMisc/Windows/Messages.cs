@@ -1,6 +1,7 @@
 // Win32 window messages and the functions that send them, as declared on Windows. When not running
-// on Windows SendMessage answers 0 and PostMessage false (nothing is delivered), so callers take
-// their own path for that case.
+// on Windows SendMessage hands a message for a window of this process straight to its window
+// procedure (0 for any other window) and PostMessage answers false (nothing is delivered), so
+// callers take their own path for that case.
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;

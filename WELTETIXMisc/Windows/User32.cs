@@ -1,5 +1,6 @@
 // Win32 user32 functions as declared on Windows. When not running on Windows each one answers the
-// failed or empty result (false, 0, IntPtr.Zero), so callers take their own path for that case.
+// failed or empty result (false, 0, IntPtr.Zero), so callers take their own path for that case;
+// ShowWindow shows or hides a window of this process through the toolkit.
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
