@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using RemoteTvServer;
+using WELTETIX.BaseControls;
+using WELTETIX.BaseControls.TableView;
+using WELTETIX.EpgControls;
+using WELTETIX.MediaPlay;
+using WELTETIX.Misc.Util;
+using WELTETIX.RemoteTv;
+using WELTETIX.RemoteTvApp;
+using Xunit;
+
+namespace RemoteTv.Tests
+{
+  /// <summary>
+  /// The EPG window, the guide and the scheduled recordings against the stand-in server, whose own
+  /// data (TvData) tells what it serves.
+  /// </summary>
+  [Collection( "WinForms" )]
+  public class EpgWindowTests : IClassFixture<RemoteTvServerFixture>
+  {
+    RemoteTvServerFixture mServer;
+    TvData mData = new TvData( Server.DefaultDataFolder );
+
+    public EpgWindowTests( RemoteTvServerFixture server )
+    {
+      mServer = server;
+    }
+
+    static T FindControl<T>( Control parent ) where T : Control
+    {
+      foreach( Control child in parent.Controls )
+      {
+        T found = child as T ?? FindControl<T>( child );
+        if( found != null )
+        {
+          return found;
+        }
+      }
+      return null;
+    }
+
+    IEpgMediaProvider Guide( RemoteTvDevice device )
+    {
+      return (IEpgMediaProvider)device.GetMediaProviderOfType( typeof( IEpgMediaProvider ) );
+    }
+
+    // "title start-stop recording" of the server's programmes of a channel within [from, to].
+    IEnumerable<string> Served( string channelId, DateTime from, DateTime to )
+    {
+      DateTime now = DateTime.UtcNow;
+      List<TvData.ScheduledRecording> recordings = mData.GetScheduledRecordings( now );
+      return mData.GetEntries( mData.GetChannel( channelId ), from.ToUniversalTime(), to.ToUniversalTime() ).Select( e =>
+        string.Format( "{0} {1:t}-{2:t} {3}", e.Programme.Title, e.Start.ToLocalTime(), e.Stop.ToLocalTime(), Enum.Parse( typeof( RecordingState ), mData.GetRecordingState( e, recordings, now ) ) ) );
+    }
+
+    static IEnumerable<string> Shown( IEnumerable<IEpgChannelEntry> entries )
+    {
+      return entries.Select( e => string.Format( "{0} {1:t}-{2:t} {3}", e.Title, e.StartTime, e.StopTime, e.RecordingState ) );
+    }
+
+    [Fact]
+    public void Guide_ChannelsAndEntriesOfATimeRange_ComeFromTheServersData()
+    {
+      RemoteTvDevice device = mServer.SelectDevice( "guide-host" );
+      IEpgMediaProvider guide = Guide( device );
+
+      // The channels of the first list, each with its programmes of the guide's time.
+      IEpgChannelCollection channels = guide.EpgChannels;
+      Assert.Equal( mData.Favorites[0].Value, channels.Select( c => c.Id ) );
+      Assert.Equal( "Sport Live (T)", channels[3].Name );
+      foreach( IEpgChannel channel in channels )
+      {
+        Assert.Equal( Served( channel.Id, guide.AvailableTime.Start, guide.AvailableTime.End ), Shown( channel.EpgChannelEntries ) );
+      }
+
+      DateTime from = DateTime.Today.AddDays( 1 ).AddHours( 20 ), to = from.AddHours( 3 );
+      Assert.Equal( Served( "2_21", from, to ), Shown( guide.GetEpgChannelEntriesForChannel( channels[3], from, to ) ) );
+      IEpgChannelEntry entry = channels[3].EpgChannelEntries[0];
+      Assert.Equal( mData.Epg["2_21"].Single( p => p.Title == entry.Title ).ExtendedDescription, guide.GetEpgChannelEntryForId( entry.Id ).ExtendedDescription );
+    }
+
+    [Fact]
+    public void NowPlaying_IsTheEntryRunningAtThatTime()
+    {
+      RemoteTvDevice device = mServer.SelectDevice( "now-host" );
+      IEpgMediaProvider guide = Guide( device );
+      ITvChannelMediaProvider channels = (ITvChannelMediaProvider)device.GetMediaProviderOfType( typeof( ITvChannelMediaProvider ) );
+      ITvChannel film = ( (IList<ITvChannel>)channels.GetTvChannelsForName( "My%20Favourites" ) )[2];
+      DateTime time = DateTime.Today.AddDays( 1 ).AddHours( 12 ).AddMinutes( 7 );
+
+      // As the control panel asks for the playing channel: the one programme running then.
+      IEpgChannelEntry now = Assert.Single( guide.GetEpgChannelEntriesForChannel( film, time, time ) );
+      Assert.Equal( Served( "1_103", time, time ), Shown( new[] { now } ) );
+      // At its stop time the next one runs.
+      IEpgChannelEntry next = Assert.Single( guide.GetEpgChannelEntriesForChannel( film, now.StopTime, now.StopTime ) );
+      Assert.Equal( now.StopTime, next.StartTime );
+
+      // The guide's channel (now playing view, EPG grid) finds the same entries.
+      IEpgChannel channel = guide.EpgChannels.Single( c => c.Id == "1_103" );
+      int index = channel.GetIndexForTime( time, false );
+      Assert.Equal( now.Id, channel.EpgChannelEntries[index].Id );
+      Assert.Equal( next.Id, channel.EpgChannelEntries[channel.GetIndexForTime( now.StopTime, false )].Id );
+      Assert.Equal( new Range<int>( index, index + 1 ), channel.GetIndexRangeForTimeRange( new Range<DateTime>( time, now.StopTime ) ) );
+      // Before the guide's time: nothing runs, the first entry is the nearest.
+      Assert.Equal( -1, channel.GetIndexForTime( guide.AvailableTime.Start.AddHours( -5 ), false ) );
+      Assert.Equal( 0, channel.GetIndexForTime( guide.AvailableTime.Start.AddHours( -5 ), true ) );
+    }
+
+    [Fact]
+    public void ControlPanel_ProgrammeLabelAndSlider_ShowTheRunningProgramme()
+    {
+      RemoteTvDevice device = mServer.SelectDevice( "label-host" );
+      using( Form form = new Form() )
+      {
+        PlayControlPanel panel = new PlayControlPanel( null, null );
+        form.Controls.Add( panel );
+        IMediaPlayer player = device.CreateMediaPlayer();
+        Control view = (Control)player.CreateVideoView();
+        form.Controls.Add( view );
+        form.Show();
+        player.VideoView = (IVideoView)view;
+        panel.RemoteDevice = device;
+        panel.MediaPlayer = player;
+        EpgLabel label = FindControl<EpgLabel>( panel );
+        Assert.True( RemoteTvServerFixture.Pump( () => label.EpgChannelEntry != null ) );
+
+        string id = ( (ITvChannel)player.Source ).Id;
+        TvData.EpgEntry running = mData.GetEntries( mData.GetChannel( id ), DateTime.UtcNow, DateTime.UtcNow ).Single();
+        Assert.Equal( running.Programme.Title, label.EpgChannelEntry.Title );
+        Assert.NotNull( FindControl<Label>( panel, string.Format( "{0:t}-{1:t}", running.Start.ToLocalTime(), running.Stop.ToLocalTime() ) ) );
+        GalrozaTrackBar slider = (GalrozaTrackBar)typeof( PlayControlPanel ).GetField( "mSliderTimeShift", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( panel );
+        Assert.Equal( "TimeshiftSliderEPG", slider.ThemeItemID );
+        double progress = ( DateTime.UtcNow - running.Start ).TotalSeconds / ( running.Stop - running.Start ).TotalSeconds;
+        Assert.InRange( slider.Value, (int)( progress * slider.Maximum ) - 5, (int)( progress * slider.Maximum ) + 5 );
+        panel.MediaPlayer = null;
+        player.Dispose();
+      }
+    }
+
+    static T FindControl<T>( Control parent, string text ) where T : Control
+    {
+      return parent.Controls.Cast<Control>().Select( c => c.Text == text ? c as T : FindControl<T>( c, text ) ).FirstOrDefault( c => c != null );
+    }
+
+    [Fact]
+    public void EpgWindow_ListsTheServersEntries_SchedulesHaveOneRowPerRecording()
+    {
+      mServer.SelectDevice( "window-host" );
+      using( MainForm form = new MainForm() )
+      {
+        form.Show();
+        GalrozaListBox entries = FindControl<GalrozaListBox>( form );
+        Assert.Equal( new[] { "Now playing", "EPG", "Schedules", "Live TV" }, Enumerable.Range( 0, entries.Items.Count ).Select( entries.GetItemText ) );
+        // Now playing shows the guide's channels, with the programmes running now.
+        IEpgChannelCollection channels = Assert.IsAssignableFrom<IEpgChannelCollection>( FindControl<GalrozaGroupCellView>( form ).DataSource );
+        Assert.Equal( mData.Favorites[0].Value.Count, channels.Count );
+
+        entries.SelectedIndex = 1;
+        Assert.Same( channels, FindControl<EpgControl>( form ).EpgDataProvider.EpgChannels );
+
+        entries.SelectedIndex = 2;
+        GalrozaTableView table = FindControl<GalrozaTableView>( form );
+        List<TvData.ScheduledRecording> recordings = mData.GetScheduledRecordings( DateTime.UtcNow );
+        Assert.Equal( recordings.Count, table.RowCount );
+        for( int row = 0; row < recordings.Count; row++ )
+        {
+          DateTime start = recordings[row].Entry.Start.ToLocalTime();
+          Assert.Equal( recordings[row].Entry.Programme.Title, table.GetCell( row, 0 ).GetDisplayText( new Position( row, 0 ) ) );
+          Assert.StartsWith( start.Date == DateTime.Today ? "Today " + start.Hour + ":" + start.ToString( "mm" ) : start.ToString( "g" ), table.GetCell( row, 1 ).GetDisplayText( new Position( row, 1 ) ) );
+          Assert.Equal( recordings[row].RepeatMode, table.GetCell( row, 4 ).GetDisplayText( new Position( row, 4 ) ) );
+        }
+        form.Close();
+      }
+    }
+
+    [Fact]
+    public void PlaySource_Window_OpensATvFormPlayingTheChannel_KeepCurrentReusesIt()
+    {
+      RemoteTvDevice device = mServer.SelectDevice( "play-host" );
+      IEpgChannelCollection channels = Guide( device ).EpgChannels;
+      using( MainForm form = new MainForm() )
+      {
+        form.Show();
+        IExternalServices view = FindControl<MediaView>( form );
+        int mark = RemoteTvServerFixture.LogMark;
+
+        // As a double click on a guide channel plays it.
+        view.PlaySource( channels[1], device.PlayerType, VideoViewMode.KeepCurrent | VideoViewMode.Window );
+        TvForm tv = Application.OpenForms.OfType<TvForm>().Single();
+        Assert.Equal( "1_102", ( (ITvChannel)tv.MediaPlayer.Source ).Id );
+        Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_102" ) ) );
+        Assert.True( RemoteTvServerFixture.Pump( () => tv.Text == "News 24 (S)@127.0.0.1" ) );
+
+        view.PlaySource( channels[2], device.PlayerType, VideoViewMode.KeepCurrent | VideoViewMode.Window );
+        Assert.Same( tv, Application.OpenForms.OfType<TvForm>().Single() );
+        Assert.Equal( "1_103", ( (ITvChannel)tv.MediaPlayer.Source ).Id );
+        tv.Close();
+        form.Close();
+      }
+    }
+
+    [Fact]
+    public void ServerWithoutGuide_OffersNoGuideOrSchedules_NowPlayingListsTheChannels()
+    {
+      string folder = Path.Combine( Path.GetTempPath(), "noguide" + Guid.NewGuid() );
+      Directory.CreateDirectory( folder );
+      foreach( string file in new[] { "channels.txt", "favorites.txt", "profiles.ini" } )
+      {
+        File.Copy( Path.Combine( Server.DefaultDataFolder, file ), Path.Combine( folder, file ) );
+      }
+      int port = RemoteTvServerFixture.FreePort( System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp );
+      Server server = Server.Start( folder, port, RemoteTvServerFixture.FreePort( System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp ), "noguide" );
+      try
+      {
+        RemoteTvDevice device = new RemoteTvDevice( new Uri( "http://127.0.0.1:" + port ), "noguide-host" );
+        Assert.True( device.Connect() );
+        Assert.Null( device.GetMediaProviderOfType( typeof( IEpgMediaProvider ) ) );
+        Assert.Null( device.GetMediaProviderOfType( typeof( IScheduledRecordingMediaProvider ) ) );
+        DeviceDiscovery.GlobalInstance.CurrentDevice = device;
+        using( MainForm form = new MainForm() )
+        {
+          form.Show();
+          GalrozaListBox entries = FindControl<GalrozaListBox>( form );
+          Assert.Equal( new[] { "Now playing", "Live TV" }, Enumerable.Range( 0, entries.Items.Count ).Select( entries.GetItemText ) );
+          Assert.IsAssignableFrom<ITvChannelCollection>( FindControl<GalrozaGroupCellView>( form ).DataSource );
+          form.Close();
+        }
+      }
+      finally
+      {
+        DeviceDiscovery.GlobalInstance.CurrentDevice = null;
+        server.Stop();
+        Directory.Delete( folder, true );
+      }
+    }
+  }
+}
