@@ -983,6 +983,9 @@ namespace WELTETIX.RemoteTvApp
             // minimum and maximum size.
             int avail = Width - mPanelDisplay.Left - mPlayControlsBox.Width;
             mPanelDisplay.Width = Math.Max(Math.Min(avail, mPanelDisplay.MaximumSize.Width), mPanelDisplay.MinimumSize.Width);
+            // Mono moves no hidden anchored control when its parent resizes: the EPG button and the
+            // busy wheel, hidden at first, are put at their place 22 px from the right edge.
+            mButtonEpg.Left = mWorkIndicator.Left = mPanelDisplay.Width - 22 - mButtonEpg.Width;
             mPlayControlsBox.X = Width / 2 - mPlayControlsBox.Width / 2;
             // The play box is centred in the control but never overlaps the display panel.
             if( mPlayControlsBox.X < mPanelDisplay.Right )

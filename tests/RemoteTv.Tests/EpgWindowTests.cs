@@ -133,13 +133,22 @@ namespace RemoteTv.Tests
         TvData.EpgEntry running = mData.GetEntries( mData.GetChannel( id ), DateTime.UtcNow, DateTime.UtcNow ).Single();
         Assert.Equal( running.Programme.Title, label.EpgChannelEntry.Title );
         Assert.NotNull( FindControl<Label>( panel, string.Format( "{0:t}-{1:t}", running.Start.ToLocalTime(), running.Stop.ToLocalTime() ) ) );
-        GalrozaTrackBar slider = (GalrozaTrackBar)typeof( PlayControlPanel ).GetField( "mSliderTimeShift", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( panel );
+        GalrozaTrackBar slider = (GalrozaTrackBar)Field( panel, "mSliderTimeShift" );
         Assert.Equal( "TimeshiftSliderEPG", slider.ThemeItemID );
         double progress = ( DateTime.UtcNow - running.Start ).TotalSeconds / ( running.Stop - running.Start ).TotalSeconds;
         Assert.InRange( slider.Value, (int)( progress * slider.Maximum ) - 5, (int)( progress * slider.Maximum ) + 5 );
+        // The EPG button, hidden until the device has a guide, shows beside the list button.
+        Control epgButton = Field( panel, "mButtonEpg" );
+        Assert.True( epgButton.Visible );
+        Assert.Equal( Field( panel, "mButtonChannelLists" ).Right, epgButton.Left );
         panel.MediaPlayer = null;
         player.Dispose();
       }
+    }
+
+    static Control Field( PlayControlPanel panel, string name )
+    {
+      return (Control)typeof( PlayControlPanel ).GetField( name, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( panel );
     }
 
     static T FindControl<T>( Control parent, string text ) where T : Control
