@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using WELTETIX.Misc.Util;
 
 namespace WELTETIX.EpgControls
@@ -17,5 +18,12 @@ namespace WELTETIX.EpgControls
     /// </summary>
     int GetIndexForTime(DateTime time, bool allowNearestIndex);
     Range<int> GetIndexRangeForTimeRange(Range<DateTime> timeRange);
+  }
+
+  /// <summary>
+  /// The channels of a provider, indexable and bindable as a data source.
+  /// </summary>
+  public interface IEpgChannelCollection : IList<IEpgChannel>
+  {
   }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using WELTETIX.Misc.Util;
 
 namespace WELTETIX.EpgControls
@@ -12,7 +13,8 @@ namespace WELTETIX.EpgControls
     None,
     Scheduled,
     Recording,
-    Recorded
+    Recorded,
+    NotRecording = None
   }
 
   /// <summary>
@@ -29,5 +31,12 @@ namespace WELTETIX.EpgControls
     String ShortDescription { get; }
     String ExtendedDescription { get; }
     RecordingState RecordingState { get; }
+  }
+
+  /// <summary>
+  /// The entries of a channel, sorted by start time.
+  /// </summary>
+  public interface IEpgChannelEntryCollection : IList<IEpgChannelEntry>
+  {
   }
 }

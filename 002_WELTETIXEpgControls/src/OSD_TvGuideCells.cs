@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Misc.Windows.Forms;
+using WELTETIX.Misc.Windows.Forms;
 using WELTETIX.BaseControls.Themes;
 
 namespace WELTETIX.EpgControls
