@@ -987,7 +987,7 @@ namespace WELTETIX.EpgControls
 			DateTime timeLocal = this.VisibleDay.Add(time.TimeOfDay);
 			int iIndex = -1;
 
-			if (DisplayableDayRange.Contains(timeLocal))
+			if (DisplayableDayRange.IsEmpty || DisplayableDayRange.Contains(timeLocal))
 			{
 				for (int i = 0; i < m_DayTimeZones.Length - 1; i++)
 				{
@@ -1011,8 +1011,9 @@ namespace WELTETIX.EpgControls
 		{
 			int iTimeZoneIndex = -1;
 
-			// Check if is within entry rect
-			if (m_EntriesRect.Contains(location))
+			// Check if is within entry rect (zone positions are not there while the constructor
+			// holds layout back, and under Mono the handle made there gives a 1x1 entry rect)
+			if (m_EntriesRect.Contains(location) && m_DayTimeZonePos != null)
 			{
 				// calculate the distance between the absolute location and the visible upper border of the client area
 				int iSourceToTop = location.Y - m_EntriesRect.Top - base.ScrollPosition.Y + 1;
