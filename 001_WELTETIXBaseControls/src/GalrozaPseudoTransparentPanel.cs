@@ -62,7 +62,7 @@ namespace WELTETIX.BaseControls
 			IntPtr hdcControlImage = e.Graphics.GetHdc();
 			IntPtr hdcLocalImage   = gimg.GetHdc();
 
-			Misc.Windows.GDI32.BitBlt (
+			bool bCopied = Misc.Windows.GDI32.BitBlt (
 				hdcLocalImage,
 				rcBack.Left, rcBack.Top, rcBack.Width, rcBack.Height,
 				hdcControlImage,
@@ -73,6 +73,14 @@ namespace WELTETIX.BaseControls
 			// Each GetHdc must be released before its Graphics is used again or disposed.
 			e.Graphics.ReleaseHdc(hdcControlImage);
 			gimg.ReleaseHdc(hdcLocalImage);
+
+			// Off Windows nothing is copied: no back buffer is kept, so the transparent background
+			// shows the parent's own painting under the panel.
+			if (!bCopied)
+			{
+				gimg.Dispose(); m_Image.Dispose(); m_Image = null;
+				return;
+			}
 
 
 			// set clip

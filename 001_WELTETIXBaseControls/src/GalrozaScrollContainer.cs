@@ -193,6 +193,10 @@ namespace WELTETIX.BaseControls
                 msg.Result = (IntPtr)1;
                 WELTETIX.Misc.Windows.GDI32.ReleaseDC(msg.HWnd, hDC);
             }
+            // Without a device context (off Windows) the base handles the frame; under Mono a
+            // control that swallows it gets no further paint messages.
+            else
+                base.WndProc(ref msg);
         }
     }
 }
