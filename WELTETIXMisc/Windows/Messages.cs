@@ -1,8 +1,10 @@
 // Win32 window messages and the functions that send them, as declared on Windows. When not running
-// on Windows SendMessage answers 0 and PostMessage false (nothing is delivered), so callers take
-// their own path for that case.
+// on Windows SendMessage hands a message for a window of this process straight to its window
+// procedure (0 for any other window) and PostMessage answers false (nothing is delivered), so
+// callers take their own path for that case.
 using System;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 namespace WELTETIX.Misc.Windows
 {
@@ -32,9 +34,19 @@ namespace WELTETIX.Misc.Windows
 			HTCAPTION = 2
 		}
 
+		/// <summary>
+		/// Off Windows a message for a window of this process goes straight to its window procedure.
+		/// </summary>
 		public static int SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
 		{
-			return Platform.IsWindows ? Native.SendMessage(hWnd, msg, wParam, lParam) : 0;
+			if (Platform.IsWindows)
+				return Native.SendMessage(hWnd, msg, wParam, lParam);
+			Control control = Control.FromHandle(hWnd);
+			if (control == null)
+				return 0;
+			Message m = Message.Create(hWnd, msg, wParam, lParam);
+			control.WindowTarget.OnMessage(ref m);
+			return (int)m.Result;
 		}
 
 		public static bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
