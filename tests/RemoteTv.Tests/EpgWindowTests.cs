@@ -159,11 +159,14 @@ namespace RemoteTv.Tests
     [Fact]
     public void EpgWindow_ListsTheServersEntries_SchedulesHaveOneRowPerRecording()
     {
-      mServer.SelectDevice( "window-host" );
+      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
       using( MainForm form = new MainForm() )
       {
+        // As at a start with Shift held: the window opens before the server is selected.
         form.Show();
         GalrozaListBox entries = FindControl<GalrozaListBox>( form );
+        Assert.Empty( entries.Items );
+        mServer.SelectDevice( "window-host" );
         Assert.Equal( new[] { "Now playing", "EPG", "Schedules", "Live TV" }, Enumerable.Range( 0, entries.Items.Count ).Select( entries.GetItemText ) );
         // Now playing shows the guide's channels, with the programmes running now.
         IEpgChannelCollection channels = Assert.IsAssignableFrom<IEpgChannelCollection>( FindControl<GalrozaGroupCellView>( form ).DataSource );
