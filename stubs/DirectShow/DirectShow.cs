@@ -75,10 +75,38 @@ namespace WELTETIX.Misc.DirectShow
 		public static readonly Guid WMV3 = new Guid("33564d57-0000-0010-8000-00aa00389b71");
 	}
 
+	public static class MediaType
+	{
+		public static readonly Guid Video = new Guid("73646976-0000-0010-8000-00aa00389b71");
+	}
+
+	public static class FormatType
+	{
+		public static readonly Guid Mpeg2Video = new Guid("e06d80e3-db46-11cf-b4d1-00805f6cbbea");
+	}
+
+	/// <summary>
+	/// A media type; its format block (formattype, format) is set for video.
+	/// </summary>
 	public class AMMediaType
 	{
 		public Guid majortype;
 		public Guid subtype;
+		public Guid formattype;
+		public VideoInfoHeader2 format;
+	}
+
+	/// <summary>
+	/// The format block of a video type (VIDEOINFOHEADER2, which MPEG2VIDEOINFO begins with), with
+	/// the fields used: the bit rate, the picture aspect ratio and the size from its bmiHeader.
+	/// </summary>
+	public class VideoInfoHeader2
+	{
+		public int BitRate;
+		public int PictAspectRatioX;
+		public int PictAspectRatioY;
+		public int Width;
+		public int Height;
 	}
 
 	/// <summary>
@@ -150,6 +178,7 @@ namespace WELTETIX.Misc.DirectShow
 	public interface IBaseFilter : IMediaFilter
 	{
 		int EnumPins(out IEnumPins ppEnum);
+		int JoinFilterGraph(IGraphBuilder pGraph, string pName);
 	}
 
 	public interface IPin
@@ -160,6 +189,7 @@ namespace WELTETIX.Misc.DirectShow
 		int QueryDirection(out PinDirection pPinDir);
 		int QueryId(out string id);
 		int EnumMediaTypes(out IEnumMediaTypes ppEnum);
+		int ConnectionMediaType(out AMMediaType pmt);
 	}
 
 	public interface IEnumPins
@@ -192,6 +222,14 @@ namespace WELTETIX.Misc.DirectShow
 	{
 		int GetEvent(out EventCode lEventCode, out int lParam1, out int lParam2, int msTimeout);
 		int FreeEventParams(EventCode lEventCode, int lParam1, int lParam2);
+	}
+
+	/// <summary>
+	/// How a filter in a graph sends the graph an event.
+	/// </summary>
+	public interface IMediaEventSink
+	{
+		int Notify(EventCode evCode, int param1, int param2);
 	}
 
 	public interface IMediaSeeking

@@ -3,7 +3,9 @@
 // registered callbacks: Buffering once the server answers, then Done once the first bytes of the
 // stream have arrived; a failure notifies Error with its HRESULT (403 gives E_ACCESSDENIED, the
 // tuner being busy). There is no decoder here, so the stream is not played: the connection is
-// closed after the first bytes and the output pin offers a media type of unknown format.
+// closed after the first 4 KB. When these hold an MPEG-2 video sequence header (in the first PES
+// packet of a video stream of the transport stream), the output pin offers MPEG-2 video with the
+// size, bit rate and aspect ratio read from it; otherwise a media type of unknown format.
 // Time-shift is a flag with a buffer clock in ms. The filter always reports the demo version.
 using System;
 using System.Collections.Generic;
@@ -46,6 +48,7 @@ namespace WELTETIX.Misc.DirectShow
 		private const int E_ACCESSDENIED = unchecked((int)0x80070005);
 
 		private readonly List<IPspClientFilterCallback> mCallbacks = new List<IPspClientFilterCallback>();
+		private readonly AMMediaType mMediaType = new AMMediaType();
 		private string mUrl;
 		private int mRequest;
 
@@ -58,7 +61,7 @@ namespace WELTETIX.Misc.DirectShow
 
 		public GalrozaStreamingClient()
 		{
-			AddPin("Output", PinDirection.Output, new AMMediaType());
+			AddPin("Output", PinDirection.Output, mMediaType);
 		}
 
 		#region IFileSourceFilter
@@ -229,10 +232,15 @@ namespace WELTETIX.Misc.DirectShow
 				using (HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse())
 				{
 					Notify(request, NotifyType.Buffering, 0);
+					byte[] data = new byte[4096];
+					int length = 0, read;
 					using (Stream stream = response.GetResponseStream())
-						stream.Read(new byte[4096], 0, 4096);
+						while (length < data.Length && (read = stream.Read(data, length, data.Length - length)) > 0)
+							length += read;
 					// The stream is live and endless: stop receiving it.
 					webRequest.Abort();
+					if (request == mRequest)
+						ReadFormat(data, length);
 				}
 				Notify(request, NotifyType.Done, 0);
 			}
@@ -245,6 +253,47 @@ namespace WELTETIX.Misc.DirectShow
 			catch (Exception ex)
 			{
 				Notify(request, NotifyType.Error, ex.HResult < 0 ? ex.HResult : E_FAIL);
+			}
+		}
+
+		/// <summary>
+		/// Finds the sequence header in the transport stream packets read: after the PES header of
+		/// the first packet that starts a PES packet of a video stream (stream_id 0xE0-0xEF).
+		/// </summary>
+		private void ReadFormat(byte[] data, int length)
+		{
+			for (int i = 0; i + 188 <= length && data[i] == 0x47; i += 188)
+			{
+				int pid = (data[i + 1] & 0x1f) << 8 | data[i + 2];
+				bool payloadUnitStart = (data[i + 1] & 0x40) != 0;
+				// The payload follows the adaptation field, if there is one.
+				int p = (data[i + 3] & 0x20) != 0 ? i + 5 + data[i + 4] : i + 4;
+				if (pid == 0x1fff || !payloadUnitStart || (data[i + 3] & 0x10) == 0 || p + 9 > i + 188)
+					continue;
+				if (data[p] != 0 || data[p + 1] != 0 || data[p + 2] != 1 || (data[p + 3] & 0xf0) != 0xe0)
+					continue;
+				p += 9 + data[p + 8];
+				if (p + 12 > i + 188 || data[p] != 0 || data[p + 1] != 0 || data[p + 2] != 1 || data[p + 3] != 0xb3)
+					continue;
+
+				// horizontal_size (12 bits), vertical_size (12), aspect_ratio_information (4),
+				// frame_rate_code (4), bit_rate_value (18, in 400 bit/s), marker, vbv_buffer_size...
+				VideoInfoHeader2 format = new VideoInfoHeader2();
+				format.Width = data[p + 4] << 4 | data[p + 5] >> 4;
+				format.Height = (data[p + 5] & 0x0f) << 8 | data[p + 6];
+				format.BitRate = (data[p + 8] << 10 | data[p + 9] << 2 | data[p + 10] >> 6) * 400;
+				switch (data[p + 7] >> 4)
+				{
+					case 2: format.PictAspectRatioX = 4; format.PictAspectRatioY = 3; break;
+					case 3: format.PictAspectRatioX = 16; format.PictAspectRatioY = 9; break;
+					case 4: format.PictAspectRatioX = 221; format.PictAspectRatioY = 100; break;
+					default: format.PictAspectRatioX = format.Width; format.PictAspectRatioY = format.Height; break;	// 1: square pixels
+				}
+				mMediaType.majortype = MediaType.Video;
+				mMediaType.subtype = MediaSubType.MPEG2_VIDEO;
+				mMediaType.formattype = FormatType.Mpeg2Video;
+				mMediaType.format = format;
+				return;
 			}
 		}
 

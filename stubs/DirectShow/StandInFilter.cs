@@ -1,6 +1,8 @@
 // Stand-in for the plumbing DirectShow gives every filter: the filter state driven by the graph
-// (IMediaFilter), the pins and their connections (IPin) and the enumerators. The live stand-in
-// filters (VideoRendererDefault, AsyncReader, GalrozaStreamingClient) are built on it.
+// (IMediaFilter), the graph it joined, the pins and their connections (IPin: a connection takes
+// the type the output pin offers and the input pin's filter completes it) and the enumerators.
+// The live stand-in filters (VideoRendererDefault, AsyncReader, GalrozaStreamingClient) are built
+// on it.
 using System.Collections.Generic;
 
 namespace WELTETIX.Misc.DirectShow
@@ -9,10 +11,28 @@ namespace WELTETIX.Misc.DirectShow
 	{
 		private readonly List<IPin> mPins = new List<IPin>();
 		private FilterStates mState;
+		private IGraphBuilder mGraph;
 
-		protected void AddPin(string id, PinDirection direction, AMMediaType mediaType)
+		protected IPin AddPin(string id, PinDirection direction, AMMediaType mediaType)
 		{
-			mPins.Add(new StandInPin(id, direction, mediaType));
+			StandInPin pin = new StandInPin(this, id, direction, mediaType);
+			mPins.Add(pin);
+			return pin;
+		}
+
+		/// <summary>
+		/// The graph the filter is in, null when in none.
+		/// </summary>
+		protected IGraphBuilder Graph
+		{
+			get { return mGraph; }
+		}
+
+		/// <summary>
+		/// Called when an input pin of the filter has been connected with the given type.
+		/// </summary>
+		internal virtual void CompleteConnect(AMMediaType mediaType)
+		{
 		}
 
 		/// <summary>
@@ -51,6 +71,12 @@ namespace WELTETIX.Misc.DirectShow
 			ppEnum = new PinEnum(mPins.ToArray());
 			return 0;
 		}
+
+		public int JoinFilterGraph(IGraphBuilder pGraph, string pName)
+		{
+			mGraph = pGraph;
+			return 0;
+		}
 	}
 
 	internal class StandInPin : IPin
@@ -60,13 +86,16 @@ namespace WELTETIX.Misc.DirectShow
 		private const int VFW_E_ALREADY_CONNECTED = unchecked((int)0x80040204);
 		private const int VFW_E_NOT_CONNECTED = unchecked((int)0x80040209);
 
+		private readonly StandInFilter mFilter;
 		private readonly string mId;
 		private readonly PinDirection mDirection;
 		private readonly AMMediaType mMediaType;
 		private StandInPin mConnected;
+		private AMMediaType mConnectionType;
 
-		public StandInPin(string id, PinDirection direction, AMMediaType mediaType)
+		public StandInPin(StandInFilter filter, string id, PinDirection direction, AMMediaType mediaType)
 		{
+			mFilter = filter;
 			mId = id;
 			mDirection = direction;
 			mMediaType = mediaType;
@@ -81,6 +110,8 @@ namespace WELTETIX.Misc.DirectShow
 				return VFW_E_ALREADY_CONNECTED;
 			mConnected = receive;
 			receive.mConnected = this;
+			mConnectionType = receive.mConnectionType = pmt ?? mMediaType;
+			receive.mFilter.CompleteConnect(mConnectionType);
 			return 0;
 		}
 
@@ -89,6 +120,7 @@ namespace WELTETIX.Misc.DirectShow
 			if (mConnected == null)
 				return S_FALSE;
 			mConnected = null;
+			mConnectionType = null;
 			return 0;
 		}
 
@@ -114,6 +146,12 @@ namespace WELTETIX.Misc.DirectShow
 		{
 			ppEnum = new MediaTypeEnum(mMediaType != null ? new AMMediaType[] { mMediaType } : new AMMediaType[0]);
 			return 0;
+		}
+
+		public int ConnectionMediaType(out AMMediaType pmt)
+		{
+			pmt = mConnectionType;
+			return mConnected != null ? 0 : VFW_E_NOT_CONNECTED;
 		}
 	}
 

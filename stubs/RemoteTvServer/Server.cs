@@ -221,10 +221,10 @@ namespace RemoteTvServer
 				body = WriteXml(WriteSchedules);
 			else if (path == DescriptionPath)
 				body = WriteXml(WriteDescription);
-			else if (path == StreamPath && mData.GetChannel(query["ID"]) != null)
+			else if (path == StreamPath && mData.GetChannel(query["ID"]) != null && mData.GetVideoSection(query["Profile"]) != null)
 			{
 				contentType = "video/mp2t";
-				body = CreateStream();
+				body = CreateStream(mData.GetVideoSection(query["Profile"]));
 			}
 			return body;
 		}
@@ -240,8 +240,11 @@ namespace RemoteTvServer
 			return utc.ToLocalTime().ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture);
 		}
 
-		// A finite MPEG transport stream of null packets: the client's GET completes with it.
-		static byte[] CreateStream()
+		// A finite MPEG transport stream, so the client's GET completes: one packet of the video PID
+		// 0x100 starts a PES packet (stream_id 0xE0, with a PTS) holding the MPEG-2 video sequence
+		// header of the profile's video section (width, height, bitrate; aspect "16:9" or "4:3", else
+		// the nearer one to width:height; 25 frames/s), the rest are null packets.
+		static byte[] CreateStream(Dictionary<string, string> video)
 		{
 			byte[] stream = new byte[188 * 100];
 			for (int i = 0; i < stream.Length; i += 188)
@@ -253,6 +256,26 @@ namespace RemoteTvServer
 				stream[i + 2] = 0xff;
 				stream[i + 3] = 0x10;
 			}
+
+			int width = int.Parse(video["width"]);
+			int height = int.Parse(video["height"]);
+			int bitRate = (int.Parse(video["bitrate"]) + 399) / 400;
+			string aspect;
+			video.TryGetValue("aspect", out aspect);
+			int aspectCode = aspect == "16:9" || aspect != "4:3" && width * 9 > height * 14 ? 3 : 2;	// 14:9 lies midway
+			byte[] pes = {
+				0x00, 0x00, 0x01, 0xe0, 0x00, 0x00, 0x80, 0x80, 0x05, 0x21, 0x00, 0x01, 0x00, 0x01,
+				0x00, 0x00, 0x01, 0xb3,
+				(byte)(width >> 4), (byte)(width << 4 | height >> 8), (byte)height,
+				(byte)(aspectCode << 4 | 3),
+				(byte)(bitRate >> 10), (byte)(bitRate >> 2), (byte)(bitRate << 6 | 0x20 | 112 >> 5), (112 & 0x1f) << 3 };	// vbv_buffer_size 112 x 16 kbit
+			// Adaptation field stuffing fills the packet in front of the payload.
+			stream[1] = 0x41;
+			stream[2] = 0x00;
+			stream[3] = 0x30;
+			stream[4] = (byte)(188 - 5 - pes.Length);
+			stream[5] = 0x00;
+			pes.CopyTo(stream, 188 - pes.Length);
 			return stream;
 		}
 

@@ -63,6 +63,8 @@ namespace RemoteTvServer
 		public List<Channel> Channels = new List<Channel>();
 		public List<KeyValuePair<string, List<string>>> Favorites;
 		public string Profiles;
+		// profiles.ini by section and key, both case-insensitive as the client's INI reader takes them.
+		Dictionary<string, Dictionary<string, string>> mProfileSections = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
 		public Dictionary<string, List<Programme>> Epg;
 		List<string[]> mSchedules;
 
@@ -81,7 +83,19 @@ namespace RemoteTvServer
 
 			string path = Path.Combine(folder, "profiles.ini");
 			if (File.Exists(path))
+			{
 				Profiles = File.ReadAllText(path);
+				Dictionary<string, string> section = null;
+				foreach (string line in File.ReadAllLines(path))
+				{
+					string text = line.Trim();
+					int equals = text.IndexOf('=');
+					if (text.StartsWith("[") && text.EndsWith("]"))
+						mProfileSections[text.Substring(1, text.Length - 2)] = section = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+					else if (section != null && equals > 0 && !text.StartsWith(";"))
+						section[text.Substring(0, equals).Trim()] = text.Substring(equals + 1).Trim();
+				}
+			}
 
 			path = Path.Combine(folder, "epg.txt");
 			if (File.Exists(path))
@@ -116,6 +130,27 @@ namespace RemoteTvServer
 		public bool HasSchedules
 		{
 			get { return mSchedules != null; }
+		}
+
+		/// <summary>
+		/// The video section of a profile of [Profiles], of the one flagged "default" for null; null
+		/// when there is no such profile.
+		/// </summary>
+		public Dictionary<string, string> GetVideoSection(string profile)
+		{
+			Dictionary<string, string> profiles, section, video = null;
+			if (!mProfileSections.TryGetValue("Profiles", out profiles))
+				return null;
+			foreach (KeyValuePair<string, string> entry in profiles)
+			{
+				if (profile == null ? string.Equals(entry.Value, "default", StringComparison.OrdinalIgnoreCase) : string.Equals(entry.Key, profile, StringComparison.OrdinalIgnoreCase))
+				{
+					if (mProfileSections.TryGetValue(entry.Key, out section) && section.ContainsKey("video"))
+						mProfileSections.TryGetValue(section["video"], out video);
+					break;
+				}
+			}
+			return video;
 		}
 
 		public Channel GetChannel(string id)

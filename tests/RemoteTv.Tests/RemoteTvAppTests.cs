@@ -455,6 +455,34 @@ namespace RemoteTv.Tests
     }
 
     [Fact]
+    public void PlayingChannel_SourceInformationHasTheProfilesFormat_AndTheWindowTakesTheVideoSize()
+    {
+      mServer.SelectDevice( "format-host" );
+      UserSettings.Global.SetValue( "format-host", "Profile", "High" );
+      SimpleTvForm tv = new SimpleTvForm();
+      try
+      {
+        tv.Show();
+        IMediaPlayer player = FindControl<PlayControlPanel>( tv ).MediaPlayer;
+        Control view = (Control)player.VideoView;
+        Assert.True( RemoteTvServerFixture.Pump( () => player.SourceInformation.ContainsKey( "Size" ) ) );
+        SourceInformation info = player.SourceInformation;
+        Assert.Equal( new System.Drawing.Size( 720, 576 ), info["Size"] );
+        Assert.Equal( 4000000, info["VideoBitrate"] );
+        Assert.Equal( AspectRatio.R16_9, info["PreferredAspectRatio"] );
+
+        // Automatic window resize (on by default): the video keeps its width and takes 16:9.
+        Assert.True( RemoteTvServerFixture.Pump( () => view.Height == (int)( view.Width / AspectRatio.R16_9.Ratio ) ) );
+        EventPool.SendCmd( this, "VideoSetSize", 0.5 );
+        Assert.Equal( new System.Drawing.Size( 360, 202 ), view.Size );
+      }
+      finally
+      {
+        tv.Close();
+      }
+    }
+
+    [Fact]
     public void VolumeCommands_StayWithinThePlayersBounds()
     {
       mServer.SelectDevice( "volume-host" );
