@@ -1603,10 +1603,12 @@ namespace WELTETIX.BaseControls {
 			m_MouseClickState = MouseClickState.NoClick;
 
 			// The second press of a double click stops the pending single click timer and raises
-			// DoubleClick instead.
-			if(e.Clicks == 2) {
+			// DoubleClick instead. Only a press this view saw before is its first click: Mono keeps
+			// the count at 2 when a dialog opened on the double click took the release.
+			if(e.Clicks == 2 && m_MouseDownEventArgs != null) {
 				m_DoubleClickTimer.Enabled = false;
 				OnDoubleClick(new EventArgs());
+				m_MouseDownEventArgs = null;
 				return;
 			}
 

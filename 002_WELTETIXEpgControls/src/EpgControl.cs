@@ -822,8 +822,9 @@ namespace WELTETIX.EpgControls
 			// Left button only.
 			if (e.Button == MouseButtons.Left)
 			{
-				// two clicks?
-				if (e.Clicks == 2)
+				// two clicks? Only after a press seen here (Mono keeps the count at 2 when a dialog
+				// opened on the double click took the release).
+				if (e.Clicks == 2 && !m_MouseDownPos.IsEmpty)
 				{
 					// Click happened within the double-click time, we're expecting a
 					// _Down/_Up/_Down/_Up sequence

@@ -171,6 +171,14 @@ namespace RemoteTv.Tests
         view.Press( third, 2 );
         Assert.Equal( 2, doubleClicked );
         Assert.Equal( 2, cell.DoubleClicked );
+
+        // A dialog opened on the double click took its release, so Mono counts the next press as
+        // a second click: it selects the cell pressed and is no double click.
+        doubleClicked = cell.DoubleClicked = -1;
+        view.Press( new Point( 50, cell.Size.Height / 2 ), 2 );
+        Assert.Equal( -1, doubleClicked );
+        Assert.Equal( -1, cell.DoubleClicked );
+        Assert.Equal( 0, view.FocusIndex );
       }
       finally
       {

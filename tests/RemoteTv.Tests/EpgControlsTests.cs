@@ -190,17 +190,22 @@ namespace RemoteTv.Tests
         Point p = new Point( epg.ClientSize.Width / 2, epg.EpgTimelineCell.Height + epg.EpgChannelCell.Size.Height * 3 / 2 );
 
         epg.Press( p, 1 );
+        epg.Press( p, 2 );
+        Assert.NotNull( doubleClicked );
+        Assert.Same( EntryAt( provider[1], now ), doubleClicked.EpgChannelEntry );
+
+        // As after a dialog opened on the double click took the release: Mono counts the next
+        // press as a second click, the view as the single click it is.
+        doubleClicked = null;
+        epg.Press( p, 2 );
         DateTime until = DateTime.Now.AddSeconds( 3 );
         while ( clicked == null && DateTime.Now < until )
           Application.DoEvents();
+        Assert.Null( doubleClicked );
         Assert.NotNull( clicked );
         Assert.Same( provider[1], clicked.EpgChannel );
         Assert.Same( EntryAt( provider[1], now ), clicked.EpgChannelEntry );
         Assert.Equal( clicked.CellPosition, epg.FocusPosition );
-
-        epg.Press( p, 2 );
-        Assert.NotNull( doubleClicked );
-        Assert.Same( clicked.EpgChannelEntry, doubleClicked.EpgChannelEntry );
       }
       finally
       {
