@@ -125,6 +125,12 @@ namespace RemoteTv.Tests
         button.DrawToBitmap( bmp, new Rectangle( Point.Empty, bmp.Size ) );
         Assert.Equal( renderer.Color.ToArgb(), bmp.GetPixel( 20, 3 ).ToArgb() );
       }
+      // The table view (the EPG window's schedules) takes its colours from the theme: dark header
+      // text on the light header the program sets.
+      using( GalrozaTableView table = new GalrozaTableView() )
+      {
+        Assert.Equal( Color.Black.ToArgb(), table.HeaderForeColor.ToArgb() );
+      }
     }
 
     [Fact]

@@ -7,6 +7,7 @@ namespace WELTETIX.BaseControls.Themes
     /// Colours and fonts shared by themed controls. Each instance starts with the values below and
     /// can be changed per property.
     /// </summary>
+    [ThemeType(typeof(VisualStyle))]
     public class VisualStyle
     {
         public string Name
