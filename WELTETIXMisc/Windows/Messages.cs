@@ -1,8 +1,12 @@
 // Win32 window messages and the functions that send them, as declared on Windows. When not running
 // on Windows SendMessage hands a message for a window of this process straight to its window
-// procedure (0 for any other window) and PostMessage answers false (nothing is delivered), so
-// callers take their own path for that case.
+// procedure (0 for any other window) and PostMessage queues it for that window procedure (false,
+// nothing delivered, for any other window), so callers take their own path for that case. Mono's
+// controls answer neither WM_PRINTCLIENT nor EM_POSFROMCHAR, so SendMessage answers them as Windows
+// does: the control paints its client area into the given device context, and a text box gives
+// the position of a character.
 using System;
+using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -44,14 +48,38 @@ namespace WELTETIX.Misc.Windows
 			Control control = Control.FromHandle(hWnd);
 			if (control == null)
 				return 0;
+			if (msg == WM_PRINTCLIENT)
+			{
+				using (Bitmap client = new Bitmap(control.ClientSize.Width, control.ClientSize.Height))
+				using (Graphics g = Graphics.FromHdc(wParam))
+				{
+					control.DrawToBitmap(client, new Rectangle(Point.Empty, client.Size));
+					g.DrawImageUnscaled(client, 0, 0);
+				}
+				return 0;
+			}
+			if (msg == EM_POSFROMCHAR && control is TextBoxBase)
+			{
+				Point pt = ((TextBoxBase)control).GetPositionFromCharIndex(wParam.ToInt32());
+				return (pt.X & 0xFFFF) | (pt.Y << 16);
+			}
 			Message m = Message.Create(hWnd, msg, wParam, lParam);
 			control.WindowTarget.OnMessage(ref m);
 			return (int)m.Result;
 		}
 
+		/// <summary>
+		/// Off Windows a message for a window of this process is queued for its window procedure.
+		/// </summary>
 		public static bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
 		{
-			return Platform.IsWindows && Native.PostMessage(hWnd, msg, wParam, lParam);
+			if (Platform.IsWindows)
+				return Native.PostMessage(hWnd, msg, wParam, lParam);
+			Control control = Control.FromHandle(hWnd);
+			if (control == null)
+				return false;
+			control.BeginInvoke((MethodInvoker)delegate { SendMessage(hWnd, (int)msg, wParam, lParam); });
+			return true;
 		}
 
 		private static class Native

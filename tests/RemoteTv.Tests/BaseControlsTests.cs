@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using WELTETIX.BaseControls;
+using WELTETIX.Misc.Windows;
 using Xunit;
 
 namespace RemoteTv.Tests
@@ -105,6 +106,48 @@ namespace RemoteTv.Tests
       Assert.True( child.Top >= display.Top && child.Bottom <= display.Bottom );
       Assert.Equal( new Point( 0, -( 320 - display.Height ) ), container.ScrollPosition );
       Assert.Equal( container.ScrollPosition, reported );
+    }
+
+    [Fact]
+    public void TypedTextBox_ClickedTakesTypedTextShowsItAndGivesItsValue()
+    {
+      Form form = new Form();
+      form.Controls.Add( new Button() );
+      GalrozaTypedTextBox box = new GalrozaTypedTextBox( typeof( int ) );
+      box.BackColor = SystemColors.Window;
+      box.PatternMode = GalrozaTypedTextBox.PatternModes.Digits;
+      box.SetBounds( 10, 40, 80, 20 );
+      form.Controls.Add( box );
+      form.Show();
+      try
+      {
+        // The box shows itself in a picture lying over it, which hands a click on to the box.
+        PictureBox picture = (PictureBox)box.Controls[0];
+        Messages.SendMessage( picture.Handle, Messages.WM_LBUTTONDOWN, (IntPtr)1, (IntPtr)( 5 | ( 5 << 16 ) ) );
+        Messages.SendMessage( picture.Handle, Messages.WM_LBUTTONUP, IntPtr.Zero, (IntPtr)( 5 | ( 5 << 16 ) ) );
+        Assert.True( RemoteTvServerFixture.Pump( () => box.Focused ) );
+
+        // Typed keys go to the focused control; the key pattern turns away the letter.
+        foreach( char c in "4x2" )
+          Messages.SendMessage( form.ActiveControl.Handle, WM.CHAR, (IntPtr)c, IntPtr.Zero );
+        Assert.Equal( "42", box.Text );
+        Assert.Equal( 42, box.Value );
+
+        // The picture shows the box's own painting: its background and the text.
+        box.Refresh();
+        Bitmap shown = (Bitmap)picture.Image;
+        Assert.Equal( SystemColors.Window.ToArgb(), shown.GetPixel( shown.Width - 3, shown.Height / 2 ).ToArgb() );
+        int ink = 0;
+        for( int x = 0; x < shown.Width; x++ )
+          for( int y = 0; y < shown.Height; y++ )
+            if( shown.GetPixel( x, y ).GetBrightness() < 0.5f )
+              ink++;
+        Assert.True( ink > 2 * box.Font.Height );
+      }
+      finally
+      {
+        form.Close();
+      }
     }
   }
 }
