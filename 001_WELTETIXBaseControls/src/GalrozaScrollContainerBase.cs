@@ -834,6 +834,15 @@ namespace WELTETIX.BaseControls
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                this.m_AutoScrollTimer.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         protected virtual void InvalidateDisplayArea()
         {
             base.Invalidate(this.DisplayRectangle);

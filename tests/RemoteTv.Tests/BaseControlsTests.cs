@@ -109,6 +109,28 @@ namespace RemoteTv.Tests
     }
 
     [Fact]
+    public void ScrollContainer_FastScrollingEndsWithTheContainer()
+    {
+      Form form = new Form();
+      GalrozaScrollContainer container = new GalrozaScrollContainer();
+      container.AutoScroll = true;
+      container.EnableFastMouseScroll = true;
+      container.Size = new Size( 120, 100 );
+      Label child = new Label();
+      child.SetBounds( 10, 300, 50, 20 );
+      container.Controls.Add( child );
+      form.Controls.Add( container );
+      form.Show();
+      // A middle click alone turns fast scrolling on; the window closes while it runs.
+      typeof( Control ).GetMethod( "OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic ).Invoke( container, new object[] { new MouseEventArgs( MouseButtons.Middle, 1, 50, 50, 0 ) } );
+      form.Close();
+
+      DateTime end = DateTime.Now.AddMilliseconds( 300 );
+      RemoteTvServerFixture.Pump( () => DateTime.Now > end );
+      Assert.True( container.IsDisposed );
+    }
+
+    [Fact]
     public void TypedTextBox_ClickedTakesTypedTextShowsItAndGivesItsValue()
     {
       Form form = new Form();
