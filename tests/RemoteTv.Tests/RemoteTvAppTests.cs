@@ -199,6 +199,30 @@ namespace RemoteTv.Tests
       Assert.Contains( "DistanTV", message );
     }
 
+    [Fact]
+    public void Program_TraceAndLocalOptions_OpenTheTraceWindowAndTurnDiscoveryOff()
+    {
+      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
+      Program program = new Program( new string[] { "/TRACE", "-local" } );
+      program.GetSimpleTvForm( false ).Close();
+      Form trace = null;
+      foreach( Form form in Application.OpenForms )
+      {
+        trace = form is WELTETIX.Misc.Windows.Forms.TraceForm ? form : trace;
+      }
+      try
+      {
+        Assert.NotNull( trace );
+        Assert.Equal( DeviceDiscovery.AllowedDevices.None, DeviceDiscovery.Allowed );
+        WELTETIX.QUASL.PTrace.D1( "trace line {0}", 42 );
+        Assert.True( RemoteTvServerFixture.Pump( () => AllText( trace ).Contains( "trace line 42" ) ) );
+      }
+      finally
+      {
+        trace.Close();
+      }
+    }
+
     /// <summary>
     /// A control panel for the device in a shown window, with a player; the panel starts the
     /// channel it restores.
@@ -475,6 +499,44 @@ namespace RemoteTv.Tests
         Assert.True( RemoteTvServerFixture.Pump( () => view.Height == (int)( view.Width / AspectRatio.R16_9.Ratio ) ) );
         EventPool.SendCmd( this, "VideoSetSize", 0.5 );
         Assert.Equal( new System.Drawing.Size( 360, 202 ), view.Size );
+      }
+      finally
+      {
+        tv.Close();
+      }
+    }
+
+    [Fact]
+    public void PlayControl_PauseTimeShifts_JumpsClampToTheBuffer_StopGoesBackToLive()
+    {
+      mServer.SelectDevice( "playcontrol-host" );
+      SimpleTvForm tv = new SimpleTvForm();
+      try
+      {
+        tv.Show();
+        IMediaPlayer player = FindControl<PlayControlPanel>( tv ).MediaPlayer;
+        Assert.True( RemoteTvServerFixture.Pump( () => player.PlayState == PlayState.Run && player.BusyState == BusyState.Idle ) );
+
+        // Pausing live TV turns time-shift on and holds the picture.
+        EventPool.SendCmd( this, "MediaPlayerTogglePause" );
+        Assert.True( player.Timeshift );
+        Assert.Equal( PlayState.Stop, player.PlayState );
+        EventPool.SendCmd( this, "MediaPlayerTogglePause" );
+        Assert.Equal( PlayState.Run, player.PlayState );
+        Thread.Sleep( 300 );
+
+        // The buffer is shorter than the jump time: the jumps stop at its ends.
+        int start, current, end;
+        EventPool.SendCmd( this, "MediaPlayerJumpBack" );
+        player.GetPositions( out start, out current, out end );
+        Assert.Equal( start, current );
+        EventPool.SendCmd( this, "MediaPlayerJumpForward" );
+        player.GetPositions( out start, out current, out end );
+        Assert.True( current > start && current >= end - 50 );
+
+        EventPool.SendCmd( this, "MediaPlayerStop" );
+        Assert.False( player.Timeshift );
+        Assert.Equal( PlayState.Run, player.PlayState );
       }
       finally
       {
