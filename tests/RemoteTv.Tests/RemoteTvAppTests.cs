@@ -443,6 +443,46 @@ namespace RemoteTv.Tests
       }
     }
 
+    static void Mouse( Control control, string method, System.Drawing.Point screen )
+    {
+      System.Drawing.Point client = control.PointToClient( screen );
+      MouseEventArgs e = new MouseEventArgs( MouseButtons.Left, 1, client.X, client.Y, 0 );
+      typeof( Control ).GetMethod( method, BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( control, new object[] { e } );
+    }
+
+    [Fact]
+    public void ControlPanel_DraggedOffDetaches_DroppedOnTheWindowsBottomAttaches()
+    {
+      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
+      SimpleTvForm tv = new SimpleTvForm();
+      try
+      {
+        tv.Show();
+        PlayControlPanel panel = FindControl<PlayControlPanel>( tv );
+        System.Drawing.Point down = panel.PointToScreen( new System.Drawing.Point( 5, 5 ) );
+
+        Mouse( panel, "OnMouseDown", down );
+        Mouse( panel, "OnMouseMove", new System.Drawing.Point( down.X, down.Y + 40 ) );
+        Form detached = panel.FindForm();
+        Assert.IsType<PlayControlPanelForm>( detached );
+        Assert.False( panel.IsAttached );
+        Assert.True( detached.Visible );
+
+        // The window follows the mouse; its top touching the middle of the TV window's bottom
+        // edge docks the panel again.
+        System.Drawing.Point drop = new System.Drawing.Point( tv.Left + tv.Width / 2, tv.Bottom - 10 );
+        Mouse( panel, "OnMouseMove", drop );
+        Mouse( panel, "OnMouseMove", drop );
+        Assert.Same( tv, panel.FindForm() );
+        Assert.True( panel.IsAttached );
+        Assert.True( detached.IsDisposed );
+      }
+      finally
+      {
+        tv.Close();
+      }
+    }
+
     [Fact]
     public void SettingsForm_SavesJumpTimeAndProfile_AndTheStreamTakesTheNewProfile()
     {
