@@ -31,19 +31,6 @@ namespace RemoteTv.Tests
       mServer = server;
     }
 
-    static T FindControl<T>( Control parent ) where T : Control
-    {
-      foreach( Control child in parent.Controls )
-      {
-        T found = child as T ?? FindControl<T>( child );
-        if( found != null )
-        {
-          return found;
-        }
-      }
-      return null;
-    }
-
     IEpgMediaProvider Guide( RemoteTvDevice device )
     {
       return (IEpgMediaProvider)device.GetMediaProviderOfType( typeof( IEpgMediaProvider ) );
@@ -126,13 +113,13 @@ namespace RemoteTv.Tests
         player.VideoView = (IVideoView)view;
         panel.RemoteDevice = device;
         panel.MediaPlayer = player;
-        EpgLabel label = FindControl<EpgLabel>( panel );
+        EpgLabel label = RemoteTvAppTests.FindControl<EpgLabel>( panel );
         Assert.True( RemoteTvServerFixture.Pump( () => label.EpgChannelEntry != null ) );
 
         string id = ( (ITvChannel)player.Source ).Id;
         TvData.EpgEntry running = mData.GetEntries( mData.GetChannel( id ), DateTime.UtcNow, DateTime.UtcNow ).Single();
         Assert.Equal( running.Programme.Title, label.EpgChannelEntry.Title );
-        Assert.NotNull( FindControl<Label>( panel, string.Format( "{0:t}-{1:t}", running.Start.ToLocalTime(), running.Stop.ToLocalTime() ) ) );
+        Assert.NotNull( RemoteTvAppTests.FindControl<Label>( panel, string.Format( "{0:t}-{1:t}", running.Start.ToLocalTime(), running.Stop.ToLocalTime() ) ) );
         GalrozaTrackBar slider = (GalrozaTrackBar)Field( panel, "mSliderTimeShift" );
         Assert.Equal( "TimeshiftSliderEPG", slider.ThemeItemID );
         double progress = ( DateTime.UtcNow - running.Start ).TotalSeconds / ( running.Stop - running.Start ).TotalSeconds;
@@ -151,11 +138,6 @@ namespace RemoteTv.Tests
       return (Control)typeof( PlayControlPanel ).GetField( name, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( panel );
     }
 
-    static T FindControl<T>( Control parent, string text ) where T : Control
-    {
-      return parent.Controls.Cast<Control>().Select( c => c.Text == text ? c as T : FindControl<T>( c, text ) ).FirstOrDefault( c => c != null );
-    }
-
     [Fact]
     public void EpgWindow_ListsTheServersEntries_SchedulesHaveOneRowPerRecording()
     {
@@ -164,19 +146,19 @@ namespace RemoteTv.Tests
       {
         // As at a start with Shift held: the window opens before the server is selected.
         form.Show();
-        GalrozaListBox entries = FindControl<GalrozaListBox>( form );
+        GalrozaListBox entries = RemoteTvAppTests.FindControl<GalrozaListBox>( form );
         Assert.Empty( entries.Items );
         mServer.SelectDevice( "window-host" );
         Assert.Equal( new[] { "Now playing", "EPG", "Schedules", "Live TV" }, Enumerable.Range( 0, entries.Items.Count ).Select( entries.GetItemText ) );
         // Now playing shows the guide's channels, with the programmes running now.
-        IEpgChannelCollection channels = Assert.IsAssignableFrom<IEpgChannelCollection>( FindControl<GalrozaGroupCellView>( form ).DataSource );
+        IEpgChannelCollection channels = Assert.IsAssignableFrom<IEpgChannelCollection>( RemoteTvAppTests.FindControl<GalrozaGroupCellView>( form ).DataSource );
         Assert.Equal( mData.Favorites[0].Value.Count, channels.Count );
 
         entries.SelectedIndex = 1;
-        Assert.Same( channels, FindControl<EpgControl>( form ).EpgDataProvider.EpgChannels );
+        Assert.Same( channels, RemoteTvAppTests.FindControl<EpgControl>( form ).EpgDataProvider.EpgChannels );
 
         entries.SelectedIndex = 2;
-        GalrozaTableView table = FindControl<GalrozaTableView>( form );
+        GalrozaTableView table = RemoteTvAppTests.FindControl<GalrozaTableView>( form );
         List<TvData.ScheduledRecording> recordings = mData.GetScheduledRecordings( DateTime.UtcNow );
         Assert.Equal( recordings.Count, table.RowCount );
         for( int row = 0; row < recordings.Count; row++ )
@@ -198,7 +180,7 @@ namespace RemoteTv.Tests
       using( MainForm form = new MainForm() )
       {
         form.Show();
-        IExternalServices view = FindControl<MediaView>( form );
+        IExternalServices view = RemoteTvAppTests.FindControl<MediaView>( form );
         int mark = RemoteTvServerFixture.LogMark;
 
         // As a double click on a guide channel plays it.
@@ -237,9 +219,9 @@ namespace RemoteTv.Tests
         using( MainForm form = new MainForm() )
         {
           form.Show();
-          GalrozaListBox entries = FindControl<GalrozaListBox>( form );
+          GalrozaListBox entries = RemoteTvAppTests.FindControl<GalrozaListBox>( form );
           Assert.Equal( new[] { "Now playing", "Live TV" }, Enumerable.Range( 0, entries.Items.Count ).Select( entries.GetItemText ) );
-          Assert.IsAssignableFrom<ITvChannelCollection>( FindControl<GalrozaGroupCellView>( form ).DataSource );
+          Assert.IsAssignableFrom<ITvChannelCollection>( RemoteTvAppTests.FindControl<GalrozaGroupCellView>( form ).DataSource );
           form.Close();
         }
       }

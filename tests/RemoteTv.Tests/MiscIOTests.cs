@@ -1,6 +1,9 @@
 using WELTETIX.Misc.IO;
 using Xunit;
 
+// WinForms under Mono is not safe to drive from several threads at once: one test at a time.
+[assembly: CollectionBehavior( DisableTestParallelization = true )]
+
 namespace RemoteTv.Tests
 {
   public class MiscIOTests

@@ -110,7 +110,7 @@ namespace RemoteTv.Tests
       mServer = server;
     }
 
-    static T FindControl<T>( Control parent ) where T : Control
+    internal static T FindControl<T>( Control parent ) where T : Control
     {
       foreach( Control child in parent.Controls )
       {
@@ -123,7 +123,7 @@ namespace RemoteTv.Tests
       return null;
     }
 
-    static T FindControl<T>( Control parent, string text ) where T : Control
+    internal static T FindControl<T>( Control parent, string text ) where T : Control
     {
       foreach( Control child in parent.Controls )
       {
