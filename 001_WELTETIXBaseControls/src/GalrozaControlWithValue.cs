@@ -93,7 +93,10 @@ namespace WELTETIX.BaseControls
 			if (nValue != m_nValue)
 			{
 				m_nValue = nValue;
-				Invalidate();
+				// Painted at once, as the track controls' LargeChange and SmallChange do: they
+				// hit-test the element rectangles of the last paint, so a click that set the value
+				// finds the thumb where it now is.
+				Refresh();
 				OnValueChanged(EventArgs.Empty);
 			}
 		}

@@ -355,6 +355,10 @@ namespace WELTETIX.RemoteTvApp
     private void ApplyFormMode()
     {
       bool normal = FormMode == FormMode.Normal;
+      // Mono lays out no hidden control, yet Controls.Add (docking the panel) measures every child's
+      // anchor distances again: the hidden caption, as narrow as before fullscreen, then gets width 0
+      // back in the normal window, and Mono's X11 driver unmaps a window of width 0. So it shows first.
+      mCaptionPanel.Visible = normal;
       if( normal )
       {
         AttachPlayController();
@@ -364,7 +368,6 @@ namespace WELTETIX.RemoteTvApp
         DetachPlayController();
         mPlayControlPanelForm.Hide();
       }
-      mCaptionPanel.Visible = normal;
       PerformLayout();
     }
 
@@ -538,9 +541,24 @@ namespace WELTETIX.RemoteTvApp
     {
       if( msg.Msg == Messages.WM_KEYDOWN && MediaPlayerKeyHandler.GlobalInstance.HandleMessage( msg ) )
       {
+        mHandledKey = (int)msg.WParam;
         return true;
       }
       return base.ProcessCmdKey( ref msg, keyData );
+    }
+
+    /// <summary>
+    /// The key-up of a key the key handler took goes to no control: Mono's buttons click on a
+    /// Space key-up even when they never saw its key-down.
+    /// </summary>
+    protected override bool ProcessKeyPreview( ref Message m )
+    {
+      if( m.Msg == Messages.WM_KEYUP && (int)m.WParam == mHandledKey )
+      {
+        mHandledKey = 0;
+        return true;
+      }
+      return base.ProcessKeyPreview( ref m );
     }
 
     /// <summary>
@@ -657,6 +675,7 @@ namespace WELTETIX.RemoteTvApp
     private Rectangle mFullscreenRestoreBounds;
     private Rectangle mNormalBounds;
     private AspectRatio mAspectRatio = AspectRatio.Automatic;
+    private int mHandledKey;
 
     #endregion
   }

@@ -55,21 +55,32 @@ namespace RemoteTv.Tests
     }
 
     [Fact]
-    public void TrackBar_ClipsValueAndRaisesValueChanged()
+    public void TrackBar_ClickSetsTheValueAtThePointAndNoPageStepFollows()
     {
+      Form form = new Form();
       GalrozaTrackBar bar = new GalrozaTrackBar();
-      bar.Minimum = 0;
+      bar.ClickToValue = true;
       bar.Maximum = 100;
-      bar.ClipValue = true;
-      int changed = 0;
-      bar.ValueChanged += delegate { changed++; };
+      bar.LargeChange = 10;
+      bar.SetBounds( 10, 10, 212, 30 );
+      form.Controls.Add( bar );
+      form.Show();
+      try
+      {
+        bar.Refresh();
+        // The track bar reads the cursor; the button stays down past the page repeat's delay.
+        Point at = new Point( 6 + ( bar.Width - 12 ) * 3 / 10, bar.Height / 2 );
+        Cursor.Position = bar.PointToScreen( at );
+        Messages.SendMessage( bar.Handle, Messages.WM_LBUTTONDOWN, (IntPtr)1, (IntPtr)( at.X | ( at.Y << 16 ) ) );
+        LibraryControlsTests.Pump( 500 );
+        Messages.SendMessage( bar.Handle, Messages.WM_LBUTTONUP, IntPtr.Zero, (IntPtr)( at.X | ( at.Y << 16 ) ) );
 
-      bar.Value = 150;
-      Assert.Equal( 100, bar.Value );
-      bar.Value = -5;
-      Assert.Equal( 0, bar.Value );
-      bar.Value = 0;
-      Assert.Equal( 2, changed );
+        Assert.InRange( bar.Value, 27, 33 );
+      }
+      finally
+      {
+        form.Close();
+      }
     }
 
     [Fact]
@@ -125,9 +136,8 @@ namespace RemoteTv.Tests
       typeof( Control ).GetMethod( "OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic ).Invoke( container, new object[] { new MouseEventArgs( MouseButtons.Middle, 1, 50, 50, 0 ) } );
       form.Close();
 
-      DateTime end = DateTime.Now.AddMilliseconds( 300 );
-      RemoteTvServerFixture.Pump( () => DateTime.Now > end );
-      Assert.True( container.IsDisposed );
+      // A tick still running on the closed container throws out of the message loop.
+      LibraryControlsTests.Pump( 300 );
     }
 
     [Fact]

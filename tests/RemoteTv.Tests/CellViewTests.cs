@@ -73,7 +73,7 @@ namespace RemoteTv.Tests
       }
     }
 
-    static Form Show( Control c )
+    internal static Form Show( Control c )
     {
       Form form = new Form();
       form.ClientSize = new Size( 500, 300 );

@@ -123,17 +123,6 @@ namespace RemoteTv.Tests
       return provider;
     }
 
-    static Form Show( Control c )
-    {
-      Form form = new Form();
-      form.ClientSize = new Size( 600, 200 );
-      c.Dock = DockStyle.Fill;
-      form.Controls.Add( c );
-      form.Show();
-      Application.DoEvents();
-      return form;
-    }
-
     static IEpgChannelEntry EntryAt( IEpgChannel channel, DateTime time )
     {
       return channel.EpgChannelEntries[channel.GetIndexForTime( time, false )];
@@ -147,7 +136,7 @@ namespace RemoteTv.Tests
       RecordingCell cell = new RecordingCell();
       epg.EpgEntryCell = cell;
       epg.EpgDataProvider = provider;
-      Form form = Show( epg );
+      Form form = CellViewTests.Show( epg );
       try
       {
         DateTime now = DateTime.Now;
@@ -178,7 +167,7 @@ namespace RemoteTv.Tests
       Epg epg = new Epg();
       epg.EnableScrollAnimation = false;
       epg.EpgDataProvider = provider;
-      Form form = Show( epg );
+      Form form = CellViewTests.Show( epg );
       try
       {
         DateTime now = DateTime.Now;
@@ -198,9 +187,7 @@ namespace RemoteTv.Tests
         // press as a second click, the view as the single click it is.
         doubleClicked = null;
         epg.Press( p, 2 );
-        DateTime until = DateTime.Now.AddSeconds( 3 );
-        while ( clicked == null && DateTime.Now < until )
-          Application.DoEvents();
+        RemoteTvServerFixture.Pump( () => clicked != null );
         Assert.Null( doubleClicked );
         Assert.NotNull( clicked );
         Assert.Same( provider[1], clicked.EpgChannel );
@@ -225,7 +212,7 @@ namespace RemoteTv.Tests
         new Entry( "14", day.AddHours( 14 ), 60 ), new Entry( "15:30", day.AddHours( 15.5 ), 60 ), new Entry( "17", day.AddHours( 17 ), 60 ) ) );
       Guide guide = new Guide();
       guide.EpgDataProvider = provider;
-      Form form = Show( guide );
+      Form form = CellViewTests.Show( guide );
       try
       {
         // Without the nearest rule a time between two programmes has no entry.
@@ -248,10 +235,7 @@ namespace RemoteTv.Tests
         // frame message).
         int paints = guide.Paints;
         guide.ChannelColumnWidth = 150;
-        DateTime until = DateTime.Now.AddSeconds( 2 );
-        while ( guide.Paints == paints && DateTime.Now < until )
-          Application.DoEvents();
-        Assert.True( guide.Paints > paints );
+        Assert.True( RemoteTvServerFixture.Pump( () => guide.Paints > paints ) );
       }
       finally
       {

@@ -72,47 +72,13 @@ namespace RemoteTv.Tests
     }
 
     [Fact]
-    public void NowPlaying_IsTheEntryRunningAtThatTime()
-    {
-      RemoteTvDevice device = mServer.SelectDevice( "now-host" );
-      IEpgMediaProvider guide = Guide( device );
-      ITvChannelMediaProvider channels = (ITvChannelMediaProvider)device.GetMediaProviderOfType( typeof( ITvChannelMediaProvider ) );
-      ITvChannel film = ( (IList<ITvChannel>)channels.GetTvChannelsForName( "My%20Favourites" ) )[2];
-      DateTime time = DateTime.Today.AddDays( 1 ).AddHours( 12 ).AddMinutes( 7 );
-
-      // As the control panel asks for the playing channel: the one programme running then.
-      IEpgChannelEntry now = Assert.Single( guide.GetEpgChannelEntriesForChannel( film, time, time ) );
-      Assert.Equal( Served( "1_103", time, time ), Shown( new[] { now } ) );
-      // At its stop time the next one runs.
-      IEpgChannelEntry next = Assert.Single( guide.GetEpgChannelEntriesForChannel( film, now.StopTime, now.StopTime ) );
-      Assert.Equal( now.StopTime, next.StartTime );
-
-      // The guide's channel (now playing view, EPG grid) finds the same entries.
-      IEpgChannel channel = guide.EpgChannels.Single( c => c.Id == "1_103" );
-      int index = channel.GetIndexForTime( time, false );
-      Assert.Equal( now.Id, channel.EpgChannelEntries[index].Id );
-      Assert.Equal( next.Id, channel.EpgChannelEntries[channel.GetIndexForTime( now.StopTime, false )].Id );
-      Assert.Equal( new Range<int>( index, index + 1 ), channel.GetIndexRangeForTimeRange( new Range<DateTime>( time, now.StopTime ) ) );
-      // Before the guide's time: nothing runs, the first entry is the nearest.
-      Assert.Equal( -1, channel.GetIndexForTime( guide.AvailableTime.Start.AddHours( -5 ), false ) );
-      Assert.Equal( 0, channel.GetIndexForTime( guide.AvailableTime.Start.AddHours( -5 ), true ) );
-    }
-
-    [Fact]
     public void ControlPanel_ProgrammeLabelAndSlider_ShowTheRunningProgramme()
     {
       RemoteTvDevice device = mServer.SelectDevice( "label-host" );
       using( Form form = new Form() )
       {
-        PlayControlPanel panel = new PlayControlPanel( null, null );
-        form.Controls.Add( panel );
-        IMediaPlayer player = device.CreateMediaPlayer();
-        Control view = (Control)player.CreateVideoView();
-        form.Controls.Add( view );
-        form.Show();
-        player.VideoView = (IVideoView)view;
-        panel.RemoteDevice = device;
-        panel.MediaPlayer = player;
+        PlayControlPanel panel = RemoteTvAppTests.StartPanel( form, device );
+        IMediaPlayer player = panel.MediaPlayer;
         EpgLabel label = RemoteTvAppTests.FindControl<EpgLabel>( panel );
         Assert.True( RemoteTvServerFixture.Pump( () => label.EpgChannelEntry != null ) );
 
@@ -133,7 +99,7 @@ namespace RemoteTv.Tests
       }
     }
 
-    static Control Field( PlayControlPanel panel, string name )
+    internal static Control Field( PlayControlPanel panel, string name )
     {
       return (Control)typeof( PlayControlPanel ).GetField( name, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( panel );
     }

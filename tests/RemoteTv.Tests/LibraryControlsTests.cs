@@ -103,7 +103,7 @@ namespace RemoteTv.Tests
       return form;
     }
 
-    static void Pump( int milliseconds )
+    internal static void Pump( int milliseconds )
     {
       DateTime until = DateTime.Now.AddMilliseconds( milliseconds );
       while ( DateTime.Now < until )

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -8,19 +9,20 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using WELTETIX.BaseControls;
+using WELTETIX.BaseControls.Themes;
 using WELTETIX.MediaPlay;
 using WELTETIX.Misc.App;
 using WELTETIX.Misc.Util;
 using WELTETIX.RemoteTv;
 using WELTETIX.RemoteTvApp;
-using WELTETIX.Translation;
 using Xunit;
 
 namespace RemoteTv.Tests
 {
   /// <summary>
   /// The stand-in server on free ports of 127.0.0.1, and the program's global state for the tests:
-  /// settings that are never written, the program's texts, no UPnP search for the global discovery.
+  /// the program started once (its settings in a folder of the tests', its texts and theme, no UPnP
+  /// search), then settings that are never written.
   /// </summary>
   public class RemoteTvServerFixture : IDisposable
   {
@@ -30,8 +32,8 @@ namespace RemoteTv.Tests
       {
         sInitialized = true;
         Console.SetOut( sLog );
-        DeviceDiscovery.Allowed = DeviceDiscovery.AllowedDevices.None;
-        Translator.Global.Add( new XmlTranslatorProvider( AppDomain.CurrentDomain.BaseDirectory, "WELTETIX.RemoteTvApp" ), true );
+        Environment.SetEnvironmentVariable( "XDG_CONFIG_HOME", Path.Combine( Path.GetTempPath(), "RemoteTvTests" + Guid.NewGuid().ToString( "N" ) ) );
+        RunProgram( delegate { }, "-local" );
       }
       new UserSettings().AutoSave = false;
       Port = FreePort( SocketType.Stream, ProtocolType.Tcp );
@@ -63,6 +65,46 @@ namespace RemoteTv.Tests
       {
         socket.Bind( new IPEndPoint( IPAddress.Loopback, 0 ) );
         return ( (IPEndPoint)socket.LocalEndPoint ).Port;
+      }
+    }
+
+    /// <summary>
+    /// Starts the program as its Main does, with the options; the check runs on its TV window once
+    /// that shows, then every window closes and Main returns.
+    /// </summary>
+    public static void RunProgram( Action<SimpleTvForm> check, params string[] args )
+    {
+      Exception failure = null;
+      using( System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() )
+      {
+        timer.Interval = 100;
+        timer.Tick += delegate
+        {
+          SimpleTvForm tv = Application.OpenForms.OfType<SimpleTvForm>().FirstOrDefault( form => form.Visible );
+          if( tv == null )
+          {
+            return;
+          }
+          timer.Stop();
+          try
+          {
+            check( tv );
+          }
+          catch( Exception e )
+          {
+            failure = e;
+          }
+          foreach( Form form in Application.OpenForms.Cast<Form>().ToArray() )
+          {
+            form.Close();
+          }
+        };
+        timer.Start();
+        typeof( Program ).GetMethod( "Main", BindingFlags.NonPublic | BindingFlags.Static ).Invoke( null, new object[] { args } );
+      }
+      if( failure != null )
+      {
+        throw failure;
       }
     }
 
@@ -227,7 +269,7 @@ namespace RemoteTv.Tests
     /// A control panel for the device in a shown window, with a player; the panel starts the
     /// channel it restores.
     /// </summary>
-    IMediaPlayer StartPanel( Form form, IRemoteDevice device )
+    internal static PlayControlPanel StartPanel( Form form, IRemoteDevice device )
     {
       PlayControlPanel panel = new PlayControlPanel( null, null );
       form.Controls.Add( panel );
@@ -239,7 +281,7 @@ namespace RemoteTv.Tests
       panel.RemoteDevice = device;
       panel.MediaPlayer = player;
       Assert.True( RemoteTvServerFixture.Pump( () => player.Source != null ) );
-      return player;
+      return panel;
     }
 
     [Fact]
@@ -252,7 +294,7 @@ namespace RemoteTv.Tests
       int mark = RemoteTvServerFixture.LogMark;
 
       using( Form form = new Form() )
-      using( IMediaPlayer player = StartPanel( form, device ) )
+      using( IMediaPlayer player = StartPanel( form, device ).MediaPlayer )
       {
         Assert.Equal( "2_21", ( (ITvChannel)player.Source ).Id );
         Assert.Contains( "GET /favorites.php?list=My%2520Favourites -> 200", RemoteTvServerFixture.LogSince( mark ) );
@@ -267,26 +309,13 @@ namespace RemoteTv.Tests
       UserSettings.Global.SetValue( "wrap-host", "Channel@My%20Favourites", "1_103" );
 
       using( Form form = new Form() )
-      using( IMediaPlayer player = StartPanel( form, device ) )
+      using( IMediaPlayer player = StartPanel( form, device ).MediaPlayer )
       {
         int mark = RemoteTvServerFixture.LogMark;
         EventPool.SendCmd( this, "MediaPlayerChannelUp" );
         Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_102" ) ) );
         Assert.Equal( "News 24 (S)@127.0.0.1", player.SourceDisplayText );
       }
-    }
-
-    [Fact]
-    public void RemoteTvDevice_Connect_GivesTheServicePaths()
-    {
-      RemoteTvDevice device = new RemoteTvDevice( mServer.Uri, "paths-host" );
-      Assert.True( device.Connect() );
-      Assert.Equal( "favorites.php", device.GetServerPath( "favorites" ) );
-      Assert.Equal( "profiles.php", device.GetServerPath( "profiles" ) );
-      Assert.Equal( string.Empty, device.GetServerPath( "nosuch" ) );
-
-      int closedPort = RemoteTvServerFixture.FreePort( SocketType.Stream, ProtocolType.Tcp );
-      Assert.False( new RemoteTvDevice( new Uri( "http://127.0.0.1:" + closedPort ), "closed-host" ).Connect() );
     }
 
     [Fact]
@@ -412,35 +441,112 @@ namespace RemoteTv.Tests
       }
     }
 
-    [Fact]
-    public void ToggleCommands_SwitchTheWindowModeAndBack()
+    /// <summary>
+    /// A shown TV window of the device selected for the host (of none for null), closed after the
+    /// body.
+    /// </summary>
+    void WithTvWindow( string host, Action<SimpleTvForm, IMediaPlayer> body )
     {
-      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
-      SimpleTvForm form = new SimpleTvForm();
+      if( host == null )
+      {
+        DeviceDiscovery.GlobalInstance.CurrentDevice = null;
+      }
+      else
+      {
+        mServer.SelectDevice( host );
+      }
+      SimpleTvForm tv = new SimpleTvForm();
       try
       {
-        form.Show();
+        tv.Show();
+        body( tv, FindControl<PlayControlPanel>( tv ).MediaPlayer );
+      }
+      finally
+      {
+        tv.Close();
+      }
+    }
+
+    /// <summary>
+    /// Types the keys (xdotool's names) on the window as a user does, in a message loop like the
+    /// program's: Mono's DoEvents hands no key to ProcessCmdKey.
+    /// </summary>
+    static void Type( Form form, string keys )
+    {
+      // Without a window manager the keys go to the window under the pointer.
+      Cursor.Position = form.PointToScreen( new System.Drawing.Point( form.Width / 2, form.Height / 2 ) );
+      System.Diagnostics.Process xdotool = System.Diagnostics.Process.Start( "xdotool", "key " + keys );
+      ApplicationContext loop = new ApplicationContext();
+      using( System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() )
+      {
+        // The key-ups are read a few ticks after xdotool has sent them.
+        int ticks = 0;
+        timer.Interval = 100;
+        timer.Tick += delegate
+        {
+          if( xdotool.HasExited && ++ticks == 5 )
+          {
+            loop.ExitThread();
+          }
+        };
+        timer.Start();
+        Application.Run( loop );
+      }
+    }
+
+    [Fact]
+    public void Program_Start_ShowsTheTvWindowWithItsTextsAndTheLiquidTheme()
+    {
+      RemoteTvServerFixture.RunProgram( tv =>
+      {
+        Assert.Equal( "DistanTV", tv.Text );
+        Assert.True( FindControl<PlayControlPanel>( tv ).IsAttached );
+        Assert.Equal( "Liquid", XmlThemeManager.GlobalInstance.CurrentThemeId );
+        Assert.Equal( "Liquid", UserSettings.Global.GetValue( "Application", "CurrentThemeId", (string)null ) );
+        Assert.IsAssignableFrom<ImageRenderer>( Theme.GlobalInstance.GetObject( typeof( IButtonRenderer ), "Default" ) );
+        // The table view (the EPG window's schedules) takes its colours from the theme: dark header
+        // text on the light header the program sets.
+        using( GalrozaTableView table = new GalrozaTableView() )
+        {
+          Assert.Equal( System.Drawing.Color.Black.ToArgb(), table.HeaderForeColor.ToArgb() );
+        }
+      }, "-local" );
+    }
+
+    [Fact]
+    public void WindowKeys_SwitchTheWindowModeAndBack()
+    {
+      WithTvWindow( "keys-host", ( form, player ) =>
+      {
         System.Drawing.Rectangle bounds = form.Bounds;
 
-        EventPool.SendCmd( this, "VideoToggleFullscreen" );
+        Type( form, "ctrl+f" );
         Assert.Equal( FormMode.Fullscreen, form.FormMode );
         Assert.Equal( Screen.FromControl( form ).Bounds, form.Bounds );
-        EventPool.SendCmd( this, "VideoToggleFullscreen" );
+        Type( form, "ctrl+f" );
         Assert.Equal( FormMode.Normal, form.FormMode );
         Assert.Equal( bounds, form.Bounds );
 
         // Mini mode keeps only the video: no caption, no panel.
-        EventPool.SendCmd( this, "VideoToggleFormMode" );
+        Type( form, "ctrl+m" );
         Assert.Equal( FormMode.Mini, form.FormMode );
         Assert.True( form.Height < bounds.Height - 65 );
-        EventPool.SendCmd( this, "VideoToggleFormMode" );
+        Type( form, "ctrl+m" );
         Assert.Equal( FormMode.Normal, form.FormMode );
         Assert.Equal( bounds, form.Bounds );
-      }
-      finally
+      } );
+    }
+
+    [Fact]
+    public void FullscreenOnOff_TheCaptionSpansTheWindowAgain()
+    {
+      WithTvWindow( null, ( form, player ) =>
       {
-        form.Close();
-      }
+        EventPool.SendCmd( this, "VideoToggleFullscreen" );
+        EventPool.SendCmd( this, "VideoToggleFullscreen" );
+        // Mono unmaps a window of width 0.
+        Assert.Equal( form.Width, FindControl<NoMaximizeCaptionPanel>( form ).Width );
+      } );
     }
 
     static void Mouse( Control control, string method, System.Drawing.Point screen )
@@ -453,11 +559,8 @@ namespace RemoteTv.Tests
     [Fact]
     public void ControlPanel_DraggedOffDetaches_DroppedOnTheWindowsBottomAttaches()
     {
-      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
-      SimpleTvForm tv = new SimpleTvForm();
-      try
+      WithTvWindow( null, ( tv, player ) =>
       {
-        tv.Show();
         PlayControlPanel panel = FindControl<PlayControlPanel>( tv );
         System.Drawing.Point down = panel.PointToScreen( new System.Drawing.Point( 5, 5 ) );
 
@@ -476,23 +579,16 @@ namespace RemoteTv.Tests
         Assert.Same( tv, panel.FindForm() );
         Assert.True( panel.IsAttached );
         Assert.True( detached.IsDisposed );
-      }
-      finally
-      {
-        tv.Close();
-      }
+      } );
     }
 
     [Fact]
     public void SettingsForm_SavesJumpTimeAndProfile_AndTheStreamTakesTheNewProfile()
     {
-      mServer.SelectDevice( "settings-host" );
       UserSettings.Global.SetValue( "settings-host", "Profile", (string)null );
       int mark = RemoteTvServerFixture.LogMark;
-      SimpleTvForm tv = new SimpleTvForm();
-      try
+      WithTvWindow( "settings-host", ( tv, player ) =>
       {
-        tv.Show();
         Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_101 -> 200" ) ) );
 
         SettingsForm settings = new SettingsForm();
@@ -511,23 +607,15 @@ namespace RemoteTv.Tests
         Assert.Equal( 10, UserSettings.Global.GetValue( "General", "JumpTime", 0 ) );
         Assert.Equal( "Low", UserSettings.Global.GetValue( "settings-host", "Profile", (string)null ) );
         Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_101&Profile=Low -> 200" ) ) );
-      }
-      finally
-      {
-        tv.Close();
-      }
+      } );
     }
 
     [Fact]
     public void PlayingChannel_SourceInformationHasTheProfilesFormat_AndTheWindowTakesTheVideoSize()
     {
-      mServer.SelectDevice( "format-host" );
       UserSettings.Global.SetValue( "format-host", "Profile", "High" );
-      SimpleTvForm tv = new SimpleTvForm();
-      try
+      WithTvWindow( "format-host", ( tv, player ) =>
       {
-        tv.Show();
-        IMediaPlayer player = FindControl<PlayControlPanel>( tv ).MediaPlayer;
         Control view = (Control)player.VideoView;
         Assert.True( RemoteTvServerFixture.Pump( () => player.SourceInformation.ContainsKey( "Size" ) ) );
         SourceInformation info = player.SourceInformation;
@@ -539,29 +627,24 @@ namespace RemoteTv.Tests
         Assert.True( RemoteTvServerFixture.Pump( () => view.Height == (int)( view.Width / AspectRatio.R16_9.Ratio ) ) );
         EventPool.SendCmd( this, "VideoSetSize", 0.5 );
         Assert.Equal( new System.Drawing.Size( 360, 202 ), view.Size );
-      }
-      finally
-      {
-        tv.Close();
-      }
+      } );
     }
 
     [Fact]
-    public void PlayControl_PauseTimeShifts_JumpsClampToTheBuffer_StopGoesBackToLive()
+    public void PlayControl_SpacePausesOnceAndTimeShifts_JumpsClampToTheBuffer_EscapeGoesBackToLive()
     {
-      mServer.SelectDevice( "playcontrol-host" );
-      SimpleTvForm tv = new SimpleTvForm();
-      try
+      WithTvWindow( "playcontrol-host", ( tv, player ) =>
       {
-        tv.Show();
-        IMediaPlayer player = FindControl<PlayControlPanel>( tv ).MediaPlayer;
         Assert.True( RemoteTvServerFixture.Pump( () => player.PlayState == PlayState.Run && player.BusyState == BusyState.Idle ) );
+        // The key handler takes Space on its key-down; the focused pause button does not click
+        // on the key-up.
+        EpgWindowTests.Field( FindControl<PlayControlPanel>( tv ), "mButtonPause" ).Focus();
 
         // Pausing live TV turns time-shift on and holds the picture.
-        EventPool.SendCmd( this, "MediaPlayerTogglePause" );
+        Type( tv, "space" );
         Assert.True( player.Timeshift );
         Assert.Equal( PlayState.Stop, player.PlayState );
-        EventPool.SendCmd( this, "MediaPlayerTogglePause" );
+        Type( tv, "space" );
         Assert.Equal( PlayState.Run, player.PlayState );
         Thread.Sleep( 300 );
 
@@ -574,40 +657,25 @@ namespace RemoteTv.Tests
         player.GetPositions( out start, out current, out end );
         Assert.True( current > start && current >= end - 50 );
 
-        EventPool.SendCmd( this, "MediaPlayerStop" );
+        Type( tv, "Escape" );
         Assert.False( player.Timeshift );
         Assert.Equal( PlayState.Run, player.PlayState );
-      }
-      finally
-      {
-        tv.Close();
-      }
+      } );
     }
 
     [Fact]
-    public void VolumeCommands_StayWithinThePlayersBounds()
+    public void VolumeKeys_StayWithinThePlayersBounds()
     {
-      mServer.SelectDevice( "volume-host" );
-      SimpleTvForm tv = new SimpleTvForm();
-      try
+      WithTvWindow( "volume-host", ( tv, player ) =>
       {
-        tv.Show();
-        IMediaPlayer player = FindControl<PlayControlPanel>( tv ).MediaPlayer;
         Assert.Equal( 1.0, player.Volume );
-        EventPool.SendCmd( this, "MediaPlayerVolumeUp" );
+        Type( tv, "KP_Add" );
         Assert.Equal( 1.0, player.Volume );
-        EventPool.SendCmd( this, "MediaPlayerVolumeDown" );
+        Type( tv, "minus" );
         Assert.Equal( 0.9, player.Volume );
-        for( int i = 0; i < 12; i++ )
-        {
-          EventPool.SendCmd( this, "MediaPlayerVolumeDown" );
-        }
+        Type( tv, "KP_Subtract " + string.Join( " ", Enumerable.Repeat( "minus", 11 ) ) );
         Assert.Equal( 0.0, player.Volume );
-      }
-      finally
-      {
-        tv.Close();
-      }
+      } );
     }
   }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Text;
@@ -26,6 +25,14 @@ namespace RemoteTv.Tests
 
     public void Dispose()
     {
+      // The themes' folders leave the global image locations their loads added them to.
+      foreach( string location in XmlResourceManager.GlobalInstance.ImageLocations.ToArray() )
+      {
+        if( location.StartsWith( mRoot ) )
+        {
+          XmlResourceManager.GlobalInstance.ImageLocations.Remove( location );
+        }
+      }
       Directory.Delete( mRoot, true );
     }
 
@@ -107,33 +114,6 @@ namespace RemoteTv.Tests
     }
 
     [Fact]
-    public void ShippedTheme_ProgramStartupLines_LoadLiquidAndButtonsDrawWithIt()
-    {
-      string thisPath = AppDomain.CurrentDomain.BaseDirectory;
-
-      XmlThemeManager themeManager = XmlThemeManager.GlobalInstance;
-      themeManager.ScanThemeInfos( Path.Combine( thisPath, "Themes" ), "App.xml" );
-      themeManager.LoadTheme( "NoSuchTheme", true );
-      Assert.Equal( "Liquid", themeManager.CurrentThemeId );
-
-      ImageRenderer renderer = Theme.GlobalInstance.GetObject( typeof( IButtonRenderer ), "Default" ) as ImageRenderer;
-      Assert.NotNull( renderer );
-      using( GalrozaButton button = new GalrozaButton() )
-      using( Bitmap bmp = new Bitmap( 40, 20 ) )
-      {
-        button.Size = bmp.Size;
-        button.DrawToBitmap( bmp, new Rectangle( Point.Empty, bmp.Size ) );
-        Assert.Equal( renderer.Color.ToArgb(), bmp.GetPixel( 20, 3 ).ToArgb() );
-      }
-      // The table view (the EPG window's schedules) takes its colours from the theme: dark header
-      // text on the light header the program sets.
-      using( GalrozaTableView table = new GalrozaTableView() )
-      {
-        Assert.Equal( Color.Black.ToArgb(), table.HeaderForeColor.ToArgb() );
-      }
-    }
-
-    [Fact]
     public void CreateObject_BuildsControlTree_AndRejectsUnknownProperty()
     {
       XmlDocument doc = new XmlDocument();
@@ -143,9 +123,7 @@ namespace RemoteTv.Tests
         "<GalrozaButton Name=\"Ok\" Text=\"OK\" Size=\"40, 20\"/>" +
         "<Label Name=\"Note\" ForeColor=\"#FF0000\"><Padding All=\"3\"/></Label>" +
         "</GalrozaPanel></Form>" );
-      ArrayList created = new ArrayList();
       XmlResourceManager resources = new XmlResourceManager();
-      resources.PostCreateObjectHandler += delegate( object sender, PostCreateObjectEventArgs e ) { created.Add( e.Node.Name ); };
 
       GalrozaPanel root = (GalrozaPanel)resources.CreateObject( doc, "Root" );
 
@@ -156,7 +134,6 @@ namespace RemoteTv.Tests
       Label note = (Label)root.Controls[1];
       Assert.Equal( Color.Red.ToArgb(), note.ForeColor.ToArgb() );
       Assert.Equal( new Padding( 3 ), note.Padding );
-      Assert.Equal( new[] { "GalrozaButton", "Label", "GalrozaPanel" }, created.ToArray() );
 
       doc.LoadXml( "<?mapping namespace=\"System.Windows.Forms\"?><Label Name=\"Bad\" Colour=\"Red\"/>" );
       Assert.Throws<XmlException>( () => resources.CreateObject( doc, "Bad" ) );

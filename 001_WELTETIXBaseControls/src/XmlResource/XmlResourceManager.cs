@@ -15,12 +15,6 @@ namespace WELTETIX.BaseControls.XmlResource
 			m_ObjCreated = objCreated;
 			m_Node = node;
 		}
-
-		public object ObjCreated
-		{ get { return m_ObjCreated; } }
-
-		public XmlNode Node
-		{ get { return m_Node; } }
 	}
 
 	/// <summary>
