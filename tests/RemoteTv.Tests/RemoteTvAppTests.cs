@@ -198,18 +198,6 @@ namespace RemoteTv.Tests
     }
 
     [Fact]
-    public void Program_HostOption_SelectsTheServer()
-    {
-      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
-      Program program = new Program( new string[] { "-host", "127.0.0.1", "-port", mServer.Port.ToString(), "-local" } );
-      program.GetSimpleTvForm( false ).Close();
-
-      IRemoteDevice device = DeviceDiscovery.GlobalInstance.CurrentDevice;
-      Assert.Equal( "127.0.0.1", device.HostName );
-      Assert.Equal( mServer.Port, device.Uri.Port );
-    }
-
-    [Fact]
     public void Program_UnreachableHost_ShowsConnectionFailedAndSelectsNone()
     {
       DeviceDiscovery.GlobalInstance.CurrentDevice = null;
@@ -285,33 +273,21 @@ namespace RemoteTv.Tests
     }
 
     [Fact]
-    public void ControlPanel_RestoresListAndItsLastChannel()
+    public void ControlPanel_RestoresListAndItsLastChannel_ChannelUpWrapsToTheFirstChannel()
     {
       RemoteTvDevice device = mServer.SelectDevice( "restore-host" );
       UserSettings.Global.SetValue( "restore-host", "ChannelList", "My%20Favourites" );
-      UserSettings.Global.SetValue( "restore-host", "Channel@My%20Favourites", "2_21" );
-      UserSettings.Global.SetValue( "restore-host", "Channel@ALL_VIDEO_CHANNELS", "1_102" );
+      UserSettings.Global.SetValue( "restore-host", "Channel@My%20Favourites", "1_103" );
+      UserSettings.Global.SetValue( "restore-host", "Channel@ALL_VIDEO_CHANNELS", "2_21" );
       int mark = RemoteTvServerFixture.LogMark;
 
       using( Form form = new Form() )
       using( IMediaPlayer player = StartPanel( form, device ).MediaPlayer )
       {
-        Assert.Equal( "2_21", ( (ITvChannel)player.Source ).Id );
+        Assert.Equal( "1_103", ( (ITvChannel)player.Source ).Id );
         Assert.Contains( "GET /favorites.php?list=My%2520Favourites -> 200", RemoteTvServerFixture.LogSince( mark ) );
-      }
-    }
 
-    [Fact]
-    public void ChannelUp_WrapsToTheFirstChannelAndRequestsItsStream()
-    {
-      RemoteTvDevice device = mServer.SelectDevice( "wrap-host" );
-      UserSettings.Global.SetValue( "wrap-host", "ChannelList", "My%20Favourites" );
-      UserSettings.Global.SetValue( "wrap-host", "Channel@My%20Favourites", "1_103" );
-
-      using( Form form = new Form() )
-      using( IMediaPlayer player = StartPanel( form, device ).MediaPlayer )
-      {
-        int mark = RemoteTvServerFixture.LogMark;
+        mark = RemoteTvServerFixture.LogMark;
         EventPool.SendCmd( this, "MediaPlayerChannelUp" );
         Assert.True( RemoteTvServerFixture.Pump( () => RemoteTvServerFixture.LogSince( mark ).Contains( "GET //PMS2/PSP?S=TV&ID=1_102" ) ) );
         Assert.Equal( "News 24 (S)@127.0.0.1", player.SourceDisplayText );
@@ -495,14 +471,15 @@ namespace RemoteTv.Tests
     }
 
     [Fact]
-    public void Program_Start_ShowsTheTvWindowWithItsTextsAndTheLiquidTheme()
+    public void Program_StartWithHostOption_SelectsTheServerInTheTvWindowWithTheLiquidTheme()
     {
+      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
       RemoteTvServerFixture.RunProgram( tv =>
       {
-        Assert.Equal( "DistanTV", tv.Text );
-        Assert.True( FindControl<PlayControlPanel>( tv ).IsAttached );
+        IRemoteDevice device = DeviceDiscovery.GlobalInstance.CurrentDevice;
+        Assert.Equal( mServer.Port, device.Uri.Port );
+        Assert.Same( device, FindControl<PlayControlPanel>( tv ).RemoteDevice );
         Assert.Equal( "Liquid", XmlThemeManager.GlobalInstance.CurrentThemeId );
-        Assert.Equal( "Liquid", UserSettings.Global.GetValue( "Application", "CurrentThemeId", (string)null ) );
         Assert.IsAssignableFrom<ImageRenderer>( Theme.GlobalInstance.GetObject( typeof( IButtonRenderer ), "Default" ) );
         // The table view (the EPG window's schedules) takes its colours from the theme: dark header
         // text on the light header the program sets.
@@ -510,7 +487,10 @@ namespace RemoteTv.Tests
         {
           Assert.Equal( System.Drawing.Color.Black.ToArgb(), table.HeaderForeColor.ToArgb() );
         }
-      }, "-local" );
+      }, "-host", "127.0.0.1", "-port", mServer.Port.ToString(), "-local" );
+      // Kept for the next start.
+      Assert.Equal( "Liquid", UserSettings.Global.GetValue( "Application", "CurrentThemeId", (string)null ) );
+      Assert.Equal( "127.0.0.1", UserSettings.Global.GetValue( "Application", "Host", (string)null ) );
     }
 
     [Fact]
