@@ -32,6 +32,7 @@ namespace WELTETIX.RemoteTvApp
 
       mContextMenu = new GalrozaContextMenu();
       mContextMenu.Popup += new EventHandler( OnContextMenuPopup );
+      mContextMenu.Collapse += delegate { mContextMenuShown = false; };
       ContextMenu = mContextMenu;
 
       mCaptionPanel = new NoMaximizeCaptionPanel();
@@ -205,6 +206,10 @@ namespace WELTETIX.RemoteTvApp
       {
         return;
       }
+      // Mono: disposing the view ends the pointer grab of a context menu opened on it; that menu
+      // then takes no click and its loop never ends. Esc closes it first.
+      Message escape = new Message();
+      mContextMenu.CallProcessCmdKey( ref escape, Keys.Escape );
       mMediaPlayer.SourceChanged -= new MediaPlayerSourceChangedEventHandler( OnSourceChanged );
       mVideoView.FinalVideoSizeChanged -= new FinalVideoSizeChangedEventHandler( OnFinalVideoSizeChanged );
       mMediaPlayer.VideoView = null;
@@ -394,6 +399,7 @@ namespace WELTETIX.RemoteTvApp
     /// </summary>
     private void OnContextMenuPopup( object sender, EventArgs e )
     {
+      mContextMenuShown = true;
       mContextMenu.MenuItems.Clear();
 
       foreach( IRemoteDevice device in DeviceDiscovery.GlobalInstance.Devices )
@@ -539,7 +545,9 @@ namespace WELTETIX.RemoteTvApp
     /// </summary>
     protected override bool ProcessCmdKey( ref Message msg, Keys keyData )
     {
-      if( msg.Msg == Messages.WM_KEYDOWN && MediaPlayerKeyHandler.GlobalInstance.HandleMessage( msg ) )
+      // Mono: an open context menu gets its keys only through base.ProcessCmdKey (on Windows the
+      // menu's own loop takes them first).
+      if( msg.Msg == Messages.WM_KEYDOWN && !mContextMenuShown && MediaPlayerKeyHandler.GlobalInstance.HandleMessage( msg ) )
       {
         mHandledKey = (int)msg.WParam;
         return true;
@@ -665,6 +673,7 @@ namespace WELTETIX.RemoteTvApp
     private PlayControlPanel mPlayControlPanel;
     private PlayControlPanelForm mPlayControlPanelForm;
     private GalrozaContextMenu mContextMenu;
+    private bool mContextMenuShown;
 
     private IRemoteDevice mRemoteDevice;
     private IMediaPlayer mMediaPlayer;

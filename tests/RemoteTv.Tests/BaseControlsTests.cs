@@ -61,7 +61,6 @@ namespace RemoteTv.Tests
       GalrozaTrackBar bar = new GalrozaTrackBar();
       bar.ClickToValue = true;
       bar.Maximum = 100;
-      bar.LargeChange = 10;
       bar.SetBounds( 10, 10, 212, 30 );
       form.Controls.Add( bar );
       form.Show();

@@ -232,25 +232,13 @@ namespace RemoteTv.Tests
     [Fact]
     public void Program_TraceAndLocalOptions_OpenTheTraceWindowAndTurnDiscoveryOff()
     {
-      DeviceDiscovery.GlobalInstance.CurrentDevice = null;
-      Program program = new Program( new string[] { "/TRACE", "-local" } );
-      program.GetSimpleTvForm( false ).Close();
-      Form trace = null;
-      foreach( Form form in Application.OpenForms )
+      RemoteTvServerFixture.RunProgram( tv =>
       {
-        trace = form is WELTETIX.Misc.Windows.Forms.TraceForm ? form : trace;
-      }
-      try
-      {
-        Assert.NotNull( trace );
+        Form trace = Application.OpenForms.OfType<WELTETIX.Misc.Windows.Forms.TraceForm>().Single();
         Assert.Equal( DeviceDiscovery.AllowedDevices.None, DeviceDiscovery.Allowed );
         WELTETIX.QUASL.PTrace.D1( "trace line {0}", 42 );
         Assert.True( RemoteTvServerFixture.Pump( () => AllText( trace ).Contains( "trace line 42" ) ) );
-      }
-      finally
-      {
-        trace.Close();
-      }
+      }, "/TRACE", "-local" );
     }
 
     /// <summary>
@@ -481,12 +469,8 @@ namespace RemoteTv.Tests
         Assert.Same( device, FindControl<PlayControlPanel>( tv ).RemoteDevice );
         Assert.Equal( "Liquid", XmlThemeManager.GlobalInstance.CurrentThemeId );
         Assert.IsAssignableFrom<ImageRenderer>( Theme.GlobalInstance.GetObject( typeof( IButtonRenderer ), "Default" ) );
-        // The table view (the EPG window's schedules) takes its colours from the theme: dark header
-        // text on the light header the program sets.
-        using( GalrozaTableView table = new GalrozaTableView() )
-        {
-          Assert.Equal( System.Drawing.Color.Black.ToArgb(), table.HeaderForeColor.ToArgb() );
-        }
+        // The schedules' table: dark header text on the theme's light header.
+        Assert.Equal( System.Drawing.Color.Black.ToArgb(), new GalrozaTableView().HeaderForeColor.ToArgb() );
       }, "-host", "127.0.0.1", "-port", mServer.Port.ToString(), "-local" );
       // Kept for the next start.
       Assert.Equal( "Liquid", UserSettings.Global.GetValue( "Application", "CurrentThemeId", (string)null ) );
@@ -514,18 +498,6 @@ namespace RemoteTv.Tests
         Type( form, "ctrl+m" );
         Assert.Equal( FormMode.Normal, form.FormMode );
         Assert.Equal( bounds, form.Bounds );
-      } );
-    }
-
-    [Fact]
-    public void FullscreenOnOff_TheCaptionSpansTheWindowAgain()
-    {
-      WithTvWindow( null, ( form, player ) =>
-      {
-        EventPool.SendCmd( this, "VideoToggleFullscreen" );
-        EventPool.SendCmd( this, "VideoToggleFullscreen" );
-        // Mono unmaps a window of width 0.
-        Assert.Equal( form.Width, FindControl<NoMaximizeCaptionPanel>( form ).Width );
       } );
     }
 
@@ -559,6 +531,11 @@ namespace RemoteTv.Tests
         Assert.Same( tv, panel.FindForm() );
         Assert.True( panel.IsAttached );
         Assert.True( detached.IsDisposed );
+
+        // The caption comes back across the window (Mono unmaps a window of width 0).
+        EventPool.SendCmd( this, "VideoToggleFullscreen" );
+        EventPool.SendCmd( this, "VideoToggleFullscreen" );
+        Assert.Equal( tv.Width, FindControl<NoMaximizeCaptionPanel>( tv ).Width );
       } );
     }
 
@@ -656,6 +633,29 @@ namespace RemoteTv.Tests
         Type( tv, "KP_Subtract " + string.Join( " ", Enumerable.Repeat( "minus", 11 ) ) );
         Assert.Equal( 0.0, player.Volume );
       } );
+    }
+
+    [Fact]
+    public void SelectedDeviceRemovedWhileTheContextMenuShows_DisposesThePlayer_AndTheWindowCloses()
+    {
+      SimpleTvForm shown = null;
+      WithTvWindow( "menu-host", ( tv, player ) =>
+      {
+        shown = tv;
+        Control view = (Control)player.VideoView;
+        GalrozaContextMenu menu = (GalrozaContextMenu)view.ContextMenu;
+        Message escape = new Message();
+        bool forced = false;
+        // The menu's loop runs until the menu closes; one still open after 10 s is closed here.
+        using( new System.Threading.Timer( delegate { tv.BeginInvoke( (MethodInvoker)delegate { forced = true; menu.CallProcessCmdKey( ref escape, Keys.Escape ); } ); }, null, 10000, Timeout.Infinite ) )
+        {
+          tv.BeginInvoke( (MethodInvoker)delegate { DeviceDiscovery.GlobalInstance.CurrentDevice = null; } );
+          menu.Show( view, System.Drawing.Point.Empty );
+        }
+        Assert.False( forced );
+        Assert.Null( FindControl<PlayControlPanel>( tv ).MediaPlayer );
+      } );
+      Assert.True( shown.IsDisposed );
     }
   }
 }
