@@ -9,7 +9,7 @@ namespace WELTETIX.RemoteTvApp
 	/// <summary>
 	/// Maps key-down messages to named commands sent through EventPool; one shared instance.
 	/// </summary>
-	public class MediaPlayerKeyHandler
+	public class MediaPlayerKeyHandler : IMessageFilter
 	{
 		private static MediaPlayerKeyHandler sGlobal = null;
 
@@ -32,6 +32,7 @@ namespace WELTETIX.RemoteTvApp
 		}
 
 		private Dictionary<Keys, NamedObject> mCmds;
+		private int mHandledKey;
 
 		private MediaPlayerKeyHandler()
 		{
@@ -70,6 +71,8 @@ namespace WELTETIX.RemoteTvApp
 			mCmds.Add(Keys.Control | Keys.F, new NamedObject("VideoToggleFullscreen", null));
 			mCmds.Add(Keys.Control | Keys.M, new NamedObject("VideoToggleFormMode", null));
 			mCmds.Add(Keys.Control | Keys.R, new NamedObject("VideoToggleAspectRatio", null));
+
+			Application.AddMessageFilter(this);
 		}
 
 		#region public methods
@@ -91,9 +94,24 @@ namespace WELTETIX.RemoteTvApp
 					// shortcut.
 					EventPool.SendCmd(this, namedObject.Name, namedObject.Value);
 					msg.Result = new IntPtr(-1);
+					mHandledKey = (int)msg.WParam;
 					// True tells the caller the key was consumed.
 					return true;
 				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The key-up of a key taken here goes to no control, in whichever window has the focus:
+		/// Mono's buttons click on a Space key-up even when they never saw its key-down.
+		/// </summary>
+		public bool PreFilterMessage(ref Message m)
+		{
+			if (m.Msg == 0x101 && (int)m.WParam == mHandledKey) // WM_KEYUP
+			{
+				mHandledKey = 0;
+				return true;
 			}
 			return false;
 		}

@@ -549,24 +549,9 @@ namespace WELTETIX.RemoteTvApp
       // menu's own loop takes them first).
       if( msg.Msg == Messages.WM_KEYDOWN && !mContextMenuShown && MediaPlayerKeyHandler.GlobalInstance.HandleMessage( msg ) )
       {
-        mHandledKey = (int)msg.WParam;
         return true;
       }
       return base.ProcessCmdKey( ref msg, keyData );
-    }
-
-    /// <summary>
-    /// The key-up of a key the key handler took goes to no control: Mono's buttons click on a
-    /// Space key-up even when they never saw its key-down.
-    /// </summary>
-    protected override bool ProcessKeyPreview( ref Message m )
-    {
-      if( m.Msg == Messages.WM_KEYUP && (int)m.WParam == mHandledKey )
-      {
-        mHandledKey = 0;
-        return true;
-      }
-      return base.ProcessKeyPreview( ref m );
     }
 
     /// <summary>
@@ -684,7 +669,6 @@ namespace WELTETIX.RemoteTvApp
     private Rectangle mFullscreenRestoreBounds;
     private Rectangle mNormalBounds;
     private AspectRatio mAspectRatio = AspectRatio.Automatic;
-    private int mHandledKey;
 
     #endregion
   }

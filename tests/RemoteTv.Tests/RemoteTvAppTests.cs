@@ -617,6 +617,14 @@ namespace RemoteTv.Tests
         Type( tv, "Escape" );
         Assert.False( player.Timeshift );
         Assert.Equal( PlayState.Run, player.PlayState );
+
+        // In fullscreen the panel has its own window, where the key-up goes.
+        Type( tv, "ctrl+f space" );
+        Assert.Equal( FormMode.Fullscreen, tv.FormMode );
+        Assert.Equal( PlayState.Stop, player.PlayState );
+        Type( tv, "space" );
+        Assert.Equal( PlayState.Run, player.PlayState );
+        Type( tv, "ctrl+f" );
       } );
     }
 
