@@ -75,6 +75,7 @@ namespace RemoteTv.Tests
     public static void RunProgram( Action<SimpleTvForm> check, params string[] args )
     {
       Exception failure = null;
+      DateTime? shown = null;
       using( System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() )
       {
         timer.Interval = 100;
@@ -82,6 +83,14 @@ namespace RemoteTv.Tests
         {
           SimpleTvForm tv = Application.OpenForms.OfType<SimpleTvForm>().FirstOrDefault( form => form.Visible );
           if( tv == null )
+          {
+            return;
+          }
+          // Not while the selected device's channel is still connecting (in a message loop of the
+          // player's): under Mono that loop takes the quit message of the closed windows.
+          shown = shown ?? DateTime.Now;
+          IMediaPlayer player = RemoteTvAppTests.FindControl<PlayControlPanel>( tv ).MediaPlayer;
+          if( DeviceDiscovery.GlobalInstance.CurrentDevice != null && ( player == null || player.PlayState != PlayState.Run ) && DateTime.Now < shown.Value.AddSeconds( 10 ) )
           {
             return;
           }
