@@ -62,6 +62,7 @@ namespace WELTETIX.BaseControls.GCellView
 		private Control m_EditControl = null;
 
 		private bool m_Disposed;
+		private DrawState m_TextDrawState;
 		#endregion
 
 		#region Construction
@@ -91,7 +92,7 @@ namespace WELTETIX.BaseControls.GCellView
 			m_SelectionBorderColor = Cell.SelectionBorderColor;
 			m_InactiveSelectionBorderColor = Cell.InactiveSelectionBorderColor;
 			m_FocusBorderColor = Cell.FocusBorderColor;
-			m_StringFormat = Cell.m_StringFormat;
+			m_StringFormat = new StringFormat(Cell.m_StringFormat);
 			m_ImageAlignment = Cell.ImageAlignment;
 			m_ImageSizeMode = Cell.ImageSizeMode;
 			m_TextAntialias = Cell.TextAntialias;
@@ -138,6 +139,7 @@ namespace WELTETIX.BaseControls.GCellView
 				// from the finalizer.
 				if (disposing)
 				{
+					Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
 					if (m_Background != null)
 					{
 						m_Background.Dispose();
@@ -1098,19 +1100,32 @@ namespace WELTETIX.BaseControls.GCellView
 				TextRect.Offset(DisplayRect.X, DisplayRect.Y);
 				TextRect.Intersect(DisplayRect);
 
+				m_TextDrawState = DrawState;
 				DrawText(E.Graphics, TextRect, Text);
+				m_TextDrawState = 0;
 			}
 		}
 
 		protected virtual void DrawText(Graphics g, Rectangle DisplayRect, string Text)
 		{
-			using (SolidBrush brush = new SolidBrush(m_ForeColor))
+			using (SolidBrush brush = new SolidBrush(GetTextColor()))
 			{
 				// The hint stays on the Graphics object after this call and affects later drawing
 				// on it.
 				g.TextRenderingHint = m_TextAntialias;
 				g.DrawString(Text, GetCellFont(), brush, DisplayRect, m_StringFormat);
 			}
+		}
+
+		private Color GetTextColor()
+		{
+			if ((m_TextDrawState & DrawState.Selected) != 0)
+				return m_SelectionForeColor;
+			if ((m_TextDrawState & DrawState.Focused) != 0)
+				return m_FocusForeColor;
+			if ((m_TextDrawState & DrawState.InactiveSelected) != 0)
+				return m_InactiveSelectionForeColor;
+			return m_ForeColor;
 		}
 
 		protected virtual void DrawImage(Graphics g, Rectangle DisplayRect, Image AnImage)
@@ -1125,7 +1140,7 @@ namespace WELTETIX.BaseControls.GCellView
 			{
 				case ImageSizeMode.NormalSize:
 					Point Origin = ObjectAlign.Align(ImageAlignment, AnImage.Size, DisplayRect);
-					r.Location = Origin;
+					r = new Rectangle(Origin, AnImage.Size);
 					g.DrawImage(AnImage, new Rectangle(Origin, AnImage.Size));
 					break;
 				case ImageSizeMode.Fill:
