@@ -32,6 +32,13 @@ namespace WELTETIX.BaseControls.GCellView {
 		}
 		public GHeaderCell(GHeaderCell ACell)
 			: base((GCellBase)ACell) {
+			this.m_GroupInfoList = ACell.m_GroupInfoList;
+			this.m_CanCollapse = ACell.m_CanCollapse;
+			this.m_ShowMarker = ACell.m_ShowMarker;
+			this.m_MarkerColor = ACell.m_MarkerColor;
+			this.m_MarkerOffset = ACell.m_MarkerOffset;
+			this.m_MarkerCollapsed = ACell.m_MarkerCollapsed;
+			this.m_MarkerExpanded = ACell.m_MarkerExpanded;
 		}
 		public override object Clone() {
 			return new GHeaderCell(this);
