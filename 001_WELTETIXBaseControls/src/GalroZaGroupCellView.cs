@@ -187,6 +187,8 @@ namespace WELTETIX.BaseControls {
 				if (m_GroupPropertyName != value) { 
 					m_GroupPropertyName = value; 
 					OnCalcGroups();
+					OnCalcLayout();
+					Invalidate();
 				}
 			} 
 		}
@@ -633,9 +635,8 @@ namespace WELTETIX.BaseControls {
 					newPosition = 0; 
 					break; 
 				case Movement.Last : 
-					// CellCount is the overall count, but it is treated as a position in the
-					// current group. The clamping below brings it into range.
-					newPosition = CellCount-1; 
+					// The last cell of the current group.
+					newPosition = group.CellCount-1; 
 					break; 
 			} 
 			 
@@ -946,7 +947,9 @@ namespace WELTETIX.BaseControls {
 					m_DataCellAreaMargins.Left + m_DataCellAreaMargins.Right; 
 			} 
  
-			clientWidth = Math.Max(clientWidth, HeaderCell.MinimumSize.Width); 
+			if (HeaderCell != null) {
+				clientWidth = Math.Max(clientWidth, HeaderCell.MinimumSize.Width); 
+			}
  
 			// Build group info 
 			int groupTop = ViewMargins.Top; 
@@ -966,7 +969,7 @@ namespace WELTETIX.BaseControls {
 				// for collapsed groups, so expanding one later can reuse it.
 				group.DataHeight = rows*m_DCellFinalOverAllSize.Height - DataCellDistance.Height + 
 					m_DataCellAreaMargins.Top + m_DataCellAreaMargins.Bottom ;  
-				group.HeaderHeight	= HeaderCell.Size.Height; 
+				group.HeaderHeight	= HeaderCell != null ? HeaderCell.Size.Height : 0; 
 				group.CellsX = fixedColumnsWidth; 
 				if (group.Collapsed) { 
 					group.CellsY = 0; 
@@ -982,7 +985,9 @@ namespace WELTETIX.BaseControls {
 			} 
 		 
 			DataCell.FinalSize = m_DCellFinalSize; 
-			HeaderCell.FinalSize = new Size(clientWidth, HeaderCell.Size.Height);
+			if (HeaderCell != null) {
+				HeaderCell.FinalSize = new Size(clientWidth, HeaderCell.Size.Height);
+			}
 
 			// The scroll height follows the last group's bottom. This relies on m_GroupInfos being
 			// non-empty, which was checked above.
@@ -1018,9 +1023,8 @@ namespace WELTETIX.BaseControls {
  
 		/// <summary>
 		/// Re-stacks the groups from FirstGroupIndex downward after a collapse change, without a
-		/// full layout pass. A negative index means all groups, so stacking starts at 0. Note that
-		/// this path always uses header plus data height and ignores GroupDistance and
-		/// ViewMargins.Bottom, unlike OnCalcLayout.
+		/// full layout pass. A negative index means all groups, so stacking starts at 0. Heights,
+		/// GroupDistance and ViewMargins.Bottom follow the same rules as OnCalcLayout.
 		/// </summary>
 		private void AdjustGroupBoundsForCollapse(int FirstGroupIndex) { 
 			int index = Math.Max(0, FirstGroupIndex); 
@@ -1028,14 +1032,20 @@ namespace WELTETIX.BaseControls {
 			for (int i = index; i < m_GroupInfos.Count; i++) { 
 				GroupInfo group = m_GroupInfos[i]; 
 				Rectangle rect = group.Bounds; 
-				rect.Height = group.HeaderHeight + group.DataHeight; 
+				if (group.Collapsed) {
+					group.CellsY = 0;
+					rect.Height = group.HeaderHeight;
+				} else {
+					group.CellsY = group.CellsX > 0 ? (group.CellCount + group.CellsX - 1) / group.CellsX : 0;
+					rect.Height = group.HeaderHeight + group.DataHeight; 
+				}
 				rect.Y = groupTop; 
 				group.Bounds = rect; 
-				groupTop += rect.Height; 
+				groupTop += rect.Height + GroupDistance; 
 			} 
 			 
 			Rectangle lastRect = m_GroupInfos[m_GroupInfos.Count - 1].Bounds; 
-			ScrollAreaSize = new Size(lastRect.Width, lastRect.Bottom); 
+			ScrollAreaSize = new Size(lastRect.Width, lastRect.Bottom + ViewMargins.Bottom); 
 			Invalidate();			 
 		} 
 
