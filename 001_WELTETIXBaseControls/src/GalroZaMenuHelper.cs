@@ -33,17 +33,35 @@ namespace WELTETIX.BaseControls
 			m_VisualStyle.GridLineColor = SystemColors.GrayText;
 			m_VisualStyle.CellFont = SystemInformation.MenuFont;
 
-			Theme.GlobalInstance.ThemeChanged +=new ThemeChangedHandler(OnThemeChanged);
+			m_ThemeHandler = new ThemeChangedHandler(new WeakThemeHandler(this).OnThemeChanged);
+			Theme.GlobalInstance.ThemeChanged += m_ThemeHandler;
 			ResetRenderer();
 		}
 
 		/// <summary>
-		/// Runs only once the helper is collectable, but the global theme's ThemeChanged delegate
-		/// still references it, so this unsubscribe may never run while the theme lives.
+		/// Runs once the helper is collectable; the global theme's ThemeChanged delegate only
+		/// holds a weak forwarder, which this unsubscribe removes.
 		/// </summary>
 		~GalrozaMenuHelper()
 		{
-			Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
+			Theme.GlobalInstance.ThemeChanged -= m_ThemeHandler;
+		}
+
+		private sealed class WeakThemeHandler
+		{
+			private readonly WeakReference m_Target;
+
+			public WeakThemeHandler(GalrozaMenuHelper target)
+			{
+				m_Target = new WeakReference(target);
+			}
+
+			public void OnThemeChanged(object sender, ThemeChangedEventArgs e)
+			{
+				GalrozaMenuHelper target = m_Target.Target as GalrozaMenuHelper;
+				if(target!=null)
+					target.OnThemeChanged(sender, e);
+			}
 		}
 
 		#endregion
@@ -66,6 +84,7 @@ namespace WELTETIX.BaseControls
 		private HotkeyPrefix m_HotkeyPrefix = HotkeyPrefix.Show;
 		private double m_Opacity = 1.0;
 		private string m_ThemeItemID = "Menu";
+		private ThemeChangedHandler m_ThemeHandler;
 
 		#endregion
 
