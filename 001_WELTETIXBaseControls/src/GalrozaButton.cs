@@ -105,6 +105,7 @@ namespace WELTETIX.BaseControls
     /// </summary>
     private void StartTimer()
     {
+      this.StopTimer();
       if (m_ClickInterval > 0)
       {
         this.m_Timer = new System.Windows.Forms.Timer();
