@@ -36,6 +36,7 @@ namespace WELTETIX.BaseControls
 		private DateTime	m_DragCurrentTime;
 		private int			m_nCalendarsPerRow;
 		private int			m_nCalendarsPerColumn;
+		private DateTimeRange[]	m_DragBaseSelection = new DateTimeRange[0];
 
 		public GalrozaCellCalendarPanel()
 		{
@@ -402,22 +403,32 @@ namespace WELTETIX.BaseControls
 				);
 
 				++m_nSuspendCount;
+				bool bChanged = false;
 				// Without Control, a click clears all calendars' selection first.
 				if (Control.ModifierKeys != Keys.Control)
+				{
 					SelectedDates = null;
+					bChanged = true;
+				}
 				int nIndex = cal.GetDateIndexFromPoint(e.X, e.Y);
 				if (nIndex >= 0)
 				{
 					m_bMouseDown = true;
 					m_DragCurrentTime = DateTime.MinValue;
 					Capture = true;
+					m_DragBaseSelection = SelectedDates;
 					// Shift extends from the previous anchor date instead of setting a new anchor.
 					if (Control.ModifierKeys != Keys.Shift)
 						m_DragStartTime = cal.GetDateFromIndex(nIndex);
 					else
+					{
 						SetSelectedDates(m_DragStartTime, cal.GetDateFromIndex(nIndex));
+						bChanged = true;
+					}
 				}
 				--m_nSuspendCount;
+				if (bChanged)
+					OnSelectionChanged(this, EventArgs.Empty);
 			}
 		}
 
@@ -492,9 +503,9 @@ namespace WELTETIX.BaseControls
 		private void AddSelectedDates(DateTime d1, DateTime d2)
 		{
 			// The new range goes first and earlier ranges follow.
-			DateTimeRange[] t = new DateTimeRange[1 + SelectedDates.Length];
+			DateTimeRange[] t = new DateTimeRange[1 + m_DragBaseSelection.Length];
 			t[0] = new DateTimeRange(d1, d2);
-			SelectedDates.CopyTo(t, 1);
+			m_DragBaseSelection.CopyTo(t, 1);
 			SelectedDates = t;
 		}
 
