@@ -530,7 +530,7 @@ namespace WELTETIX.BaseControls
 			{
 				case ComboBoxStyle.DropDown:
 				{
-					if (Controls.Contains(m_ListBox)) { Controls.Remove(m_ListBox); }
+					if (Controls.Contains(m_ListBox)) { Controls.Remove(m_ListBox); m_ListBox.Location = Point.Empty; m_Form.Controls.Add(m_ListBox); }
 					m_Button.Controls.Add(m_TextBox);
 					m_Button.Visible = true;
 					m_TextBox.Visible = true;
@@ -553,7 +553,7 @@ namespace WELTETIX.BaseControls
 
 				case ComboBoxStyle.DropDownList:
 				{
-					if (Controls.Contains(m_ListBox)) { Controls.Remove(m_ListBox); }
+					if (Controls.Contains(m_ListBox)) { Controls.Remove(m_ListBox); m_ListBox.Location = Point.Empty; m_Form.Controls.Add(m_ListBox); }
 					m_TextBox.Visible = false;
 					m_Button.Visible = true;
 					break;
