@@ -12,8 +12,8 @@ namespace WELTETIX.BaseControls
 	{
 		public GalrozaForm() : base()
 		{
-			// The handler is never removed here, so the global theme keeps a reference to this
-			// form.
+			// The handler is removed in Dispose, so the global theme stops referencing this
+			// form once it is disposed.
 			Theme.GlobalInstance.ThemeChanged += new ThemeChangedHandler(OnThemeChanged);
 			// User painting with double buffering and no opacity flag lets OnPaint draw the whole
 			// client area without flicker.
@@ -85,6 +85,15 @@ namespace WELTETIX.BaseControls
 		/// </summary>
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
+			}
+			base.Dispose(disposing);
 		}
 		#endregion
 		#region Method
