@@ -680,7 +680,7 @@ namespace WELTETIX.BaseControls {
 		  }
 
 		  Rectangle vrect = ClientRectangle;
-		  vrect.Offset(ScrollPosition);
+		  vrect.Offset(-ScrollPosition.X, -ScrollPosition.Y);
 		  return vrect.IntersectsWith(rect);
 	  }
 
@@ -757,10 +757,12 @@ namespace WELTETIX.BaseControls {
 			}
 
 			//Store scroll bars position since if they are visible the layout changes.
-			double hPos = (double)(HScrollBar.Value - HScrollBar.Minimum)
-				/ (double)(HScrollBar.Maximum - HScrollBar.Minimum - HScrollBar.LargeChange + 1);
-			double vPos = (double)(VScrollBar.Value - VScrollBar.Minimum)
-				/ (double)(VScrollBar.Maximum - VScrollBar.Minimum - VScrollBar.LargeChange + 1);
+			int hRange = HScrollBar.Maximum - HScrollBar.Minimum - HScrollBar.LargeChange + 1;
+			int vRange = VScrollBar.Maximum - VScrollBar.Minimum - VScrollBar.LargeChange + 1;
+			double hPos = hRange > 0 ? (double)(HScrollBar.Value - HScrollBar.Minimum)
+				/ (double)hRange : 0.0;
+			double vPos = vRange > 0 ? (double)(VScrollBar.Value - VScrollBar.Minimum)
+				/ (double)vRange : 0.0;
 
 			base.OnLayout (levent);
 
@@ -1809,9 +1811,10 @@ namespace WELTETIX.BaseControls {
 			}
 
 			if(e.Button == MouseButtons.Left) {
-				// A rubber band starts only when the press was outside any cell and only when the
-				// selection allows several items.
-				if(m_RubberBandMode != RubberBandModes.None && !(m_MouseDownHitTestInfo.IsHit)) {
+				// A rubber band starts when the press was outside any cell, or anywhere in
+				// Everywhere mode, and only when the selection allows several items.
+				if(m_RubberBandMode == RubberBandModes.Everywhere
+					|| (m_RubberBandMode != RubberBandModes.None && !(m_MouseDownHitTestInfo.IsHit))) {
 					if(!m_MouseSelecting 
 						&& m_MouseDownEventArgs != null && Selection.AllowMultipleSelection) {	//Start MouseSelecting if over non-celll area.
 						// With Shift or Ctrl held the rubber band adds to the existing selection;
@@ -1830,6 +1833,7 @@ namespace WELTETIX.BaseControls {
 							m_MouseDownEventArgs.Y-ScrollPosition.Y);
 
 						m_MouseSelecting = true;
+						m_ClearSelectionOnMouseUp = false;
 					}
 
 					if(m_MouseSelecting) {
