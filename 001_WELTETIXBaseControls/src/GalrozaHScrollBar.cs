@@ -63,7 +63,7 @@ namespace WELTETIX.BaseControls
       {
         // Maps the value to the free travel of the thumb, so the allowed maximum puts the thumb
         // against the right end.
-        nOffset += Value * (rc.Width - nThumb) / (nRange - LargeChange);
+        nOffset += (Value - Minimum) * (rc.Width - nThumb) / (nRange - LargeChange);
       }
 
       elem.m_rcThumb = new Rectangle( nOffset, 0, nThumb, nBarHeight);
