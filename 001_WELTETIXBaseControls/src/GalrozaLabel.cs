@@ -226,10 +226,13 @@ namespace WELTETIX.BaseControls
 				
 				// The theme's own text measurement is preferred, since it may use a different font
 				// than the control.
-				if ( r != null )
-					s = r.GetTextSize( CreateGraphics(), text );
-				else
-					s = CreateGraphics().MeasureString( text, this.Font, PointF.Empty, m_Format ).ToSize();
+				using ( Graphics g = CreateGraphics() )
+				{
+					if ( r != null )
+						s = r.GetTextSize( g, text );
+					else
+						s = g.MeasureString( text, this.Font, PointF.Empty, m_Format ).ToSize();
+				}
 
 				// With a border, one pixel per side is added, then the border margins.
 				if ( !DrawingHelper.IsEmpty( LabelRenderer.MarginsBorder ) )
