@@ -85,6 +85,15 @@ namespace WELTETIX.BaseControls
 			// watch for theme changes
 			Theme.GlobalInstance.ThemeChanged += new ThemeChangedHandler(this.OnThemeChanged);
 		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(this.OnThemeChanged);
+			}
+			base.Dispose(disposing);
+		}
 		#endregion consturctor
 
 		#region public properties
@@ -219,7 +228,7 @@ namespace WELTETIX.BaseControls
 		}
 
 		/// <summary>
-		/// The getter returns the item at the top-left client point, or -1 if there is none. The
+		/// The getter returns the item at the top-left point of the display area, or -1 if there is none. The
 		/// setter shifts the scroll position by the item's scrolled rectangle, so that item lands
 		/// at the top. Values outside 0..Count-1 are ignored.
 		/// </summary>
@@ -227,7 +236,7 @@ namespace WELTETIX.BaseControls
 		{
 			get
 			{
-				return IndexFromPoint(0, 0);
+				return IndexFromPoint(m_ScrollManager.DisplayRectangle.Location);
 			}
 			set
 			{
@@ -1471,13 +1480,14 @@ namespace WELTETIX.BaseControls
 			}
 
 			/// <summary>
-			/// Matches by reference, unlike ObjectCollection.IndexOf, which uses Equals.
+			/// Matches items by reference, unlike ObjectCollection.IndexOf, which uses Equals.
+			/// Selected indices are matched by value.
 			/// </summary>
 			public int IndexOf(object o)
 			{
 				for (int i = 0, c = Count; i < c; i++)
 				{
-					if (o == this[i])
+					if ((this is SelectedIndexCollection) ? ((o is int) && ((int)o == GetSelectedItemIndex(i))) : (o == this[i]))
 					{
 						return i;
 					}
@@ -1592,7 +1602,7 @@ namespace WELTETIX.BaseControls
 
 				public object Current
 				{
-					get { return m_nSelIndex; }
+					get { return m_nIndex; }
 				}
 
 				public bool MoveNext()
