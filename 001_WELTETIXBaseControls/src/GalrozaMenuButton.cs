@@ -141,9 +141,8 @@ namespace WELTETIX.BaseControls
                 if(m_SelectedIndex != value) 
 				{                    
                     m_SelectedIndex = value;
-					// The position is written back even when AutoSelect is false; only
-					// UpdateDataManager checks AutoSelect.
-					if(DataManager != null)
+					// The position is written back only when AutoSelect is true.
+					if(AutoSelect && DataManager != null)
 					{
 						// Setting Position raises PositionChanged, and the handler finds the
 						// values already equal, so the two never loop.
