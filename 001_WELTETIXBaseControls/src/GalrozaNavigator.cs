@@ -115,6 +115,9 @@ namespace WELTETIX.BaseControls
 		{
 			base.OnMouseDown( e );
 
+			if ( m_Control == null )
+				return;
+
 			Point pt = PointToClient( Control.MousePosition );
 			Rectangle rect = VisibleRect;
 
@@ -122,7 +125,7 @@ namespace WELTETIX.BaseControls
 			// the click; dragging then continues from there.
 			if ( !rect.Contains( pt ) )
 			{
-				// Assumes ScrollControl is set; with it null this throws.
+				// ScrollControl is set here, as the method returns early without it.
 				Size sizeClient = m_Control.ScrollAreaSize;
 
 				int dx = (int) Math.Round( Width * ( -pt.X ) / (double) sizeClient.Width ) + rect.Width / 2;
