@@ -32,8 +32,7 @@ namespace WELTETIX.BaseControls
 
 		public GalrozaPanel()
 		{
-			// Every instance subscribes to the global theme and never unsubscribes, so the theme
-			// keeps a reference to each panel it was created for.
+			// Every instance subscribes to the global theme and unsubscribes when disposed.
 			Theme.GlobalInstance.ThemeChanged +=new ThemeChangedHandler(OnThemeChanged);
 
 			SetStyle( ControlStyles.UserPaint |	ControlStyles.ResizeRedraw |
@@ -243,6 +242,15 @@ namespace WELTETIX.BaseControls
 			{
 				base.OnPaint( e );
 			}
+		}
+
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
+			}
+			base.Dispose( disposing );
 		}
 		#endregion
 		
