@@ -14,6 +14,7 @@ namespace WELTETIX.BaseControls
 	public class GalrozaPictureBox : PictureBox
 	{
 		private Image m_Image90;
+		private Image m_Image90Source;
 		private bool m_MAR = true;
 		private bool m_POR = false;
 		private bool m_AFR = true;
@@ -77,12 +78,14 @@ namespace WELTETIX.BaseControls
 
 				if (this.PortraitMode)
 				{
-					// The rotated copy is made once and reused; it is not rebuilt if Image changes
-					// while PortraitMode stays on.
-					if (m_Image90 == null)
+					// The rotated copy is made once per image and reused until Image changes.
+					if (m_Image90 == null || m_Image90Source != Image)
 					{
+						if (m_Image90 != null)
+							m_Image90.Dispose();
 						m_Image90 = new Bitmap(Image);
 						m_Image90.RotateFlip(RotateFlipType.Rotate90FlipNone);
+						m_Image90Source = Image;
 					}
 					img = m_Image90;
 				}
