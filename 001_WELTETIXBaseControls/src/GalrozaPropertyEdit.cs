@@ -595,8 +595,8 @@ namespace WELTETIX.BaseControls
 		{
 			foreach( object item in items )
 			{
-				// A nested collection becomes a submenu, kept only if it has items; the return
-				// then skips every item after it in the same level.
+				// A nested collection becomes a submenu, kept only if it has items; the items
+				// after it in the same level are still added.
 				if( item is ICollection )
 				{
 					MenuItem menuItem = new MenuItem();
@@ -605,7 +605,7 @@ namespace WELTETIX.BaseControls
 					{
 						menu.MenuItems.Add( menuItem );
 					}
-					return;
+					continue;
 				}
 
 				// Only items of exactly the property's type are offered; subclasses and
