@@ -610,7 +610,7 @@ namespace WELTETIX.BaseControls
 
 				// Only items of exactly the property's type are offered; subclasses and
 				// convertible values are left out.
-				if( m_DataMember.PropertyType != item.GetType() )	continue;
+				if( item == null || m_DataMember.PropertyType != item.GetType() )	continue;
 
 				string name = OnLocalize( m_DataSource, m_DataMember, item );
 				

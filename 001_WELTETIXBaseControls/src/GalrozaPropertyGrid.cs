@@ -126,7 +126,10 @@ namespace WELTETIX.BaseControls
 			{
 				GalrozaPropertyEdit edit = Controls [i] as GalrozaPropertyEdit;
 				if (edit != null)
+				{
 					Controls.RemoveAt(i);
+					edit.Dispose ();
+				}
 			}
 
 
@@ -170,13 +173,13 @@ namespace WELTETIX.BaseControls
 					top = edit.Bottom;
 
 					// For lists, collect the distinct values of this property across all items in
-					// a Hashtable used as a set.
+					// an ArrayList used as a set.
 					if (dataSource != null)
 					{
 						object refVal = edit.DataMember.GetValue(m_RefItem);
 
-						Hashtable values = new Hashtable ();
-						values [refVal] = 0;
+						ArrayList values = new ArrayList ();
+						values.Add (refVal);
 
 						object val = null;
 						for (int i = 1; i < dataSource.Count; i++)
@@ -184,19 +187,20 @@ namespace WELTETIX.BaseControls
 							object dsVal = edit.DataMember.GetValue(dataSource [i]);
 
 							// Compares references, so equal boxed values still count as different
-							// here; the Hashtable then merges those that are equal.
+							// here; the set check then merges those that are equal.
 							if (val != dsVal)
 							{
 								val = dsVal;
-								values [dsVal] = 0;
+								if (!values.Contains (dsVal))
+									values.Add (dsVal);
 							}
 						}
 
 						// More than one distinct value marks the edit as showing mixed values; the
 						// existing choice list is appended as one extra entry.
-						if (values.Keys.Count > 1)
+						if (values.Count > 1)
 						{
-							ArrayList newValues = new ArrayList (values.Keys);
+							ArrayList newValues = new ArrayList (values);
 							newValues.Add (edit.DataMemberValues);
 
 							edit.DataMemberValues = newValues;
@@ -238,9 +242,16 @@ namespace WELTETIX.BaseControls
 			}
 			else
 			{
-				// A single value was recorded from the reference item and is written back only to
-				// it.
-				dp.SetValue (m_RefItem, item.Value);
+				// A single value was recorded from the reference item and is written back to every
+				// list item, or to the reference item alone.
+				IList ds = m_DataSource as IList;
+				if (ds != null)
+				{
+					foreach (object o in ds)
+						dp.SetValue (o, item.Value);
+				}
+				else
+					dp.SetValue (m_RefItem, item.Value);
 				item.Edit.UpdateData ();
 			}
 		}
@@ -284,8 +295,8 @@ namespace WELTETIX.BaseControls
 		private void OnValueChanged(GalrozaPropertyEdit sender, object dataSource, PropertyDescriptor dataMember, object oldValue, object newValue)
 		{
 			// A null old value is taken to mean a mixed-value edit, so every item's current value
-			// is saved for undo; this needs a collection as DataSource.
-			if (oldValue == null)
+			// is saved for undo when DataSource is a collection.
+			if (oldValue == null && m_DataSource is ICollection)
 			{
 				ICollection ds = m_DataSource as ICollection;
 				ArrayList values = new ArrayList (ds.Count);
