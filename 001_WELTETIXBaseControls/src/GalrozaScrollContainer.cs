@@ -11,10 +11,10 @@ namespace WELTETIX.BaseControls
     {
         ///<summary>The color of the border</summary>
         protected Color m_BorderColor = SystemColors.Control;
-        protected Color m_BorderColorDark;
-        protected Color m_BorderColorDarkest;
-        protected Color m_BorderColorLight;
-        protected Color m_BorderColorLightest;
+        protected Color m_BorderColorDark = ControlPaint.Dark(SystemColors.Control, -0.35f);
+        protected Color m_BorderColorDarkest = ControlPaint.Dark(SystemColors.Control, -0.2f);
+        protected Color m_BorderColorLight = ControlPaint.Light(SystemColors.Control, 0.35f);
+        protected Color m_BorderColorLightest = ControlPaint.Light(SystemColors.Control, 0.5f);
         ///<summary>The style of the border</summary>
         protected BorderStyle m_BorderStyle;
 
@@ -34,7 +34,7 @@ namespace WELTETIX.BaseControls
             {
                 m_BorderColor = value;
                 // Each shade is worked out once here so painting only reads stored colors; the
-                // shades stay unset until this setter runs.
+                // shades start from the default color until this setter runs.
                 m_BorderColorDark = ControlPaint.Dark(m_BorderColor, -0.35f);
                 m_BorderColorDarkest = ControlPaint.Dark(m_BorderColor, -0.2f);
                 m_BorderColorLight = ControlPaint.Light(m_BorderColor, 0.35f);
@@ -99,7 +99,13 @@ namespace WELTETIX.BaseControls
                 case 0x85:
                     if (BorderStyle != BorderStyle.None)
                     {
+                        IntPtr hRgn = m.WParam;
                         DrawBorder(ref m);
+                        base.WndProc(ref m);
+                        if (m.WParam != hRgn)
+                        {
+                            WELTETIX.Misc.Windows.GDI32.DeleteObject(m.WParam);
+                        }
                     }
                     else
                     {
@@ -109,7 +115,7 @@ namespace WELTETIX.BaseControls
                 case 0x14:
                     if (BorderStyle != BorderStyle.None)
                     {
-                        DrawBorder(ref m);
+                        base.WndProc(ref m);
                     }
                     else
                     {
@@ -193,10 +199,6 @@ namespace WELTETIX.BaseControls
                 msg.Result = (IntPtr)1;
                 WELTETIX.Misc.Windows.GDI32.ReleaseDC(msg.HWnd, hDC);
             }
-            // Without a device context (off Windows) the base handles the frame; under Mono a
-            // control that swallows it gets no further paint messages.
-            else
-                base.WndProc(ref msg);
         }
     }
 }
