@@ -938,8 +938,9 @@ namespace WELTETIX.BaseControls
                         // Scrolls by the pointer's movement since the last event and then
                         // re-anchors. For example, from anchor (100, 100) to (110, 95),
                         // ScrollPosition changes by (+10, -5).
-                        this.ScrollPosition = new Point((this.ScrollPosition.X - this.m_MouseDownPoint.X) + e.X, (this.ScrollPosition.Y - this.m_MouseDownPoint.Y) + e.Y);
-                        this.m_MouseDownPoint = new Point(e.X, e.Y);
+                        Point point = base.PointToClient(Control.MousePosition);
+                        this.ScrollPosition = new Point((this.ScrollPosition.X - this.m_MouseDownPoint.X) + point.X, (this.ScrollPosition.Y - this.m_MouseDownPoint.Y) + point.Y);
+                        this.m_MouseDownPoint = point;
                     }
                 }
             }
