@@ -177,7 +177,7 @@ namespace WELTETIX.BaseControls
 		{
       this.UpdateSwitchTimer();
       this.m_SwitchTimer.Stop();
-      this.m_SwitchTimer.Start();
+      if (this.ScrollLabelRenderer.SwitchInterval > 0) this.m_SwitchTimer.Start();
 		}
 
 		/// <summary>
