@@ -99,6 +99,7 @@ namespace WELTETIX.BaseControls
 				// Assigning null detaches the currency manager and list handlers and rebuilds an
 				// empty scheme.
 				DataSource = null;
+				Theme.GlobalInstance.ThemeChanged -=new ThemeChangedHandler( OnThemeChanged );
 			}
 			base.Dispose( disposing );
 		}
