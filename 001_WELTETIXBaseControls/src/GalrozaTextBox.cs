@@ -682,7 +682,13 @@ namespace WELTETIX.BaseControls
 				}
 			}
 
+			bmp.Dispose();
+			Image oldImage = m_PictureBox.Image;
 			m_PictureBox.Image = result;
+			if (oldImage != null)
+			{
+				oldImage.Dispose();
+			}
 	}
 		private static void DrawYRotatedImage(Graphics gr, Image img, Rectangle rc, ImageAttributes attr, int y)
 		{			
