@@ -307,15 +307,15 @@ namespace WELTETIX.BaseControls
 
 				// Required to repaint focus when new value
 				r.Slider.Image = (Bitmap)(ControlsHelper.LoadBitmap("TrackBarThumb.png").Clone());
-				r.Slider.ImageDown = ControlsHelper.LoadBitmap("TrackBarThumbFocused.png");
-				r.Slider.ImageMouseOver = r.Slider.ImageDown;
+				r.Slider.ImageDown = (Bitmap)(ControlsHelper.LoadBitmap("TrackBarThumbFocused.png").Clone());
+				r.Slider.ImageMouseOver = (Bitmap)(r.Slider.ImageDown.Clone());
 
 				// Rotate
 				r.Bar.Image.RotateFlip(RotateFlipType.Rotate270FlipNone);
 				r.Tick.Image.RotateFlip(RotateFlipType.Rotate270FlipNone);
 				r.Slider.Image.RotateFlip(RotateFlipType.Rotate270FlipNone);
-				// ImageDown and ImageMouseOver are the same object here, so this bitmap is rotated
-				// twice.
+				// ImageDown and ImageMouseOver are separate copies here, so each is rotated
+				// once.
 				r.Slider.ImageDown.RotateFlip(RotateFlipType.Rotate270FlipNone);
 				r.Slider.ImageMouseOver.RotateFlip(RotateFlipType.Rotate270FlipNone);
 				return r;
