@@ -363,6 +363,8 @@ namespace WELTETIX.BaseControls
 		/// </summary>
 		protected override void OnAfterExpand(TreeViewEventArgs e)
 		{
+			base.OnAfterExpand(e);
+
 			if (AutoSize)
 				TreeViewHelper.AutoSize(this);
 		}
@@ -372,6 +374,8 @@ namespace WELTETIX.BaseControls
 		/// </summary>
 		protected override void OnAfterCollapse(TreeViewEventArgs e)
 		{
+			base.OnAfterCollapse(e);
+
 			if (AutoSize)
 				TreeViewHelper.AutoSize(this);
 		}
@@ -590,8 +594,12 @@ namespace WELTETIX.BaseControls
 			// retrieve node data
 			TreeNode[] dropNodes = e.Data.GetData(typeof(TreeNode[])) as TreeNode[];
 			// Dropping onto one of the dragged nodes is refused. Dropping a node into its own
-			// subtree is not checked here.
-			if (dropNodes == null || Array.IndexOf(dropNodes, node) >= 0) // disallow drop onto self
+			// subtree is refused as well.
+			bool intoSelf = false;
+			for (TreeNode parent = node; dropNodes != null && parent != null; parent = parent.Parent)
+				if (Array.IndexOf(dropNodes, parent) >= 0)
+					intoSelf = true;
+			if (dropNodes == null || intoSelf) // disallow drop onto self
 			{
 				e.Effect = DragDropEffects.None;
 				return;
@@ -698,6 +706,11 @@ namespace WELTETIX.BaseControls
 			// in all these cases the nodes shall be inserted at the given index
 			foreach (TreeNode dropNode in dropNodes)
 			{
+				// removing a node placed before the target shifts the target index down
+				int nOld = siblings.IndexOf(dropNode);
+				if (nOld >= 0 && nOld < nIndex)
+					nIndex--;
+
 				// remove new node from tree
 				dropNode.Remove();
 
@@ -707,6 +720,7 @@ namespace WELTETIX.BaseControls
 				// insert node at specified position in list
 				else
 					siblings.Insert(nIndex, dropNode);
+				nIndex++;
 			}
 			// expand affected node if required
 			if (node.Nodes.Count > 0)
