@@ -147,6 +147,7 @@ namespace WELTETIX.BaseControls
 			{
 				m_Pattern = value;
 				UpdatePattern();
+				UpdateKeyPattern();
 			}
 		}
 
@@ -529,14 +530,14 @@ namespace WELTETIX.BaseControls
 					break;
 
 				case PatternModes.CharacterPattern:
-					regExPattern = Pattern;
+					regExPattern = Pattern ?? "";
 					regExPattern = EscapeRegEx( regExPattern );
 					regExPattern = AddCharacterCollectionMetacharacters( regExPattern );
 					regExPattern = FinishRegExString( regExPattern );
 					break;
 
 				case PatternModes.WildcardDOSPattern:
-					regExPattern = Pattern;
+					regExPattern = Pattern ?? "";
 					regExPattern = EscapeRegEx( regExPattern );
 					regExPattern = ReplaceWildcardCharacters( regExPattern );
 					regExPattern = FinishRegExString( regExPattern );
@@ -552,6 +553,10 @@ namespace WELTETIX.BaseControls
 					break;
 
 				case PatternModes.AlphaNumeric:
+					regExPattern = "[a-zA-Z0-9]+";
+					regExPattern = FinishRegExString( regExPattern );
+					break;
+
 				default:
 					break;
 			}
