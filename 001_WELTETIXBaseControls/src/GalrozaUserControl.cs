@@ -32,8 +32,8 @@ namespace WELTETIX.BaseControls
 		
 		public GalrozaUserControl() : base()
 		{
-			// Subscribes to the global theme without ever unsubscribing, so the theme keeps every
-			// instance reachable after it is disposed.
+			// Subscribes to the global theme; the handler is removed again when the control is
+			// disposed.
 			Theme.GlobalInstance.ThemeChanged += new ThemeChangedHandler(OnThemeChanged);
 
 			SetStyle(ControlStyles.UserPaint, true);
@@ -326,6 +326,15 @@ namespace WELTETIX.BaseControls
 			{
 				this.InitializeDefaultRenderer();
 			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
+			}
+			base.Dispose(disposing);
 		}
 	}
 }
