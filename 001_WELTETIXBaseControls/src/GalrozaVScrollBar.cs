@@ -51,7 +51,7 @@ namespace WELTETIX.BaseControls
 			// With the whole range in one page the thumb stays at the top, which also avoids
 			// dividing by zero.
 			if ( range > LargeChange )
-				yPos += Value * ( r.Height - hThumb ) / ( range - LargeChange );
+				yPos += ( Value - Minimum ) * ( r.Height - hThumb ) / ( range - LargeChange );
 				
 			elem.m_rcThumb = new Rectangle( 0, yPos, w, hThumb );
 			
