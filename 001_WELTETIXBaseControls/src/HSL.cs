@@ -195,17 +195,16 @@ namespace WELTETIX.BaseControls
 		
 			int nDiff = nMax - nMin;
 			
-			// Lightness and saturation here use the brightness-style formula (max / 255 and diff /
-			// max), which is not the inverse of HSLToRGB, so a round trip can change the colour.
-			hsl.L = nMax/255.0;
+			// Lightness and saturation use the HSL formulas that HSLToRGB inverts.
+			hsl.L = (nMax + nMin)/510.0;
 			
-			if (nMax == 0)
+			if (nDiff == 0)
 			{
 				hsl.S = 0.0;
 			}
 			else
 			{
-				hsl.S = (double)nDiff / nMax;
+				hsl.S = (double)nDiff / ((nMax + nMin <= 255) ? (nMax + nMin) : (510 - nMax - nMin));
 			}
 
 			double dFactor;
