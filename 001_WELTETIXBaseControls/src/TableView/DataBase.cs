@@ -91,7 +91,7 @@ namespace WELTETIX.BaseControls.TableView
       {
          // The format string is used only when the type has ToString(string); otherwise Format is
          // ignored.
-         if (Format != null && m_ToStringInfo != null)
+         if (Format != null && m_ToStringInfo != null && Value != null)
             return m_ToStringInfo.Invoke(Value, new object[] { m_DisplayStringFormat}) as string;
          else
             return TypeConverter.ConvertToString(Value);
