@@ -96,7 +96,8 @@ namespace WELTETIX.BaseControls.TableView
 				}
 				catch
 				{
-					// ignore errors
+					// pass errors on to the caller
+					throw;
 				}
 			}
 		}
