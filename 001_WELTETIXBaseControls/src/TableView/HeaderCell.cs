@@ -31,6 +31,8 @@ namespace WELTETIX.BaseControls.TableView
     //-------------------------------------------------------------------------
     public HeaderCell(HeaderCell Source) : base(Source)
     {
+      m_DisplayText = Source.m_DisplayText;
+      m_bSortable = Source.m_bSortable;
     }
     //-------------------------------------------------------------------------
     public override object GetValue(Position Position)
