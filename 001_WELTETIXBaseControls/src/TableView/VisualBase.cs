@@ -47,8 +47,16 @@ namespace WELTETIX.BaseControls.TableView
          if (Source.m_StringFormat != null)
             m_StringFormat = (StringFormat)Source.m_StringFormat.Clone();
 
-         // Inactive selection colours, alignment, style, margins, antialias and image settings are
-         // not copied here, so a clone starts with the field defaults for those.
+         // Margins are cloned as well; the remaining settings are value types.
+         m_Margins = Source.m_Margins == null ? null : (Margins)Source.m_Margins.Clone();
+         m_InactiveSelectionBackColor = Source.m_InactiveSelectionBackColor;
+         m_InactiveSelectionForeColor = Source.m_InactiveSelectionForeColor;
+         m_ImageAlignment = Source.m_ImageAlignment;
+         m_Style = Source.m_Style;
+         m_ImageDrawMode = Source.m_ImageDrawMode;
+         m_AlignTextToImage = Source.m_AlignTextToImage;
+         m_TextAntialias = Source.m_TextAntialias;
+         m_TextImageDistance = Source.m_TextImageDistance;
          m_BackColor = Source.m_BackColor;
          m_AlternateBackColor = Source.m_AlternateBackColor;
          m_ForeColor = Source.m_ForeColor;
@@ -585,9 +593,9 @@ namespace WELTETIX.BaseControls.TableView
 
          // Now we need the Font to draw
          Font font = GetCellFont();
-         // The mode is always passed as Normal, whatever ImageDrawMode is set to.
+         // The mode is passed as set in ImageDrawMode.
          PaintImageAndText(E.Graphics, ClientRectangle, Cell.GetDisplayImage(CellPosition),
-            ImageAlignment, ImageDrawMode.Normal, Cell.GetDisplayText(CellPosition), TextStringFormat, color, font,
+            ImageAlignment, ImageDrawMode, Cell.GetDisplayText(CellPosition), TextStringFormat, color, font,
             AlignTextToImage);
       }
 
