@@ -58,12 +58,14 @@ namespace WELTETIX.BaseControls.Themes {
 			m_Color					= other.m_Color;
 			m_AlternateColor		= other.m_AlternateColor;
 			m_Image					= other.m_Image;
-			m_CompositeImage		= other.m_CompositeImage;
+			m_CompositeImage		= null;
 			m_BorderResizeMode		= other.m_BorderResizeMode;
 			m_CenterResizeMode		= other.m_CenterResizeMode;
 			m_Angle					= other.m_Angle;
+			m_nRadius				= other.m_nRadius;
+			m_ShapeSize				= other.m_ShapeSize;
 			// The texture brush is cloned because each instance disposes its own. The composite
-			// image and colour blend are shared by reference.
+			// image is rebuilt lazily per instance, and the colour blend is shared by reference.
 			m_TextureBrush			= other.m_TextureBrush != null ? (TextureBrush)other.m_TextureBrush.Clone() : null;
 			m_ColorBlend			= other.m_ColorBlend;
 			m_ShapeBorder			= (Pen)other.m_ShapeBorder.Clone();
@@ -177,8 +179,7 @@ namespace WELTETIX.BaseControls.Themes {
 		}
 
 		public object Clone() {
-			AreaRenderer areaRenderer = new AreaRenderer();
-			areaRenderer.Style = Style;
+			AreaRenderer areaRenderer = new AreaRenderer(this);
 			return areaRenderer;
 		}
 
@@ -471,6 +472,7 @@ namespace WELTETIX.BaseControls.Themes {
 
 		void DrawLinearGradient(PaintEventArgs e, Rectangle rcDest, double opacity) {
 			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest);
+			br.LinearColors = new Color[] { MultiplyOpacity(Color, opacity), MultiplyOpacity(AlternateColor, opacity) };
 			e.Graphics.FillRectangle(br, rcDest);
 			br.Dispose();
 		}
@@ -498,9 +500,15 @@ namespace WELTETIX.BaseControls.Themes {
 
 		void DrawColorBlend(PaintEventArgs e, Rectangle rcDest, double opacity) {
 			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest);
+			br.LinearColors = new Color[] { MultiplyOpacity(Color, opacity), MultiplyOpacity(AlternateColor, opacity) };
 			// Without a blend, this falls back to the plain two-colour gradient.
 			if (m_ColorBlend != null) {
-				br.InterpolationColors = m_ColorBlend;
+				ColorBlend blend = new ColorBlend(m_ColorBlend.Colors.Length);
+				for (int i = 0; i < m_ColorBlend.Colors.Length; i++) {
+					blend.Colors[i] = MultiplyOpacity(m_ColorBlend.Colors[i], opacity);
+				}
+				blend.Positions = m_ColorBlend.Positions;
+				br.InterpolationColors = blend;
 			}
 			e.Graphics.FillRectangle(br, rcDest);
 			br.Dispose();
