@@ -68,8 +68,11 @@ namespace WELTETIX.BaseControls.Themes
 			}
 			
 			// Clipping out the area inside the margins leaves only the frame band to be painted.
+			Region oldClip = e.Graphics.Clip;
 			e.Graphics.SetClip(DrawingHelper.Deflate(rcDest, Margins), CombineMode.Exclude);
 			base.Draw(e, rcDest, state, opacity);
+			e.Graphics.Clip = oldClip;
+			oldClip.Dispose();
 		}
 
 		private void UpdateStyle()
