@@ -52,11 +52,11 @@ namespace WELTETIX.BaseControls.Themes.DesignerSupport
 					// Clean the reference.
 					m_edSvc = null;
 
-					// Take the selected item; the first entry means no value.
+					// Take the selected item; the "<None>" entry means no value.
 					int n = listbox.SelectedIndex;
 					// Index 0 is the "<None>" entry, and -1 means nothing was selected; both give
-					// null. When the entry is not offered, the first real id also gives null.
-					if (n > 0)
+					// null. When the entry is not offered, index 0 is the first real id.
+					if (n > 0 || (n == 0 && !IsEmptyThemeAllowed))
 						value = listbox.Items [n];
 					else
 						value = null;
@@ -81,8 +81,10 @@ namespace WELTETIX.BaseControls.Themes.DesignerSupport
 		{
 			if (IsEmptyThemeAllowed)
 				listbox.Items.Add ("<None>");
-			// rc is null when the edited instance is not an IRendererClient, and this call then
-			// throws.
+			// rc is null when the edited instance is not an IRendererClient; no ids are then
+			// listed.
+			if (rc == null)
+				return;
 			IDictionaryEnumerator enumerator = Theme.GlobalInstance.GetEnumerator (rc.RendererType);
 			if (enumerator == null)
 				return;
