@@ -191,10 +191,13 @@ namespace WELTETIX.BaseControls.Themes
 			Image image = new Bitmap(imgSource.Width * val, imgSource.Height);
 			Graphics g = Graphics.FromImage(image);
 			g.FillRectangle(hatch, 0, 0, image.Width, image.Height);
+			g.Dispose();
+			hatch.Dispose();
 
 			m_irTile.SetImage(state, image);
 			m_irTile.Style = AreaRendererStyle.StretchedImage;
 			m_irTile.Draw(e, rc, state, opacity);
+			image.Dispose();
 		}
 
 		#endregion
