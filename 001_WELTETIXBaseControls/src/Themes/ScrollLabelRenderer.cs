@@ -127,7 +127,7 @@ namespace WELTETIX.BaseControls.Themes
 				&&
 				!IsMode(ScrollLabelDisplayMode.MultiLine))
 			{
-				if (texts.Count > 1)
+				if (texts.Count > 0)
 				{
 					text = texts[nIndex] as string;
 				}
@@ -268,7 +268,8 @@ namespace WELTETIX.BaseControls.Themes
       for (int x = -nTicks; x < rcDest.Width;x += width)
       {
         Rectangle rect = new Rectangle(x,rcDest.Top, width, rcDest.Height );
-        p.Graphics.DrawString(text, Font, new SolidBrush(color), rect, format);
+        using (SolidBrush brush = new SolidBrush(color))
+          p.Graphics.DrawString(text, Font, brush, rect, format);
 
         if (!bAlways && width < rcDest.Width)
           break;
