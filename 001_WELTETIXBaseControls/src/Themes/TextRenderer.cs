@@ -161,7 +161,8 @@ namespace WELTETIX.BaseControls.Themes
 			}
 			// The hint is set on the shared Graphics and is not restored afterwards.
 			e.Graphics.TextRenderingHint = m_TextRenderingHint;
-			e.Graphics.DrawString(text, fTmp , new SolidBrush(cText), 
+			using (SolidBrush brush = new SolidBrush(cText))
+			e.Graphics.DrawString(text, fTmp , brush, 
 				DrawingHelper.Deflate(rcDest, Margins),
 				m_Format);
 
