@@ -43,7 +43,7 @@ namespace WELTETIX.BaseControls.Themes.TypeConverters
 				}
 				// Each stop is written as a colour then a position, separated by spaces, which
 				// FromString reads back in pairs.
-				s += colConv.ToString(blend.Colors[i]) + " " + blend.Positions[i].ToString();
+				s += (blend.Colors[i].IsNamedColor ? colConv.ToString(blend.Colors[i]) : "#" + blend.Colors[i].ToArgb().ToString("X8")) + " " + blend.Positions[i].ToString();
 			}
 			return s;
 		}
