@@ -21,7 +21,8 @@ namespace WELTETIX.BaseControls.XmlResource {
 			string NodeName=src.Name;
 			string Name=src.GetAttribute("Name");
 			string ControlID=src.GetAttribute("ControlID");
-			XmlElement dstNode=XmlHelper.FindNode(dst,NodeName,Name,ControlID) as XmlElement;
+			XmlElement dstNode=XmlHelper.FindNode(dst,NodeName,"Name",Name) as XmlElement;
+			if(dstNode!=null && dstNode.GetAttribute("ControlID")!=ControlID) dstNode=null;
 			if(dstNode!=null){
 				TransferAttributes(src,dstNode);
 			}
