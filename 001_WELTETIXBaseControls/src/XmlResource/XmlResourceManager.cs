@@ -90,9 +90,10 @@ namespace WELTETIX.BaseControls.XmlResource
 			// Clearing the resolver stops the document from fetching external DTDs or entities
 			// while loading.
 			doc.XmlResolver = null;
-			Stream stream = ArchiveManager.GlobalInstance.OpenRead(fname);
-
-			doc.Load(stream);
+			using (Stream stream = ArchiveManager.GlobalInstance.OpenRead(fname))
+			{
+				doc.Load(stream);
+			}
 
 			return CreateObject(doc, objname);
 		}
@@ -107,9 +108,10 @@ namespace WELTETIX.BaseControls.XmlResource
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
-			Stream stream = ArchiveManager.GlobalInstance.OpenRead(fname);
-
-			doc.Load(stream);
+			using (Stream stream = ArchiveManager.GlobalInstance.OpenRead(fname))
+			{
+				doc.Load(stream);
+			}
 
 			return UpdateControlFromXml(ctrl, doc);
 		}
