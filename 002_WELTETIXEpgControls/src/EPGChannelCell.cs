@@ -169,10 +169,9 @@ namespace WELTETIX.EpgControls
 					brush, r, m_FormatIndex);
 
 				r.X += r.Width;
-				// The name takes what is left after the 20-pixel number column; this uses r.X,
-				// which is an absolute coordinate, so the width shrinks when the cell is not at x
-				// = 0.
-				r.Width = area.Width - r.X;
+				// The name takes what is left after the 20-pixel number column, measured from r.X
+				// to the right edge of the content area, wherever the cell is placed.
+				r.Width = area.Right - r.X;
 				// channelIndex must be valid for provider.EpgChannels, and provider must be
 				// non-null whenever channelIndex is not negative.
 				e.Graphics.DrawString(provider.EpgChannels[channelIndex].Name,
