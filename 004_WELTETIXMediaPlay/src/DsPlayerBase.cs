@@ -312,10 +312,9 @@ namespace WELTETIX.MediaPlay
 						iMediaSeeking.GetDuration(out duration);
 						long		position;
 						iMediaSeeking.GetCurrentPosition(out position);
-						// The casts keep only the low 32 bits of the 64-bit positions, so values
-						// above int.MaxValue in the graph's time format wrap.
-						cur = (int)position;
-						max = (int)duration;
+						// The 100ns positions are reported in milliseconds so they fit in an int.
+						cur = (int)(position / TimeSpan.TicksPerMillisecond);
+						max = (int)(duration / TimeSpan.TicksPerMillisecond);
 					}
 				else
 					{
@@ -334,9 +333,9 @@ namespace WELTETIX.MediaPlay
 				
 				if (iMediaSeeking != null)
 					{
-						long		current = offset;
+						long		current = offset * TimeSpan.TicksPerMillisecond;
 						ulong		stop = 0;
-						// The offset is an absolute position. A stop flag of 0 leaves the stop
+						// The offset is an absolute position in milliseconds. A stop flag of 0 leaves the stop
 						// position unchanged.
 						iMediaSeeking.SetPositions(ref current, (uint)AMSeekingSeekingFlags.AbsolutePositioning, ref stop, 0);
 					}

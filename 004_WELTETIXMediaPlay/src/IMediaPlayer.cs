@@ -89,9 +89,9 @@ namespace WELTETIX.MediaPlay
 		bool Timeshift { get; set; }
 
 		/// <summary>
-		/// Retrieves current position in seconds
+		/// Retrieves current position in milliseconds
 		/// 
-		/// min is always 0, max is always duration in secs
+		/// min is always 0, max is always duration in milliseconds
 		/// </summary>
 		/// <param name="min"></param>
 		/// <param name="cur"></param>
@@ -101,7 +101,7 @@ namespace WELTETIX.MediaPlay
 		/// <summary>
 		/// Sets the position
 		/// </summary>
-		/// <param name="offset">Offset in seconds</param>
+		/// <param name="offset">Offset in milliseconds</param>
 		/// <param name="origin">0 or 1 - if 0, offset is starting from 0 (min) if 1 it is offset from current position</param>
 		void SetPosition(Int32 offset, Int32 origin);
 
