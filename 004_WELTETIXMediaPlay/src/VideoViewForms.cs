@@ -530,6 +530,7 @@ namespace WELTETIX.MediaPlay
 			{
 				mWaitingForDoubleClick = true;
 				mDoubleClickTimer.Enabled = true;
+				return;
 			}
 			mMouseEventArgs = null;
 		}
@@ -552,7 +553,8 @@ namespace WELTETIX.MediaPlay
 			mDoubleClickTimer.Enabled = false;
 			// Clicks are raised through BeginInvoke so handlers run after the current mouse
 			// message is done.
-			this.BeginInvoke((MouseClickDelegate)(me => OnMouseClick(me)), new object[] { mMouseEventArgs });
+			if (mMouseEventArgs != null)
+				this.BeginInvoke((MouseClickDelegate)(me => OnMouseClick(me)), new object[] { mMouseEventArgs });
 			mMouseEventArgs = null;
 		}
 
@@ -592,7 +594,9 @@ namespace WELTETIX.MediaPlay
 					this.Name = "VMR9";
 
 					if ((vmr9 as IVMRWindowlessControl9) == null)
-						this.IVideoWindow = wizard.IGraphBuilder as IVideoWindow;
+						wizard.RenderDone += OnRenderDone;
+					else
+						this.IVMRWindowlessControl9 = vmr9 as IVMRWindowlessControl9;
 
 					return true;
 				}
