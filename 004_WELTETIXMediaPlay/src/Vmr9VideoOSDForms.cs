@@ -57,9 +57,8 @@ namespace WELTETIX.MediaPlay
 			get { return mBitmap; }
 			set
 			{
-				// Reads PixelFormat before the null checks, so assigning null throws instead of
-				// clearing the overlay.
-				if (value.PixelFormat != System.Drawing.Imaging.PixelFormat.Format24bppRgb)
+				// Assigning null clears the overlay; any other bitmap must be 24-bit RGB.
+				if (value != null && value.PixelFormat != System.Drawing.Imaging.PixelFormat.Format24bppRgb)
 				{
 					throw new System.ArgumentException("Only PixelFormat.Format24bppRgb supported");
 				}
@@ -174,6 +173,9 @@ namespace WELTETIX.MediaPlay
 				VMR9AlphaBitmapFlags.SrcRect |
 				VMR9AlphaBitmapFlags.FilterMode
 				);
+			Size srcSize = (mBitmap != null) ? mBitmap.Size : System.Drawing.Size.Empty;
+			alpha.rSrc = new DsRect(0, 0, srcSize.Width, srcSize.Height);
+			alpha.dwFilterMode = VMRMixerPrefs.BiLinearFiltering;
 			alpha.rDest = GetDestRect();
 			alpha.clrSrcKey = ColorTranslator.ToWin32(KeyColor);
 			alpha.fAlpha = (float)mOpacity;
