@@ -46,8 +46,8 @@ namespace WELTETIX.RemoteTvApp
 			// Loop until callback notify with result of initialization
 			this.Result = 42;
 			// 42 is just a positive "pending" marker. Done sets 0 and ends the loop. An Error code
-			// such as E_ACCESSDENIED is negative as an int, so it also ends the loop without
-			// throwing. DoEvents keeps the UI responsive during the wait.
+			// such as E_ACCESSDENIED is negative as an int, so it also ends the loop and is thrown
+			// after it. DoEvents keeps the UI responsive during the wait.
 			while (this.Result > 0)
 			{
 				Application.DoEvents();
@@ -60,6 +60,8 @@ namespace WELTETIX.RemoteTvApp
 			}
 
 			((IPspClientFilter)mStreamingClient).UnRegister(this);
+
+			DsError.ThrowExceptionForHR(this.Result);
 
 			// The filter is only created after initialization has finished.
 			Filter = new Filter((IBaseFilter)(object)mStreamingClient, Name);

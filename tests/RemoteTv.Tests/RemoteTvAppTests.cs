@@ -411,6 +411,9 @@ namespace RemoteTv.Tests
         player.Source = new RemoteTvChannel( "1_101", "Channel One (S)", new Uri( "http://127.0.0.1:" + closedPort ) );
         Assert.True( RemoteTvServerFixture.Pump( () => messages.Contains( "The tuner could not be started" ) ) );
         Assert.Contains( "Connecting...", messages );
+        // The client's error fails the graph: nothing plays.
+        Assert.Contains( "Connection failed", messages );
+        Assert.NotEqual( PlayState.Run, player.PlayState );
       }
     }
 
