@@ -76,7 +76,9 @@ namespace WELTETIX.RemoteTvApp
                 mChannelCell = new ChannelCell(mEpgDataProvider);
             else if (mTvChannelMediaProvider != null)
                 mChannelCell = new ChannelCell(mTvChannelMediaProvider);
-            // If the provider is neither kind, mChannelCell stays null here and this line throws.
+            // If the provider is neither kind, no cell or view is built and the view stays null.
+            else
+                return;
             mChannelCell.ChannelDoubleClicked += OnChannelDoubleClicked;
             mChannelCell.EpgDataDoubleClicked += OnEpgDataDoubleClicked;
 
