@@ -560,7 +560,12 @@ namespace WELTETIX.RemoteTvApp
         
         private void OnMediaPlayerPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if( e.PropertyName == "Volume" )
+            if( InvokeRequired )
+            {
+                BeginInvoke( new System.ComponentModel.PropertyChangedEventHandler(OnMediaPlayerPropertyChanged), new object[] { sender, e } );
+                return;
+            }
+            if( e.PropertyName == "Volume" && mMediaPlayer != null )
             {
                 mSliderVolume.Value = (int)(mMediaPlayer.Volume * 100.0);
             }
@@ -741,7 +746,8 @@ namespace WELTETIX.RemoteTvApp
         {
             if( listName == null )
             {
-                mChannelList.Clear();
+                mComboBoxChannels.DataSource = null;
+                mChannelList = null;
                 return;
             }
             // RemoteDevice is expected to be set here, because callers only reach this method with
