@@ -142,7 +142,8 @@ namespace WELTETIX.RemoteTvApp
     public void Disconnect()
     {
       // Clears the paths, so providers are refused until the next Connect.
-      mServerPaths.Clear();
+      if (mServerPaths != null)
+        mServerPaths.Clear();
     }
 
     #endregion
