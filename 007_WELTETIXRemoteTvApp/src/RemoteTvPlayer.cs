@@ -197,10 +197,13 @@ namespace WELTETIX.RemoteTvApp
 		{
 			if (name == "profile")
 			{
-                // This assumes a graph exists. Setting "profile" before CreateGraph dereferences a
-                // null mGraphSourceRemoteTv.
-                IGetSetParam ClientFilter = mGraphSourceRemoteTv.IPspClientFilter as IGetSetParam;
-                ClientFilter.SetStrParam((int)GalrozaStreamingClient.ClientParam.Profile, (string)value);
+                // The client filter is updated only when a graph exists.
+                if (mGraphSourceRemoteTv != null)
+                {
+                    IGetSetParam ClientFilter = mGraphSourceRemoteTv.IPspClientFilter as IGetSetParam;
+                    ClientFilter.SetStrParam((int)GalrozaStreamingClient.ClientParam.Profile, (string)value);
+                }
+                return;
 			}
 			base.SetParam(name, value);
 		}
@@ -503,7 +506,7 @@ namespace WELTETIX.RemoteTvApp
             ClientFilter.GetStrParam((int)GalrozaStreamingClient.GetStrParams.ProfileSuggested, sb, ref len);
             if (len > 0)
             {
-                UserSettings.Global.SetValue(DeviceDiscovery.GlobalInstance.CurrentDevice.HostName, "Wakeup", sb.ToString());
+                UserSettings.Global.SetValue(DeviceDiscovery.GlobalInstance.CurrentDevice.HostName, "Profile", sb.ToString());
             }
             #endregion
 
