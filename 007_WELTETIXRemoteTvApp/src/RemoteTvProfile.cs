@@ -37,15 +37,14 @@ namespace WELTETIX.RemoteTvApp
     public override bool Equals(object obj)
     {
       RemoteTvProfile p = obj as RemoteTvProfile;
-      // Profiles are equal when their Ids match by ordinal, case-sensitive comparison.
+      // Profiles are equal when their Ids match by string.Compare, a culture-sensitive, case-sensitive comparison.
       return (p != null) && (string.Compare(p.Id, this.Id) == 0);
     }
 
     public override int GetHashCode()
     {
-      // Hash is per instance, so two equal profiles can hash differently; keyed collections may
-      // then treat them as distinct.
-      return base.GetHashCode();
+      // Hash is derived from the Id with the same comparison as Equals, so equal profiles hash alike.
+      return (mId == null) ? 0 : StringComparer.CurrentCulture.GetHashCode(mId);
     }
 
     public override string ToString()
