@@ -67,7 +67,11 @@ namespace WELTETIX.RemoteTvApp
           }
         }
         // No default profile found, just return the first one.
-        return Profiles[0];
+        foreach (IStreamProfile profile in Profiles)
+        {
+          return profile;
+        }
+        return null;
       }
     }
 
