@@ -51,6 +51,10 @@ namespace WELTETIX.RemoteTvApp {
 
             IRemoteDevice device = DeviceDiscovery.GlobalInstance.CurrentDevice;
             mProfileProvider = device.GetMediaProviderOfType(typeof(IStreamProfileMediaProvider)) as IStreamProfileMediaProvider;
+            // A server that lists no profiles is treated like one without profiles.
+            if (mProfileProvider != null && mProfileProvider.DefaultProfile == null) {
+                mProfileProvider = null;
+            }
             if (mProfileProvider != null) {
                 mComboBoxProfiles.DataSource = mProfileProvider.Profiles;
                 mComboBoxProfiles.DisplayMember = "Name";
