@@ -48,6 +48,13 @@ namespace WELTETIX.BaseControls {
 			InitializeDefaultRenderer();
 		}
 
+		protected override void Dispose(bool disposing) {
+			if (disposing) {
+				Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
+			}
+			base.Dispose(disposing);
+		}
+
 
 
         private string m_ThemeItemId = "Default";

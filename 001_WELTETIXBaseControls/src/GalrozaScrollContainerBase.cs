@@ -839,6 +839,7 @@ namespace WELTETIX.BaseControls
             if (disposing)
             {
                 this.m_AutoScrollTimer.Dispose();
+                Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(this.OnThemeChanged);
             }
             base.Dispose(disposing);
         }

@@ -25,10 +25,17 @@ namespace WELTETIX.BaseControls{
                 ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
 			SetStyle(ControlStyles.Opaque, false);
 
-			// The handler is attached to the global theme and never detached here, so the theme
-			// keeps a reference to this control for as long as it lives.
+			// The handler is removed in Dispose, so the global theme stops referencing this
+			// control once it is disposed.
 			Theme.GlobalInstance.ThemeChanged += new ThemeChangedHandler(OnThemeChanged);
 			SplitterMoved += new SplitterEventHandler(OnSplitterMoved);
+		}
+
+		protected override void Dispose(bool disposing) {
+			if (disposing) {
+				Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
+			}
+			base.Dispose(disposing);
 		}
 
 		private bool m_bInitializing = false;

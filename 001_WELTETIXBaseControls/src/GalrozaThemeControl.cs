@@ -32,6 +32,15 @@ namespace WELTETIX.BaseControls
 			ResetRenderer();	
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
+			}
+			base.Dispose(disposing);
+		}
+
 		/// <summary>
 		/// Control's main color identifier in the Theme.
 		/// </summary>

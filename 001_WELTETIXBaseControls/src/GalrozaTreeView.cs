@@ -32,10 +32,19 @@ namespace WELTETIX.BaseControls
 			Scrollable		= false;
 			Text			= "GalrozaTreeView";
 
-			// The handler is attached to a global theme instance and is never detached here, so
-			// the theme keeps this control reachable for as long as it lives.
+			// The handler is removed in Dispose, so the global theme stops referencing this
+			// control once it is disposed.
 			Theme.GlobalInstance.ThemeChanged += new ThemeChangedHandler(OnThemeChanged);
 			ResetRenderer();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Theme.GlobalInstance.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
+			}
+			base.Dispose(disposing);
 		}
 
 		/// <summary>
