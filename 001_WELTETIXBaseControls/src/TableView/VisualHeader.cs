@@ -204,7 +204,7 @@ namespace WELTETIX.BaseControls.TableView
 
          // AlignTextToImage is forced off, so a header's text and image are placed independently.
          PaintImageAndText(E.Graphics, ClientRectangle, Cell.GetDisplayImage(CellPosition),
-            ImageAlignment, ImageDrawMode.Normal, Cell.GetDisplayText(CellPosition), 
+            ImageAlignment, ImageDrawMode, Cell.GetDisplayText(CellPosition), 
             TextStringFormat, color, font, false);
       }
 

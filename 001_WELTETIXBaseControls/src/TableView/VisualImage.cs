@@ -30,7 +30,7 @@ namespace WELTETIX.BaseControls.TableView
 			Font cellFont = GetCellFont();
 			// The cell value is drawn only when it is an Image; any other value draws no image.
 			PaintImageAndText(E.Graphics, ClientRect, Cell.GetValue(CellPosition) as Image,
-				ImageAlignment, WELTETIX.BaseControls.TableView.ImageDrawMode.Normal, null,
+				ImageAlignment, ImageDrawMode, null,
 				TextStringFormat, foreColor, cellFont, false);
 		}
 	}
