@@ -480,6 +480,7 @@ namespace WELTETIX.BaseControls.Themes {
 		void DrawGradientReflected(PaintEventArgs e, Rectangle rcDest, double opacity) {
 			// The main colour at both ends, the alternate colour in the middle.
 			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest);
+			br.LinearColors = new Color[] { MultiplyOpacity(Color, opacity), MultiplyOpacity(AlternateColor, opacity) };
 			br.SetBlendTriangularShape(0.5f);
 			e.Graphics.FillRectangle(br, rcDest);
 			br.Dispose();
