@@ -131,8 +131,10 @@ namespace WELTETIX.BaseControls.XmlResource
 			{
 				doc = new XmlDocument();
 				doc.XmlResolver = null;
-				doc.Load(stream);
-				stream.Close();
+				using (stream)
+				{
+					doc.Load(stream);
+				}
 			}
 			else
 			{
