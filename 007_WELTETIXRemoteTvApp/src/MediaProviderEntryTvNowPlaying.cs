@@ -296,9 +296,8 @@ namespace WELTETIX.RemoteTvApp
             e.Graphics.DrawString((index + 1).ToString(), mFontIndex, textBrush, rcAdjusted, mFormatIndex);
 
             rcAdjusted.X     += rcAdjusted.Width;
-            // The name takes the rest of the channel part. Width is computed from rcAdjusted.X,
-            // which includes the cell's own X offset, so it holds only when the cell starts at 0.
-            rcAdjusted.Width  = rect.Width - rcAdjusted.X;
+            // The name takes the rest of the channel part, up to its right edge.
+            rcAdjusted.Width  = rect.Right - rcAdjusted.X;
             if (epgChannel != null)
             {
                 e.Graphics.DrawString(epgChannel.Name, mFontName, textBrush, rcAdjusted, mFormatName);
