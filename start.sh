@@ -8,7 +8,7 @@ set -e
 cd "$(dirname "$0")"
 PORT=${PORT:-8000}
 SSDP_PORT=${SSDP_PORT:-1900}
-APP=007_WELTETIXRemoteTvApp/bin/Debug/net48/WELTETIX.RemoteTvApp.exe
+APP=WELTETIX.RemoteTvApp/bin/Debug/net48/WELTETIX.RemoteTvApp.exe
 SERVER=stubs/RemoteTvServer/bin/Debug/net48/RemoteTvServer.exe
 
 if [ ! -f "$APP" ] || [ ! -f "$SERVER" ]; then
