@@ -86,8 +86,7 @@ namespace WELTETIX.BaseControls.TableView
 						// their CheckEnable status is not checked.
 						if (cell != null && (object) cell != (object) this && cell is ICellCheckBox)
 						{
-							ICellCheckBox cb2 = (ICellCheckBox) cell;
-							cb2.SetCheckedValue (pos, newValue);
+							((ICellCheckBox) cell).SetCheckedValue (pos, newValue);
 							cell.Invalidate(pos);
 						}
 					}

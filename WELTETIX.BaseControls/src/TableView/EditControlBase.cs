@@ -132,9 +132,7 @@ namespace WELTETIX.BaseControls.TableView
 							
 							// Focus is moved back to the grid before the control is hidden, so it
 							// does not pass to some other control.
-							bool HadFocus = m_EditControl.ContainsFocus;
-							
-							if(HadFocus == true)
+							if(m_EditControl.ContainsFocus)
 							{
 								EditCell.DataView.SetFocusOnCells();
 							}

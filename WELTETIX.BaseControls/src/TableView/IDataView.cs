@@ -22,7 +22,7 @@ namespace WELTETIX.BaseControls.TableView
 
 		void InvalidateHeader();
 		void InvalidateDataRows();
-		void InvalidateCell(Position DisplayPosition);
+		void InvalidateCell(Position Pos);
 
 		ICell GetCell(Position Pos);
 		System.Drawing.Point PointClientToAbsolute(System.Drawing.Point Relativ);

@@ -166,13 +166,10 @@ namespace WELTETIX.BaseControls.XmlResource
                 : WELTETIX.Misc.Util.XmlHelper.FindNode(doc, "*", "Name", name) as System.Xml.XmlElement;
             if (xmlElem == null)
             {
-                string Msg;
-                Msg = string.Format
+                throw new System.Xml.XmlException(string.Format
                     (
                     "Cannot find object '{0}' in XML document.\nMake sure that the object is spelled correctly.\nNote: The XML language is case-sensitive.",
-                    name);
-
-                throw new System.Xml.XmlException(Msg);
+                    name));
             }
 
             return xmlElem;
