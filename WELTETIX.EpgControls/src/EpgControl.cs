@@ -478,10 +478,9 @@ namespace WELTETIX.EpgControls
 			{
 				return;
 			}
-			double y = (m_ChannelCell.Size.Height * channelIndex);
 			// The target row goes to the top of the view. Channels already inside the visible
 			// index range cause no scroll at all.
-			ShowPosititionAnimated(ScrollPosition.X, (int)-y, animated);
+			ShowPosititionAnimated(ScrollPosition.X, -(m_ChannelCell.Size.Height * channelIndex), animated);
 		}
 
 		public Rectangle GetVisibleRectForCellPosition(CellPosition position)
@@ -530,10 +529,9 @@ namespace WELTETIX.EpgControls
 			rect.Intersect(m_EntriesRect);
 			if (!rect.IsEmpty)
 			{				
-				Point ofs = ScrollPosition;
 				// The clip rectangle is moved into content coordinates so the visible time and
 				// channel ranges can be computed from it.
-				rect.Offset(-ofs.X, -ScrollPosition.Y);
+				rect.Offset(-ScrollPosition.X, -ScrollPosition.Y);
 				Range<DateTime> timeRangeVisible = TimeRangeForRectangle(rect);
 				Range<int> channelRangeVisible = EpgChannelRangeForRectangle(rect);
 				int channelIndexStart = Math.Max(channelRangeVisible.Start, 0);
@@ -592,8 +590,7 @@ namespace WELTETIX.EpgControls
 			rect.Intersect(m_ChannelsRect);
 			if (!rect.IsEmpty)
 			{				
-				Point ofs = ScrollPosition;
-				rect.Offset(-ofs.X, -ScrollPosition.Y);
+				rect.Offset(-ScrollPosition.X, -ScrollPosition.Y);
 				Range<int> channelRange = EpgChannelRangeForRectangle(rect);
 				int channelIndexStart = Math.Max(channelRange.Start, 0);
 				int channelIndexEnd = Math.Min(channelRange.End, this.m_Provider.EpgChannels.Count - 1);
@@ -627,8 +624,7 @@ namespace WELTETIX.EpgControls
 			rect.Intersect(m_TimelineRect);
 			if (!rect.IsEmpty)
 			{
-				Point ofs = ScrollPosition;
-				rect.Offset(-ofs.X, -ScrollPosition.Y);
+				rect.Offset(-ScrollPosition.X, -ScrollPosition.Y);
 				e.Graphics.SetClip(m_TimelineRect);
 				TimeRangeForRectangle(rect);
 				m_TimelineCell.DrawCell(e, m_TimelineRect, timeRange);
@@ -668,9 +664,9 @@ namespace WELTETIX.EpgControls
 			Range<DateTime> timeRange = m_TotalTimeRange;
 			// Pixel offsets convert to seconds through the zoom factor and are counted from the
 			// start of the total range.
-			DateTime utcStart = timeRange.Start.AddSeconds(rect.Left / m_PixelsPerSecond);
-			DateTime utcEnd = utcStart.AddSeconds(rect.Width / m_PixelsPerSecond);
-			return new Range<DateTime>(utcStart, utcEnd);
+			DateTime start = timeRange.Start.AddSeconds(rect.Left / m_PixelsPerSecond);
+			DateTime end = start.AddSeconds(rect.Width / m_PixelsPerSecond);
+			return new Range<DateTime>(start, end);
 		}
 
 		protected Rectangle GetRectForCellPosition(CellPosition position)
@@ -790,8 +786,8 @@ namespace WELTETIX.EpgControls
 				// The total range starts earlier by the channel column width in seconds, so the
 				// first programme is not covered by the channel column at scroll X = 0. At 300
 				// px/h, a 150 px column moves the start back 1800 s.
-				DateTime startUtc = m_Provider.AvailableTime.Start.AddSeconds(-m_ChannelCell.Size.Width / m_PixelsPerSecond);
-				m_TotalTimeRange = new Range<DateTime>(startUtc, m_Provider.AvailableTime.End);
+				DateTime start = m_Provider.AvailableTime.Start.AddSeconds(-m_ChannelCell.Size.Width / m_PixelsPerSecond);
+				m_TotalTimeRange = new Range<DateTime>(start, m_Provider.AvailableTime.End);
 
 				m_TimelineRect = new Rectangle(0, 0, ClientRectangle.Width, m_TimelineCell.Height);
 				m_ChannelsRect = new Rectangle(0, m_TimelineRect.Bottom, m_ChannelCell.Size.Width, DisplayRectangle.Height);

@@ -469,11 +469,9 @@ namespace WELTETIX.EpgControls
 
 				// Calculate the currently visible channels
 				Rectangle visibleChannelsRect = m_ChannelsRect;
-				Point scrollPos = ScrollPosition;
-
 				// Offsetting by minus the scroll position maps the on-screen channel strip to
 				// unscrolled content coordinates.
-				visibleChannelsRect.Offset(-scrollPos.X, -ScrollPosition.Y);
+				visibleChannelsRect.Offset(-ScrollPosition.X, -ScrollPosition.Y);
 
 				return ChannelRangeForRectangle(visibleChannelsRect);
 			}
@@ -651,8 +649,7 @@ namespace WELTETIX.EpgControls
 			{
 				// Scrolls so the channel becomes the leftmost column; negative because scroll
 				// positions are negative.
-				double dViewX = this.ChannelColumnWidth * channelIndex;
-				ShowPosititionAnimated((int)-dViewX, ScrollPosition.Y, animated);
+				ShowPosititionAnimated(-(this.ChannelColumnWidth * channelIndex), ScrollPosition.Y, animated);
 			}
 		}
 
@@ -863,8 +860,7 @@ namespace WELTETIX.EpgControls
 			if (!headersRect.IsEmpty)
 			{
 				// Get offset relative to absolute position
-				Point scrollPosAbs = ScrollPosition;
-				headersRect.Offset(-scrollPosAbs.X, -ScrollPosition.Y);
+				headersRect.Offset(-ScrollPosition.X, -ScrollPosition.Y);
 
 				// Get the range of channels
 				Range<int> visibleChannelsRange = ChannelRangeForRectangle(headersRect);
@@ -1248,7 +1244,7 @@ namespace WELTETIX.EpgControls
 				base.DisplayMargin = new Margins(0, 0, m_ChannelsRect.Height, 0);
 				// Width is columns times channel width minus one; height is the summed entry
 				// height plus the header.
-				base.ScrollAreaSize = new Size(m_Provider.EpgChannels.Count * m_ChannelColumnWidth - 1, (int)(m_NeededHeight + m_EntriesRect.Top));
+				base.ScrollAreaSize = new Size(m_Provider.EpgChannels.Count * m_ChannelColumnWidth - 1, m_NeededHeight + m_EntriesRect.Top);
 			}
 
 			Invalidate();
@@ -1359,25 +1355,24 @@ namespace WELTETIX.EpgControls
 			try
 			{
                 // Scroll only vertically
-                int deltaScrollPos;
+                int newScrollY;
 
                 // Smaller deltas, such as from high-resolution wheels, are ignored.
                 if (e.Delta >= SystemInformation.MouseWheelScrollDelta ||
                     e.Delta <= -SystemInformation.MouseWheelScrollDelta)
                 {
-                    Point newScrollPos = this.ScrollPosition;
                     // Each notch scrolls 20 px per configured wheel line; a positive Delta moves
                     // toward 0, the top.
-                    deltaScrollPos = newScrollPos.Y + 20 * SystemInformation.MouseWheelScrollLines * Math.Sign(e.Delta);
+                    newScrollY = this.ScrollPosition.Y + 20 * SystemInformation.MouseWheelScrollLines * Math.Sign(e.Delta);
 
                     // Clamped between 0 and minus the maximum vertical scroll.
-                    if (deltaScrollPos > 0)
-                        deltaScrollPos = 0;
+                    if (newScrollY > 0)
+                        newScrollY = 0;
 
-                    if (deltaScrollPos < -this.MaximumVScroll)
-                        deltaScrollPos = -this.MaximumVScroll;
+                    if (newScrollY < -this.MaximumVScroll)
+                        newScrollY = -this.MaximumVScroll;
 
-                    this.ScrollPosition = new Point(this.ScrollPosition.X, deltaScrollPos);
+                    this.ScrollPosition = new Point(this.ScrollPosition.X, newScrollY);
                 }
             }
 			catch { }
