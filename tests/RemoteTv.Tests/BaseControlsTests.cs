@@ -135,7 +135,7 @@ namespace RemoteTv.Tests
       typeof( Control ).GetMethod( "OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic ).Invoke( container, new object[] { new MouseEventArgs( MouseButtons.Middle, 1, 50, 50, 0 ) } );
       form.Close();
 
-      // A tick still running on the closed container throws out of the message loop.
+      // A tick left running on the closed container would throw out of the message loop.
       LibraryControlsTests.Pump( 300 );
     }
 
