@@ -348,8 +348,6 @@ namespace WELTETIX.BaseControls {
 
 		protected virtual bool IsMouseOverHitRegion() {
 			// Return whether the mouse is over the control's hit region.
-			Point p = Cursor.Position;
-			this.PointToClient(p);
 			return (this.ClientRectangle.Contains(this.PointToClient(Cursor.Position)));
 		}
 

@@ -23,8 +23,6 @@ namespace WELTETIX.BaseControls
 		/// </summary>
 		[method: System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] public event EventHandler SelectionChanged;
 
-		private const int WM_LBUTTONUP = 0x0202;
-
 		private DateTime	m_StartTime = DateTime.Now;
 		private DateTime	m_EndTime = DateTime.Now;
 		private Size		m_CalendarSize = new Size(212, 140);
@@ -397,9 +395,9 @@ namespace WELTETIX.BaseControls
 				// word.
 				Messages.SendMessage(
 					cal.Handle, 
-					WM_LBUTTONUP, 
+					Messages.WM_LBUTTONUP, 
 					IntPtr.Zero, 
-					(IntPtr)((int)e.X | ((int)e.Y << 16))
+					(IntPtr)(e.X | (e.Y << 16))
 				);
 
 				++m_nSuspendCount;

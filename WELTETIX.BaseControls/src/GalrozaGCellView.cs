@@ -672,7 +672,7 @@ namespace WELTETIX.BaseControls {
 	  }
 		
 	  public bool CellVisible(int Index) {
-		  //Very simple test. Checks if entire cell is visible. Buggy when cell is bigger than visible area.
+		  // True when any part of the cell overlaps the visible area.
 		  Rectangle rect = OnLayoutGetDataCellRect(Index);
 
 		  if(rect.IsEmpty) {
@@ -1967,8 +1967,7 @@ namespace WELTETIX.BaseControls {
 				// mouse selecting the following code updates
 				// the m_MouseSelectEndPoint to the new point.
 				Point oNewPoint = PointToClient(Control.MousePosition);
-				Point scr = ScrollPosition;
-				oNewPoint.Offset(-scr.X, -ScrollPosition.Y);
+				oNewPoint.Offset(-ScrollPosition.X, -ScrollPosition.Y);
 				UpdateMouseSelection(oNewPoint);
 			}
 		}

@@ -230,26 +230,26 @@ namespace WELTETIX.BaseControls
                 margin = 30;
                 if (point.Y < margin)
                 {
-                    scrollPosition = new Point(this.ScrollPosition.X, this.ScrollPosition.Y + (2 * Math.Abs((int) (margin - point.Y))));
+                    scrollPosition = new Point(this.ScrollPosition.X, this.ScrollPosition.Y + (2 * Math.Abs(margin - point.Y)));
                 }
                 else
                 {
                     if (point.Y > (base.Height - margin))
                     {
-                        scrollPosition = new Point(this.ScrollPosition.X, this.ScrollPosition.Y - (2 * Math.Abs((int) ((base.Height - margin) - point.Y))));
+                        scrollPosition = new Point(this.ScrollPosition.X, this.ScrollPosition.Y - (2 * Math.Abs((base.Height - margin) - point.Y)));
                     }
                 }
                 // This horizontal result is built from the current ScrollPosition.Y, so near a
                 // corner it replaces the vertical result computed above.
                 if (point.X < margin)
                 {
-                    scrollPosition = new Point(this.ScrollPosition.X + (2 * Math.Abs((int) (margin - point.X))), this.ScrollPosition.Y);
+                    scrollPosition = new Point(this.ScrollPosition.X + (2 * Math.Abs(margin - point.X)), this.ScrollPosition.Y);
                 }
                 else
                 {
                     if (point.X > (base.Width - margin))
                     {
-                        scrollPosition = new Point(this.ScrollPosition.X - (2 * Math.Abs((int) ((base.Width - margin) - point.X))), this.ScrollPosition.Y);
+                        scrollPosition = new Point(this.ScrollPosition.X - (2 * Math.Abs((base.Width - margin) - point.X)), this.ScrollPosition.Y);
                     }
                 }
             }
@@ -329,10 +329,10 @@ namespace WELTETIX.BaseControls
                 // descendants are reached only if those children forward the value themselves.
                 foreach (Control control in this.Controls)
                 {
-                    IGalrozaControl control2 = control as IGalrozaControl;
-                    if (control2 != null)
+                    IGalrozaControl galrozaControl = control as IGalrozaControl;
+                    if (galrozaControl != null)
                     {
-                        control2.Redraw = value;
+                        galrozaControl.Redraw = value;
                     }
                 }
             }

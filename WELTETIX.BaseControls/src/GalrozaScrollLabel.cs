@@ -97,8 +97,7 @@ namespace WELTETIX.BaseControls
 
     protected override WELTETIX.BaseControls.Themes.IRenderer OnCreateDefaultRenderer()
     {
-      WELTETIX.BaseControls.Themes.ScrollLabelRenderer p = new WELTETIX.BaseControls.Themes.ScrollLabelRenderer();
-      return p;
+      return new WELTETIX.BaseControls.Themes.ScrollLabelRenderer();
     }
 
 		/// <summary>

@@ -1430,7 +1430,7 @@ namespace WELTETIX.BaseControls
 				// Create columns:
 				//--------------------------------
 				// Header:
-				ICell HeaderCell = (ICell)new HeaderCell( m_ListBoxModeHeader, false );
+				ICell HeaderCell = new HeaderCell( m_ListBoxModeHeader, false );
 				HeaderCell.BindToView( this );
 				HeaderList.Add( HeaderCell );
 

@@ -336,9 +336,9 @@ namespace WELTETIX.BaseControls
     /// </summary>
     protected override void DefWndProc(ref Message m)
     {
-      // 0x20A is the mouse wheel message; swallowing it here keeps the default handling from
-      // passing it to the parent while this control scrolls itself.
-      if (!m_bPropagateMouseWheel && m.Msg==0x20A && Control.ModifierKeys==Keys.None)
+      // Swallowing the mouse wheel message here keeps the default handling from passing it to
+      // the parent while this control scrolls itself.
+      if (!m_bPropagateMouseWheel && m.Msg==WELTETIX.Misc.Windows.WM.MOUSEWHEEL && Control.ModifierKeys==Keys.None)
       {
         return;
       }

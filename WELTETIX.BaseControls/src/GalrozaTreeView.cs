@@ -770,10 +770,9 @@ namespace WELTETIX.BaseControls
 		protected virtual IDataObject GetDataObject()
 		{
 			IDataObject data = new DataObject();
-			object o = SelectedNodes;
 			// The payload is keyed by the TreeNode[] type, and OnDragOver and OnDragDrop read the
 			// same key.
-			data.SetData(typeof(TreeNode[]), o);
+			data.SetData(typeof(TreeNode[]), SelectedNodes);
 
 			return data;
 		}

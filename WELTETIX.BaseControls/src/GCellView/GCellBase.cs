@@ -202,7 +202,7 @@ namespace WELTETIX.BaseControls.GCellView
 				// style replaces all four fore colors and all four background renderers, which
 				// discards any renderers set by hand before. Every changed color raises
 				// VisualChanged once, and the last line raises it again.
-				m_VisualStyle = (VisualStyle) value;
+				m_VisualStyle = value;
 				ForeColor = m_VisualStyle.ForeColor;
 				SelectionForeColor = m_VisualStyle.ForeColorSelected;
 				InactiveSelectionForeColor = m_VisualStyle.ForeColorSelectedInactive;

@@ -31,7 +31,7 @@ namespace WELTETIX.BaseControls.GCellView {
 			this.m_MarkerColor = SystemColors.Control;
 		}
 		public GHeaderCell(GHeaderCell ACell)
-			: base((GCellBase)ACell) {
+			: base(ACell) {
 			this.m_GroupInfoList = ACell.m_GroupInfoList;
 			this.m_CanCollapse = ACell.m_CanCollapse;
 			this.m_ShowMarker = ACell.m_ShowMarker;

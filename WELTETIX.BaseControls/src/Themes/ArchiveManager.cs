@@ -42,9 +42,7 @@ namespace WELTETIX.BaseControls.Themes
 		public virtual Stream		OpenRead(string path)
 		{
 			IDirectoryInfo info	= GetDirectoryInfo(Path.GetDirectoryName(path));
-			Stream s = (info != null) ? info.OpenRead(Path.GetFileName(path)) : null;
-
-			return s;
+			return (info != null) ? info.OpenRead(Path.GetFileName(path)) : null;
 		}
 
 		public virtual bool		FileExists(string path)

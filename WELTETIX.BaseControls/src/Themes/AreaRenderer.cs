@@ -179,8 +179,7 @@ namespace WELTETIX.BaseControls.Themes {
 		}
 
 		public object Clone() {
-			AreaRenderer areaRenderer = new AreaRenderer(this);
-			return areaRenderer;
+			return new AreaRenderer(this);
 		}
 
 		/// <summary>

@@ -153,7 +153,7 @@ namespace WELTETIX.BaseControls.Themes
 			ControlState state, double opacity, string text)
 		{
 			// get text's color:
-			Color cText = Color.FromArgb((int)((double) opacity * 255.0), GetTextColor(state));
+			Color cText = Color.FromArgb((int)(opacity * 255.0), GetTextColor(state));
 			Font fTmp = Font;
 			if (fTmp == null)
 			{

@@ -10,8 +10,7 @@ namespace WELTETIX.BaseControls.Themes.TypeConverters
 			// throwing.
 			try{
 				System.Drawing.FontConverter conv = new System.Drawing.FontConverter ();
-				Font f = conv.ConvertFromInvariantString (s) as Font;
-				return f;
+				return conv.ConvertFromInvariantString (s) as Font;
 			}
 			catch{
 			}

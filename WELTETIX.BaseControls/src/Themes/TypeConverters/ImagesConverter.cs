@@ -44,9 +44,9 @@ namespace WELTETIX.BaseControls.Themes.TypeConverters
 		private void LoadImage(Hashtable images, string name, string state)
 		{
 			string dp = Path.GetDirectoryName(name);
-			string bpwoe = Path.GetFileNameWithoutExtension(name);
+			string baseName = Path.GetFileNameWithoutExtension(name);
 			string e = Path.GetExtension(name);
-			string f = bpwoe + state + e;
+			string f = baseName + state + e;
 			// Whatever the image converter returns is stored under the state key, so the map
 			// always has all eight keys.
 			images[state] = (Image)m_ImageConverter.FromString(Path.Combine(dp, f));
