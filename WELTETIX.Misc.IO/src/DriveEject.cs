@@ -30,7 +30,7 @@ namespace WELTETIX.Misc.IO
 				if(handle.ToInt32()==-1)
 					return false;
 
-				bool ret=Kernel32.DeviceIoControl
+				return Kernel32.DeviceIoControl
 				(
 					handle,
 					0x2D4808,
@@ -41,8 +41,6 @@ namespace WELTETIX.Misc.IO
 					ref nc,
 					IntPtr.Zero
 				);
-
-				return ret;
 			}
 			catch
 			{

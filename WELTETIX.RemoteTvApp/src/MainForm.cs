@@ -77,7 +77,7 @@ namespace WELTETIX.RemoteTvApp
 			InitializeComponent();
 
 			// Set after InitializeComponent so the localized caption replaces the designer's.
-			Text = ((ITranslate)Translator.Global).Localize("RemoteTv.Caption");
+			Text = Translator.Global.Localize("RemoteTv.Caption");
 			WindowPersist = true;
 		}
 

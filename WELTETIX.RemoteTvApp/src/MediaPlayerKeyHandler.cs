@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using WELTETIX.Misc.Util;
+using WELTETIX.Misc.Windows;
 
 namespace WELTETIX.RemoteTvApp
 {
@@ -41,11 +42,11 @@ namespace WELTETIX.RemoteTvApp
 			mCmds = new Dictionary<Keys, NamedObject>();
 			mCmds.Add(Keys.Add, new NamedObject("MediaPlayerVolumeUp", null));
 			mCmds.Add(Keys.Oemplus, new NamedObject("MediaPlayerVolumeUp", null));
-			mCmds.Add(Keys.Control | Keys.Space | Keys.MButton | Keys.RButton, new NamedObject("MediaPlayerVolumeUp", null));
+			mCmds.Add(Keys.Control | Keys.Up, new NamedObject("MediaPlayerVolumeUp", null));
 
 			mCmds.Add(Keys.Subtract, new NamedObject("MediaPlayerVolumeDown", null));
 			mCmds.Add(Keys.OemMinus, new NamedObject("MediaPlayerVolumeDown", null));
-			mCmds.Add(Keys.Control | Keys.Space | Keys.Back, new NamedObject("MediaPlayerVolumeDown", null));
+			mCmds.Add(Keys.Control | Keys.Down, new NamedObject("MediaPlayerVolumeDown", null));
 
 			mCmds.Add(Keys.Prior, new NamedObject("MediaPlayerChannelUp", null));
 			mCmds.Add(Keys.Next, new NamedObject("MediaPlayerChannelDown", null));
@@ -57,16 +58,16 @@ namespace WELTETIX.RemoteTvApp
 			mCmds.Add(Keys.Escape, new NamedObject("MediaPlayerStop", null));
 			mCmds.Add(Keys.MediaStop, new NamedObject("MediaPlayerStop", null));
 
-			mCmds.Add(Keys.Control | Keys.Space | Keys.MButton | Keys.LButton | Keys.RButton, new NamedObject("MediaPlayerJumpForward", null));
+			mCmds.Add(Keys.Control | Keys.Right, new NamedObject("MediaPlayerJumpForward", null));
 			mCmds.Add(Keys.MediaNextTrack, new NamedObject("MediaPlayerJumpForward", null));
 
-			mCmds.Add(Keys.Control | Keys.Space | Keys.MButton | Keys.LButton, new NamedObject("MediaPlayerJumpBack", null));
+			mCmds.Add(Keys.Control | Keys.Left, new NamedObject("MediaPlayerJumpBack", null));
 			mCmds.Add(Keys.MediaPreviousTrack, new NamedObject("MediaPlayerJumpBack", null));
 
 			// The size factor (0.5, 1.0, 2.0) travels as the command value.
-			mCmds.Add(Keys.Control | Keys.Space | Keys.ShiftKey, new NamedObject("VideoSetSize", 0.5));
-			mCmds.Add(Keys.Control | Keys.Space | Keys.ShiftKey | Keys.LButton, new NamedObject("VideoSetSize", 1.0));
-			mCmds.Add(Keys.Control | Keys.Space | Keys.ShiftKey | Keys.RButton, new NamedObject("VideoSetSize", 2.0));
+			mCmds.Add(Keys.Control | Keys.D0, new NamedObject("VideoSetSize", 0.5));
+			mCmds.Add(Keys.Control | Keys.D1, new NamedObject("VideoSetSize", 1.0));
+			mCmds.Add(Keys.Control | Keys.D2, new NamedObject("VideoSetSize", 2.0));
 
 			mCmds.Add(Keys.Control | Keys.F, new NamedObject("VideoToggleFullscreen", null));
 			mCmds.Add(Keys.Control | Keys.M, new NamedObject("VideoToggleFormMode", null));
@@ -79,7 +80,7 @@ namespace WELTETIX.RemoteTvApp
 
 		public bool HandleMessage(Message msg)
 		{
-			if (msg.Msg == 0x100) // WM_KEYDOWN
+			if (msg.Msg == Messages.WM_KEYDOWN)
 			{
 				Keys keys = Control.ModifierKeys;
 
@@ -108,7 +109,7 @@ namespace WELTETIX.RemoteTvApp
 		/// </summary>
 		public bool PreFilterMessage(ref Message m)
 		{
-			if (m.Msg == 0x101 && (int)m.WParam == mHandledKey) // WM_KEYUP
+			if (m.Msg == Messages.WM_KEYUP && (int)m.WParam == mHandledKey)
 			{
 				mHandledKey = 0;
 				return true;

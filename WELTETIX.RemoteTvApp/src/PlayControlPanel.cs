@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using WELTETIX.MediaPlay;
 using WELTETIX.Misc.Util;
 using WELTETIX.Misc.App;
+using WELTETIX.Misc.Windows;
 using WELTETIX.Misc.Windows.Forms;
 using WELTETIX.QUASL;
 using WELTETIX.RemoteTv;
@@ -786,7 +787,7 @@ namespace WELTETIX.RemoteTvApp
         private void UpdateMediaPlayerControls()
         {
             IMediaPlayer mediaPlayer = MediaPlayer;
-            TCCapabilities caps = 0;
+            TCCapabilities caps = TCCapabilities.None;
 
             if( mediaPlayer == null )
             {
@@ -1104,9 +1105,9 @@ namespace WELTETIX.RemoteTvApp
 		#region keyboard support
         protected override bool ProcessKeyPreview(ref Message m)
         {
-            // 0x100 is WM_KEYDOWN. Key presses go to the media player key handler first, and only
-            // unhandled ones take the normal path.
-            if( m.Msg == 0x100 && MediaPlayerKeyHandler.GlobalInstance.HandleMessage(m) )
+            // Key presses go to the media player key handler first, and only unhandled ones take
+            // the normal path.
+            if( m.Msg == Messages.WM_KEYDOWN && MediaPlayerKeyHandler.GlobalInstance.HandleMessage(m) )
             {
                 return true;
             }

@@ -193,7 +193,7 @@ namespace WELTETIX.RemoteTvApp {
         if( createIfNotExists )
         {
           mMainForm = new MainForm();
-          mMainForm.Closed += OnMyMainFormClosed;
+          mMainForm.Closed += OnMainFormClosed;
         }
       }
       return mMainForm;
@@ -256,7 +256,7 @@ namespace WELTETIX.RemoteTvApp {
     }
 
     //==========================================================
-    void OnMyMainFormClosed( object sender, EventArgs e )
+    void OnMainFormClosed( object sender, EventArgs e )
     {
       // Each owned form is disposed and its field cleared on close, so the Get/Show methods create
       // a fresh one next time.

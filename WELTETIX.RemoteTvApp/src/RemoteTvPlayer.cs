@@ -240,7 +240,7 @@ namespace WELTETIX.RemoteTvApp
                         break;
                     }
                 case GalrozaStreamingClient.NotifyType.Buffering:
-                    SetBusyState(BusyState.Busy, 0);
+                    SetBusyState(BusyState.Busy, TCCapabilities.None);
                     break;
                 case GalrozaStreamingClient.NotifyType.Done:
                 // Done and any unknown type both end the busy state.
@@ -323,7 +323,7 @@ namespace WELTETIX.RemoteTvApp
 
 				// The first media type of the source's first output pin decides the decoder chain.
 				// If it can't be read, an empty type matches neither branch.
-				AMMediaType mt = GetSourceMediaType1(wizard);
+				AMMediaType mt = GetSourceMediaType(wizard);
 
 				if (mt.subtype == MediaSubType.MPEG2_VIDEO )
 				{
@@ -365,7 +365,7 @@ namespace WELTETIX.RemoteTvApp
 			}
 		}
 
-		private AMMediaType GetSourceMediaType1(GraphWizard wizard)
+		private AMMediaType GetSourceMediaType(GraphWizard wizard)
 		{
 			try
 			{

@@ -21,7 +21,7 @@ namespace WELTETIX.RemoteTvApp
     /// Creates a profile with no flags set, so it is never picked as the default by flag.
     /// </summary>
     public RemoteTvProfile(string id, string name, string desc) :
-      this(id,name,desc,(ProfileFlag)0)
+      this(id,name,desc,ProfileFlag.None)
     {
     }
     public RemoteTvProfile(string id, string name, string desc, ProfileFlag flags)
