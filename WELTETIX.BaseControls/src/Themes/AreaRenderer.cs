@@ -452,12 +452,12 @@ namespace WELTETIX.BaseControls.Themes {
 			br2.Dispose();
 		}
 
-		System.Drawing.Drawing2D.LinearGradientBrush GetLinearGradientBrush(Rectangle rcDest) {
+		System.Drawing.Drawing2D.LinearGradientBrush GetLinearGradientBrush(Rectangle rcDest, double opacity) {
 			Rectangle rc = DrawingHelper.OuterRect(rcDest, m_Angle, false);
 			// The brush repeats beyond its rectangle. The extra pixel keeps edge pixels from
 			// picking up the opposite end colour.
 			rc = DrawingHelper.Inflate(rc, 1);
-			System.Drawing.Drawing2D.LinearGradientBrush br = new LinearGradientBrush(rc, Color, AlternateColor, LinearGradientMode.Horizontal);
+			System.Drawing.Drawing2D.LinearGradientBrush br = new LinearGradientBrush(rc, MultiplyOpacity(Color, opacity), MultiplyOpacity(AlternateColor, opacity), LinearGradientMode.Horizontal);
 			if (m_Angle != 0) {
 				// Integer halves set the pivot, so a width of 101 puts the centre 50 pixels in.
 				// The angle is negated because GDI+ rotates clockwise on a y-down surface.
@@ -470,16 +470,14 @@ namespace WELTETIX.BaseControls.Themes {
 		}
 
 		void DrawLinearGradient(PaintEventArgs e, Rectangle rcDest, double opacity) {
-			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest);
-			br.LinearColors = new Color[] { MultiplyOpacity(Color, opacity), MultiplyOpacity(AlternateColor, opacity) };
+			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest, opacity);
 			e.Graphics.FillRectangle(br, rcDest);
 			br.Dispose();
 		}
 
 		void DrawGradientReflected(PaintEventArgs e, Rectangle rcDest, double opacity) {
 			// The main colour at both ends, the alternate colour in the middle.
-			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest);
-			br.LinearColors = new Color[] { MultiplyOpacity(Color, opacity), MultiplyOpacity(AlternateColor, opacity) };
+			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest, opacity);
 			br.SetBlendTriangularShape(0.5f);
 			e.Graphics.FillRectangle(br, rcDest);
 			br.Dispose();
@@ -499,8 +497,7 @@ namespace WELTETIX.BaseControls.Themes {
 		}
 
 		void DrawColorBlend(PaintEventArgs e, Rectangle rcDest, double opacity) {
-			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest);
-			br.LinearColors = new Color[] { MultiplyOpacity(Color, opacity), MultiplyOpacity(AlternateColor, opacity) };
+			System.Drawing.Drawing2D.LinearGradientBrush br = GetLinearGradientBrush(rcDest, opacity);
 			// Without a blend, this falls back to the plain two-colour gradient.
 			if (m_ColorBlend != null) {
 				ColorBlend blend = new ColorBlend(m_ColorBlend.Colors.Length);
