@@ -92,8 +92,8 @@ namespace WELTETIX.BaseControls
 
         protected override void WndProc(ref System.Windows.Forms.Message m)
         {
-            // With no border style, both messages go to the base class and the default frame is
-            // used.
+            // With no border style, the frame message goes to the base class and the default frame
+            // is used; every other message, the background erase included, goes there as well.
             switch (m.Msg)
             {
                 case 0x85:
@@ -106,16 +106,6 @@ namespace WELTETIX.BaseControls
                         {
                             WELTETIX.Misc.Windows.GDI32.DeleteObject(m.WParam);
                         }
-                    }
-                    else
-                    {
-                        base.WndProc(ref m);
-                    }
-                    break;
-                case 0x14:
-                    if (BorderStyle != BorderStyle.None)
-                    {
-                        base.WndProc(ref m);
                     }
                     else
                     {
