@@ -176,7 +176,7 @@ namespace WELTETIX.BaseControls
 		{
       this.UpdateSwitchTimer();
       this.m_SwitchTimer.Stop();
-      if (this.ScrollLabelRenderer.SwitchInterval > 0) this.m_SwitchTimer.Start();
+      SetTimerInterval(this.m_SwitchTimer, this.ScrollLabelRenderer.SwitchInterval);
 		}
 
 		/// <summary>
