@@ -1156,10 +1156,9 @@ namespace WELTETIX.EpgControls
 				}
 				while (totalRange.IsEmpty);
 
-				// The searched length is End - Start, which stops one entry short of End; a start
-				// time at or after that last entry falls through to the clamp below.
+				// The search covers the channel's entries of the visible day, End included.
 				int iIndex = BinarySearch<IEpgChannelEntry, DateTime>.Find(m_Provider.EpgChannels[pos.ChannelIndex].EpgChannelEntries,
-					totalRange.Start, totalRange.End - totalRange.Start, posEntry.StartTime,
+					totalRange.Start, totalRange.End - totalRange.Start + 1, posEntry.StartTime,
 						CompareDateWithEntry);
 
 				if (iIndex < 0)
@@ -1445,9 +1444,14 @@ namespace WELTETIX.EpgControls
 					if (e.Modifiers == Keys.None)
 					{
 						// Switch to today before finding the time, because the zone lookup uses
-						// the visible day.
-						this.VisibleDay = DateTime.Now;
-						this.MakeTimeVisible(DateTime.Now, true);
+						// the visible day. Today outside DisplayableDayRange throws, and the key
+						// does nothing, as with Ctrl+Left/Right.
+						try
+						{
+							this.VisibleDay = DateTime.Now;
+							this.MakeTimeVisible(DateTime.Now, true);
+						}
+						catch (ArgumentOutOfRangeException) {}
 					}
                     // Make the center of the focused cell visible
                     else if (e.Modifiers == Keys.Control)
@@ -1756,6 +1760,10 @@ namespace WELTETIX.EpgControls
 				iTimeZonePos += m_DayTimeZoneHeights[i];
 			}
 
+			// Every zone takes the height of its fullest channel, so the entries need the summed
+			// zone heights.
+			m_NeededHeight = iTimeZonePos;
+
 			// Everything is cached now
 			m_RangCachesValid = true;
 		}
@@ -1806,9 +1814,6 @@ namespace WELTETIX.EpgControls
 
 			// Cache the results
 			m_EntryIndexRanges[channelIndex] = new EntryIndexRange(TimeZoneEntryRanges);
-
-			// Get needed height for control
-			m_NeededHeight = Math.Max(m_NeededHeight, (indexRange.End - indexRange.Start) * this.TvGuideEntryCell.Height);
 		}
 
 		protected Range<int> GetIndexRangeForDateTimeRange(IEpgChannelEntryCollection entries, int searchStartIndex, int searchLength, Range<DateTime> timeRange)

@@ -210,6 +210,8 @@ namespace RemoteTv.Tests
         new Entry( "14", day.AddHours( 14 ), 60 ), new Entry( "15", day.AddHours( 15 ), 60 ), new Entry( "16", day.AddHours( 16 ), 60 ) ) );
       provider.Add( new Channel( "Two", new Entry( "12", day.AddHours( 12 ), 60 ), new Entry( "13:30", day.AddHours( 13.5 ), 30 ),
         new Entry( "14", day.AddHours( 14 ), 60 ), new Entry( "15:30", day.AddHours( 15.5 ), 60 ), new Entry( "17", day.AddHours( 17 ), 60 ) ) );
+      provider.Add( new Channel( "Three", new Entry( "10", day.AddHours( 10 ), 60 ), new Entry( "11", day.AddHours( 11 ), 60 ),
+        new Entry( "12", day.AddHours( 12 ), 60 ), new Entry( "13", day.AddHours( 13 ), 60 ), new Entry( "20", day.AddHours( 20 ), 60 ) ) );
       Guide guide = new Guide();
       guide.EpgDataProvider = provider;
       Form form = CellViewTests.Show( guide );
@@ -230,12 +232,25 @@ namespace RemoteTv.Tests
         guide.FocusPosition = new CellPosition( 1, 3 );
         guide.Key( Keys.Left );
         Assert.Equal( new CellPosition( 0, 3 ), guide.FocusPosition );
+        // A start after the neighbour's last programme finds that last one.
+        guide.FocusPosition = new CellPosition( 1, 4 );
+        guide.Key( Keys.Left );
+        Assert.Equal( new CellPosition( 0, 4 ), guide.FocusPosition );
+
+        // Each time zone is as tall as its fullest channel (9-15: four rows, 15-19: two, 19-22:
+        // one), and the scroll area holds them all under the channel header.
+        Assert.Equal( 7 * guide.TvGuideEntryCell.Height + guide.TvGuideChannelCell.Height, guide.ScrollAreaSize.Height );
 
         // The bordered guide keeps repainting once shown (Mono sends no paint after an unhandled
         // frame message).
         int paints = guide.Paints;
         guide.ChannelColumnWidth = 150;
         Assert.True( RemoteTvServerFixture.Pump( () => guide.Paints > paints ) );
+
+        // Space cannot go to today when only the next day is displayable.
+        guide.DisplayableDayRange = new Range<DateTime>( day.AddDays( 1 ), day.AddDays( 2 ) );
+        guide.Key( Keys.Space );
+        Assert.Equal( day.AddDays( 1 ), guide.VisibleDay );
       }
       finally
       {
