@@ -130,9 +130,10 @@ namespace WELTETIX.MediaPlay
 							return;
 
 						// mSource is assigned before the graph is built, so if CreateGraph throws
-						// for a null or non-string source, the new value stays set and
-						// SourceChanged is not raised. The == here compares object references, so
-						// an equal string held in a different instance still rebuilds the graph.
+						// for a null or non-string source or a graph that cannot be rendered, the
+						// new value stays set and SourceChanged is not raised. The == here
+						// compares object references, so an equal string held in a different
+						// instance still rebuilds the graph.
 						mSource = value;
 
 						SourceChangedCore(mSource);
@@ -579,6 +580,7 @@ namespace WELTETIX.MediaPlay
 					{
 						PTrace.DERR(ex.ToString());
 						DestroyGraph(); // the graph is in an unknown state, so destroy it
+						throw;
 					}
 			}
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 using WELTETIX.MediaPlay;
@@ -27,9 +28,12 @@ namespace RemoteTv.Tests
         player.Stop();
         Assert.Equal( PlayState.Stop, player.PlayState );
 
-        // A file that cannot be opened leaves no graph behind.
-        player.Source = file + ".missing";
+        // A file that cannot be opened leaves no graph behind, and the caller is told.
+        bool changed = false;
+        player.SourceChanged += delegate { changed = true; };
+        Assert.ThrowsAny<Exception>( () => player.Source = file + ".missing" );
         Assert.Null( view.IVideoWindow );
+        Assert.False( changed );
       }
       File.Delete( file );
     }
