@@ -1089,10 +1089,10 @@ namespace WELTETIX.BaseControls {
             try { 
 				
                 int indexes = List.Count; 
-                // The property is looked up on the type of the first item only. Items of another
-                // type, a missing property, or a null group value (v.ToString below) throw. That
-                // exception is swallowed, so the groups built up to that point are kept, and items
-                // not yet reached end up in no group.
+                // The property is named by the first item's type; each item's value is read through
+                // its own type's property of that name. Items with a null value, or without the
+                // property, share one group with an empty name. A missing property on the first
+                // item throws; that exception is swallowed and no item is grouped.
                 PropertyInfo groupProperty = List[0].GetType().GetProperty(GroupPropertyName); 
                 PropertyInfo sortProperty = null; 
                 if (GroupSortPropertyName != null) { 
@@ -1106,9 +1106,10 @@ namespace WELTETIX.BaseControls {
                     } 
                     // Groups are keyed by the value's Equals/GetHashCode, so equal values from
                     // different items share one group. The sort object comes from the first item
-                    // of each group.
-                    if (!groups.ContainsKey(v)) { 
-                        MappedGroupInfo group = new MappedGroupInfo(List, v, v2, v.ToString(), true); 
+                    // of each group. A Hashtable takes no null key, so DBNull keys the null group.
+                    object key = (v != null) ? v : DBNull.Value; 
+                    if (!groups.ContainsKey(key)) { 
+                        MappedGroupInfo group = new MappedGroupInfo(List, v, v2, Convert.ToString(v), true); 
                         switch (m_CollapseMode) { 
                             case GroupViewCollapseMode.ExpandAll: 
                             case GroupViewCollapseMode.RememberedState: 
@@ -1119,9 +1120,9 @@ namespace WELTETIX.BaseControls {
                                 break; 
                         } 
                         group.AddMapIndex(i); 
-                        groups.Add(v, group); 
+                        groups.Add(key, group); 
                     } else { 
-                        ((MappedGroupInfo)groups[v]).AddMapIndex(i); 
+                        ((MappedGroupInfo)groups[key]).AddMapIndex(i); 
                     } 
                 } 
             } catch (Exception) { 
@@ -1152,7 +1153,10 @@ namespace WELTETIX.BaseControls {
                 v = m_GetGrpObjEventHandler(this, Index); 
             } 
             if (v == null) { 
-                v = PInfo.GetValue(List[Index], null); 
+                PropertyInfo itemProperty = List[Index].GetType().GetProperty(PInfo.Name); 
+                if (itemProperty != null) { 
+                    v = itemProperty.GetValue(List[Index], null); 
+                } 
             } 
             return v; 
         } 
@@ -1163,7 +1167,10 @@ namespace WELTETIX.BaseControls {
                 v = m_GetGrpObjSortEventHandler(this, Index); 
             }  
             if (v == null) { 
-                v = PInfo.GetValue(List[Index], null); 
+                PropertyInfo itemProperty = List[Index].GetType().GetProperty(PInfo.Name); 
+                if (itemProperty != null) { 
+                    v = itemProperty.GetValue(List[Index], null); 
+                } 
             } 
             return v; 
         } 

@@ -186,6 +186,30 @@ namespace RemoteTv.Tests
       }
     }
 
+    class Rerun
+    {
+      public string Title { get; set; }
+    }
+
+    [Fact]
+    public void GroupCellView_GroupsEveryItemWhateverItsGroupValue()
+    {
+      GroupView view = new GroupView();
+      GHeaderCell header = new GHeaderCell();
+      view.DataCell = new ItemCell();
+      view.HeaderCell = header;
+      view.EnableGrouping = true;
+      view.GroupPropertyName = "Title";
+      // A null title, and an item of another type with a title of its own.
+      view.DataSource = new ArrayList( new object[] { new Recording { Title = "News" }, new Recording(), new Rerun { Title = "Film" }, new Recording { Title = "News" } } );
+
+      List<string> groups = new List<string>();
+      foreach ( GroupInfo group in header.GroupInfoList )
+        groups.Add( group.DisplayName + ":" + group.CellCount );
+      groups.Sort();
+      Assert.Equal( new string[] { ":1", "Film:1", "News:2" }, groups );
+    }
+
     [Fact]
     public void CellCalendarPanel_SelectsDraggedDateRange()
     {
