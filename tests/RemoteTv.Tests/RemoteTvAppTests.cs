@@ -343,7 +343,8 @@ namespace RemoteTv.Tests
       discovery.RemoteDeviceAdded += delegate( object sender, IRemoteDevice device ) { added = device; };
       discovery.RemoteDeviceRemoved += delegate( object sender, IRemoteDevice device ) { removed = device; };
 
-      Assert.True( RemoteTvServerFixture.Pump( () => added != null ) );
+      // The device is selected on the discovery thread just after it is announced.
+      Assert.True( RemoteTvServerFixture.Pump( () => added != null && discovery.CurrentDevice != null ) );
       // "name:port" gives the name and the port; the last used host is selected again.
       Assert.Equal( "found", added.HostName );
       Assert.Equal( port, added.Uri.Port );
