@@ -1723,7 +1723,6 @@ namespace WELTETIX.EpgControls
 			// every channel in CalcEntryIndexRanges, so channels must be processed before
 			// positions are summed below.
 			m_EntryIndexRanges = null;
-			m_NeededHeight = 0;
 
 			// N boundary hours give N - 1 time zones; the last hour only closes the final zone.
 			int iTimeZonesCount = m_DayTimeZones.Length - 1;
